@@ -127,7 +127,7 @@ public class AndroidFunc : MonoBehaviour {
     }
 
     public void ScanCode(string str) {
-        AndroidScanningCode.Ins.GetData(str);
+        AndroidScanningCode.SharedFrame.GetData(str);
     }
 
     //获取定位权限

@@ -1,4 +1,3 @@
-using Common;
 using LitJson;
 using System;
 using System.Collections;
@@ -21,6 +20,9 @@ public class AppConst : Listener
     {
         NormalUI,
         VRUI,
+        UI3D = NormalUI,
+        CursorMode,
+        CVR,
     }
     public enum CurrentView
     {

@@ -1,4 +1,3 @@
-using Common;
 using LitJson;
 using UnityEngine;
 using UnityEngine.Events;

@@ -47,6 +47,6 @@ public class BookMarkProxy : BaseProxy
     /// </summary>
     public void AddSingleData(string key)
     {
-        ClientCommond.Getmybookmark(pageSize: 1, userCode: DataMgr.userInfo.UserCode);
+        ClientCommond.Getmybookmark(page_size: 1, user_code: DataMgr.userInfo.UserCode);
     }
 }

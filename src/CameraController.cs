@@ -1,5 +1,4 @@
 using UnityEngine;
-using CommonTool;
 
 public class CameraController : BaseFrame
 {

@@ -180,10 +180,10 @@ public class DetailVideoFrame : BaseFrame
             }
             if (isAdd)
             {
-                ClientCommond.Isbookmark(videoData.GetAssetId(), videoData.GetName(), videoData.GetPoid(), exec:"add");
+                ClientCommond.Isbookmark(videoData.GetAssetId(), videoData.GetName(), videoData.GetPoid(), type:"add");
                 return;
             }
-            ClientCommond.Isbookmark(videoData.GetAssetId(), videoData.GetName(), videoData.GetPoid(), exec:"delete", id: currentId);
+            ClientCommond.Isbookmark(videoData.GetAssetId(), videoData.GetName(), videoData.GetPoid(), type:"delete", id: currentId);
         });
         
         detailSettingPancel.btnQuestion.onClick.AddListener(() =>

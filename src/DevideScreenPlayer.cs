@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class DevideScreenPlayer : MonoBehaviour
@@ -62,9 +61,9 @@ public class DevideScreenPlayer : MonoBehaviour
             if (DataMgr.CurrentPlayNodeIdx== "ProjectionScreen")
             {
                 if (pause)
-                     VideoControl.Ins.VideoPause();
+                     VideoControl.ActiveController.VideoPause();
                 else
-                     VideoControl.Ins.VideoPlay();
+                     VideoControl.ActiveController.VideoPlay();
             }
             Notifications.SendNotification("PlayerPlayPuaseChange");
             if (pause)
@@ -124,7 +123,7 @@ public class DevideScreenPlayer : MonoBehaviour
                         // the Pause setter.
                         if (DataMgr.CurrentPlayNodeIdx.CompareTo("ProjectionScreen")==0)
                         {
-                            VideoControl.Ins?.VideoClose();
+                            VideoControl.ActiveController?.VideoClose();
                         }
                         if (ins.CurrentVideoType != VideoType.ASSET_TYPE_VR_IMAGE)
                         {
@@ -163,7 +162,7 @@ public class DevideScreenPlayer : MonoBehaviour
                         Notifications.SendNotification("FinishedPlaying");
                         if (DataMgr.CurrentPlayNodeIdx.CompareTo("ProjectionScreen") == 0)
                         {
-                            VideoControl.Ins?.VideoClose();
+                            VideoControl.ActiveController?.VideoClose();
                             return;
                         }
                         // Live streams have no next item; finishing ends the stream and shows a
@@ -385,7 +384,7 @@ public class DevideScreenPlayer : MonoBehaviour
             player.m_Loop = true;
             // posterUrl may list several urls separated by ';'. The last one is used. Here url is
             // the background music track, not the image.
-            string[] urls = ((ImageData)DataMgr.GetDatas(DataMgr.CurrentPlayNodeIdx, DataMgr.CurrentPlayIdx).GetChild(DataMgr.CurrentImageIdx).Data).GetValue("posterUrl").ToString().Split(';');
+            string[] urls = ((ImageData)DataMgr.GetDatas(DataMgr.CurrentPlayNodeIdx, DataMgr.CurrentPlayIdx)).GetChild(DataMgr.CurrentImageIdx).Data.GetValue("posterUrl").ToString().Split(';');
             PlayFullImage(urls[urls.Length - 1], url);
         }
         else if(videoType == VideoType.ASSET_TYPE_HALF_SHPERE_3D)
@@ -1083,7 +1082,7 @@ public class DevideScreenPlayer : MonoBehaviour
         }
         if (DataMgr.CurrentPlayNodeIdx == "ProjectionScreen")
         {
-            VideoControl.Ins.VideoSeek(time);
+            VideoControl.ActiveController.VideoSeek(time);
         }
         player.Control.SeekFast(time);
     }
@@ -1144,6 +1143,8 @@ public class DevideScreenPlayer : MonoBehaviour
         ASSET_TYPE_VR_2D_LIVE = 20,
         ASSET_TYPE_VR_3D_LIVE = 21,
         ASSET_TYPE_NORMAL_LIVE = 22,
+        VIDEO_VIEW_TYPE_PANORAMIC = 23,
+        ASSET_TYPE_VR_3606MV = 24,
 
     }
 }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Common;
 using UnityEngine;
 using LitJson;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// 1.定义一个全局结构体支持数据传递

@@ -42,7 +42,7 @@ public class HistoryProxy : BaseProxy
     /// </summary>
     public void AddSingleData(string key)
     {
-        ClientCommond.Getmyplay(pageSize: 1, userCode: DataMgr.userInfo.UserCode);
+        ClientCommond.Getmyplay(page_size: 1, user_code: DataMgr.userInfo.UserCode);
     }
 
     public override void Clear()

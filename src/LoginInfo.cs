@@ -35,6 +35,7 @@ public class LoginInfo
     /* ---------- 内部记录 ---------- */
     public enum LoginStatus
     {
+        InitNoNetWork,          //初始状态
         NetWorkSetError,        //wifi未连接
         NetWorkSetOK,           //wifi已连接
         NetWorkWaitGetCity,     //等待获取city_code
@@ -44,6 +45,7 @@ public class LoginInfo
         NetWorkInService,       //获取city_code正常且在服务区域内
         NetWorkWaitGetAsg,      //等待获取ASG
         NetWorkCanNotConnectServer, //无法连接服务器
+        LoinInfoSyncSuccessed,  //登录信息同步成功
         NetWorkGetAsgInfo,      //获取数据
         NetWorkLoginIn,         //获取数据完毕,
 

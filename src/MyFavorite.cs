@@ -74,7 +74,7 @@ public class MyFavorite : BaseFrame
         TitleFrame.Ins.TopView(false);
         // Asks for fresh bookmarks, then draws from cached data now; the VideoDataUpdate
         // notification redraws when the reply lands.
-        ClientCommond.Getmybookmark(1, userid:DataMgr.userInfo.UserCode);
+        ClientCommond.Getmybookmark(1, user_code:DataMgr.userInfo.UserCode);
         GetBookMarkMassage();
     }
     void GetBookMarkMassage()

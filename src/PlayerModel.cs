@@ -56,6 +56,7 @@ public class PlayerModel : MonoBehaviour
         CubeRight,  //右格式
         Cylinder,   //柱体
         CubeVertical3D, //3d上下格式
+        CubeRightPlane, //2d右平面格式
     }
     //当模型为柱体时以直径为4的坐标系为基础算距离; 当模型为CUBE时以长边为4的坐标系为基础算距离
     //原模型边长4；当npcube替代为球体或圆柱体时，根据球体或圆柱体的边长计算

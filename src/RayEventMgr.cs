@@ -1,4 +1,3 @@
-using CommonTool;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -284,3 +284,13 @@ public class ScrollUnlimit : MonoBehaviour
             UpdateNext(false);
     }
 }
+
+/// <summary>
+/// ScrollUnlimit.CannotDragForward 的取值: 首页 Left, 末页 Right
+/// </summary>
+public static class CannotDegDrag
+{
+    public const int Left = 1;
+    public const int Right = -1;
+    public const int None = 0;
+}

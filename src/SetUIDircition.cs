@@ -66,3 +66,12 @@ public class SetUIDircition
         return new Vector3(0, angleRes * 180 / 3.14159f, 0);
     }
 }
+
+/// <summary>
+/// Position and euler angles of an item placed on the arc.
+/// </summary>
+public class PosAndRot
+{
+    public Vector3 Position;
+    public Vector3 EulerAngle;
+}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 /// <summary>
 /// Full-screen frame that hides the bottom bar while open.

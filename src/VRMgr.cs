@@ -89,7 +89,8 @@ public class VRMgr : Listener
         EndView,
         ImageView,
         LockScreenView,
-        TipsView
+        TipsView,
+        None = HomeView
     }
 
     public const string _PlayerListCanvas = "PlayerListCanvas";
@@ -195,7 +196,9 @@ public class VRMgr : Listener
         MainView,
         SinglePlay,
         IMAXPlay,
-        SinglePlayImage
+        SinglePlayImage,
+        CameraDevice,
+        VRFirstMenu = MainView
     }
     enum TouchStatus
     {
@@ -444,7 +447,7 @@ public class VRMgr : Listener
             return;
         }
         // In cursor mode the focus point and look-down controls are left alone.
-        if (AppConst.uIMode == UIMode.CursorMode)
+        if (AppConst.uIMode == AppConst.UIMode.CursorMode)
         {
             return;
         }

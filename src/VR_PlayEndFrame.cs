@@ -187,13 +187,13 @@ public class VR_PlayEndFrame : BaseFrame
 		canvasTweenAlpha.FadeOut(delegate
 		{
 			base.transform.GetChild(0).gameObject.SetActive(value: false);
-			DevideScreenPlayer.Ins.Set2DVideo(value: false);
+			DevideScreenPlayer.Ins.Set2DVideo(to2D: false);
 		});
 	}
 
 	private void Update()
 	{
-		if (AppConst.uIMode == AppConst.CurrentUIMode.CVR)
+		if (AppConst.uIMode == AppConst.UIMode.CVR)
 		{
 			if (view)
 			{
@@ -248,7 +248,7 @@ public class VR_PlayEndFrame : BaseFrame
 			VRMgr.GetFrame("VR_PlayerControllerFrame").Close();
 		}
 		view = true;
-		DevideScreenPlayer.Ins.Set2DVideo(value: true);
+		DevideScreenPlayer.Ins.Set2DVideo(to2D: true);
 		base.transform.GetChild(0).gameObject.SetActive(value: true);
 		BaseProxy proxy = DataMgr.GetProxy(DataMgr.CurrentPlayNodeIdx);
 		// Branch on how many videos follow: one fills only the center card, two fill left and

@@ -1,5 +1,4 @@
 using System;
-using puremvc.patterns.mediator;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

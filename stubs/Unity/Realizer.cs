@@ -1,0 +1,208 @@
+// Stand-in for what Unity's scene and prefab files hold, and for Instantiate's copy: an object is
+// realized from its root component, each serialized object field becoming a child that carries that
+// component; clones copy serialized fields with references inside the copied hierarchy remapped.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Realizer
+    {
+        /// <summary>Prefab names whose root component has another name (the player's scene table).</summary>
+        public static readonly Dictionary<string, Type> PrefabRoots = new Dictionary<string, Type>();
+        /// <summary>Array and list lengths by "Class.field" (the player's scene table); others are empty.</summary>
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static Dictionary<string, Type> types;
+        static int depth;
+
+        static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>
+        {
+            [typeof(UI.Graphic)] = typeof(UI.Image),
+            [typeof(UI.Selectable)] = typeof(UI.Button),
+            [typeof(Collider)] = typeof(BoxCollider),
+            [typeof(Renderer)] = typeof(MeshRenderer),
+        };
+
+        static Type TypeNamed(string name)
+        {
+            if (PrefabRoots.TryGetValue(name, out var t)) return t;
+            if (types == null)
+            {
+                types = new Dictionary<string, Type>();
+                foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+                    foreach (var ty in SafeTypes(a))
+                        if (typeof(Component).IsAssignableFrom(ty) && !ty.IsAbstract && ty.Namespace == null)
+                            types[ty.Name] = ty;
+            }
+            return types.TryGetValue(name, out t) ? t : null;
+        }
+
+        static IEnumerable<Type> SafeTypes(Assembly a)
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); }
+        }
+
+        /// <summary>The prefab asset of that name, realized once from its root component (or empty).</summary>
+        internal static GameObject Prefab(string name)
+        {
+            if (prefabs.TryGetValue(name, out var go)) return go;
+            go = new GameObject(name.Split('/').Last()) { realized = true, asset = true };
+            prefabs[name] = go;
+            var type = TypeNamed(name.Split('/').Last());
+            if (type != null) go.AddComponent(type);
+            return go;
+        }
+
+        /// <summary>A scene object: realized from its root component and started like a scene's root.</summary>
+        public static T SceneObject<T>(string name = null) where T : Component
+        {
+            var go = new GameObject(name ?? typeof(T).Name) { realized = true };
+            return go.AddComponent<T>();
+        }
+
+        internal static Transform NewChild(Transform parent, string name)
+        {
+            var go = new GameObject(name) { realized = true };
+            go.transform.SetParent(parent, false);
+            return go.transform;
+        }
+
+        internal static bool Serialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized &&
+            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType);
+
+        internal static IEnumerable<FieldInfo> Fields(Type t)
+        {
+            for (; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        static bool IsObjectRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+
+        /// <summary>Gives each serialized GameObject, Transform or component field a child of its name.</summary>
+        internal static void RealizeFields(Component c)
+        {
+            if (c is Transform || c.GetType().Assembly == typeof(Realizer).Assembly || depth > 8) return;
+            depth++;
+            try
+            {
+                foreach (var f in Fields(c.GetType()))
+                {
+                    if (!Serialized(f) || f.IsDefined(typeof(HideInInspector))) continue;
+                    Type ft = f.FieldType;
+                    if (IsObjectRef(ft))
+                    {
+                        if (f.GetValue(c) == null) f.SetValue(c, Make(c.transform, f.Name, ft));
+                    }
+                    else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
+                    {
+                        int n = Length(c, f);
+                        var arr = Array.CreateInstance(ft.GetElementType(), n);
+                        for (int i = 0; i < n; i++) arr.SetValue(Make(c.transform, f.Name + i, ft.GetElementType()), i);
+                        f.SetValue(c, arr);
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectRef(ft.GetGenericArguments()[0]))
+                    {
+                        int n = Length(c, f);
+                        var list = (IList)Activator.CreateInstance(ft);
+                        for (int i = 0; i < n; i++) list.Add(Make(c.transform, f.Name + i, ft.GetGenericArguments()[0]));
+                        f.SetValue(c, list);
+                    }
+                }
+            }
+            finally { depth--; }
+        }
+
+        static int Length(Component c, FieldInfo f)
+        {
+            for (var t = c.GetType(); t != null; t = t.BaseType)
+                if (Lengths.TryGetValue(t.Name + "." + f.Name, out int n)) return n;
+            return 0;
+        }
+
+        static object Make(Transform parent, string name, Type t)
+        {
+            Transform child = NewChild(parent, name);
+            if (t == typeof(GameObject)) return child.gameObject;
+            if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
+            if (concrete.TryGetValue(t, out var k)) t = k;
+            if (t.IsAbstract) return null;
+            return child.gameObject.AddComponent(t);
+        }
+
+        /// <summary>Instantiate: copies the hierarchy, then wakes the copy if it is active.</summary>
+        internal static GameObject Clone(GameObject original, Transform parent, bool worldPositionStays, out Dictionary<Object, Object> map)
+        {
+            map = new Dictionary<Object, Object>();
+            var pairs = new List<(Component, Component)>();
+            GameObject root = Copy(original, map, pairs);
+            root.name = original.name + "(Clone)";
+            var m = map;
+            foreach (var (from, to) in pairs) CopyFields(from, to, m);
+            if (parent != null) root.transform.SetParent(parent, worldPositionStays);
+            foreach (var (_, to) in pairs)
+                if (to is MonoBehaviour mb) EngineLoop.Adopt(mb);
+            if (root.activeInHierarchy) EngineLoop.ActiveChanged(root, true);
+            return root;
+        }
+
+        static GameObject Copy(GameObject o, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
+        {
+            var go = new GameObject(o.name) { realized = o.realized, activeSelfValue = o.activeSelfValue, layer = o.layer };
+            map[o] = go;
+            map[o.transform] = go.transform;
+            pairs.Add((o.transform, go.transform));
+            foreach (var c in o.components.Skip(1))
+            {
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.go = go;
+                go.components.Add(copy);
+                map[c] = copy;
+                pairs.Add((c, copy));
+            }
+            foreach (var ch in o.transform.children)
+            {
+                var cg = Copy(ch.gameObject, map, pairs);
+                cg.transform.parentValue = go.transform;
+                go.transform.children.Add(cg.transform);
+            }
+            return go;
+        }
+
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        {
+            bool engine = from.GetType().Assembly == typeof(Realizer).Assembly;
+            if (to is Behaviour b) b.enabled = ((Behaviour)from).enabled;
+            foreach (var f in Fields(from.GetType()))
+            {
+                if (f.IsStatic || f.IsInitOnly || f.Name == nameof(Transform.parentValue)) continue;
+                if (engine ? typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)
+                           : !Serialized(f)) continue;
+                f.SetValue(to, Remap(f.GetValue(from), map));
+            }
+        }
+
+        static object Remap(object v, Dictionary<Object, Object> map)
+        {
+            switch (v)
+            {
+                case Object o: return map.TryGetValue(o, out var m) ? m : o;
+                case Array a:
+                    var arr = (Array)a.Clone();
+                    for (int i = 0; i < arr.Length; i++) arr.SetValue(Remap(arr.GetValue(i), map), i);
+                    return arr;
+                case IList l when v.GetType().IsGenericType:
+                    var list = (IList)Activator.CreateInstance(v.GetType());
+                    foreach (var x in l) list.Add(Remap(x, map));
+                    return list;
+                default: return v;
+            }
+        }
+    }
+}
