@@ -192,6 +192,9 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
+        /// <summary>An orthographic camera (the UI's) shows orthographicSize world units above and below its centre.</summary>
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5;
 
         /// <summary>The active camera on the object named "Main Camera", as Unity's default scene names it.</summary>
         public static Camera main =>
@@ -204,6 +207,8 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            if (orthographic)
+                return new Vector3(PixelWidth / 2 + v.x * PixelHeight / 2 / orthographicSize, PixelHeight / 2 + v.y * PixelHeight / 2 / orthographicSize, v.z);
             float f = 1 / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
             float aspect = PixelWidth / PixelHeight;
             float z = Math.Abs(v.z) < 1e-6f ? 1e-6f : v.z;
@@ -213,6 +218,11 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
+            if (orthographic)
+            {
+                float k = 2 * orthographicSize / PixelHeight;
+                return transform.position + transform.rotation * new Vector3((s.x - PixelWidth / 2) * k, (s.y - PixelHeight / 2) * k, s.z);
+            }
             float f = 1 / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
             float aspect = PixelWidth / PixelHeight;
             float nx = s.x / PixelWidth * 2 - 1, ny = s.y / PixelHeight * 2 - 1;

@@ -100,7 +100,7 @@ namespace UnityEngine
                         info.fields["versionName"] = VersionName;
                         return info;
                     });
-                case "U3DTransmitInfo": return Transmit(((string[])args[0])[0]);
+                case "U3DTransmitInfo": return Transmit(args[0] as string ?? ((string[])args[0])[0]);
                 case "GetPositionPermission": return false;
                 case "GPSServerISOpen": return false;
                 case "GPSServerToOpen": return null;

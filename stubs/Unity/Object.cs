@@ -119,6 +119,7 @@ namespace UnityEngine
         {
             foreach (var c in components)
                 if (type.IsInstanceOfType(c)) return c;
+            type = Realizer.Concrete(type);
             if (realized && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type)
                 && !typeof(Collider).IsAssignableFrom(type) && !destroyed)
                 return AddComponent(type);

@@ -27,6 +27,31 @@ namespace UnityEngine
             [typeof(Renderer)] = typeof(MeshRenderer),
         };
 
+        /// <summary>Serialized values by "Class.member" (every realized Class) or "Owner.field.member"
+        /// (the component realized for that field): what the scene file would set.</summary>
+        public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+        /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
+        public static readonly HashSet<string> Nested = new HashSet<string>();
+        [ThreadStatic] static string ownerKey;
+
+        internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
+
+        static void SetValues(Component c, string owner)
+        {
+            var keys = new List<string>();
+            for (var t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType) keys.Add(t.Name);
+            if (owner != null) keys.Add(owner);
+            foreach (var key in keys)
+                foreach (var kv in Values.Where(v => v.Key.StartsWith(key + ".") && v.Key.IndexOf('.', key.Length + 1) < 0))
+                {
+                    string member = kv.Key.Substring(key.Length + 1);
+                    var t = c.GetType();
+                    var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (f != null) f.SetValue(c, kv.Value);
+                    else t.GetProperty(member)?.SetValue(c, kv.Value);
+                }
+        }
+
         static Type TypeNamed(string name)
         {
             if (PrefabRoots.TryGetValue(name, out var t)) return t;
@@ -88,6 +113,9 @@ namespace UnityEngine
         /// <summary>Gives each serialized GameObject, Transform or component field a child of its name.</summary>
         internal static void RealizeFields(Component c)
         {
+            string owner = ownerKey;
+            ownerKey = null;
+            SetValues(c, owner);
             if (c is Transform || c.GetType().Assembly == typeof(Realizer).Assembly || depth > 8) return;
             depth++;
             try
@@ -96,22 +124,24 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || f.IsDefined(typeof(HideInInspector))) continue;
                     Type ft = f.FieldType;
+                    string key = c.GetType().Name + "." + f.Name;
                     if (IsObjectRef(ft))
                     {
-                        if (f.GetValue(c) == null) f.SetValue(c, Make(c.transform, f.Name, ft));
+                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : c.transform;
+                        if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
                     else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
                     {
                         int n = Length(c, f);
                         var arr = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) arr.SetValue(Make(c.transform, f.Name + i, ft.GetElementType()), i);
+                        for (int i = 0; i < n; i++) arr.SetValue(Make(c.transform, f.Name + i, ft.GetElementType(), key), i);
                         f.SetValue(c, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectRef(ft.GetGenericArguments()[0]))
                     {
                         int n = Length(c, f);
                         var list = (IList)Activator.CreateInstance(ft);
-                        for (int i = 0; i < n; i++) list.Add(Make(c.transform, f.Name + i, ft.GetGenericArguments()[0]));
+                        for (int i = 0; i < n; i++) list.Add(Make(c.transform, f.Name + i, ft.GetGenericArguments()[0], key));
                         f.SetValue(c, list);
                     }
                 }
@@ -126,13 +156,14 @@ namespace UnityEngine
             return 0;
         }
 
-        static object Make(Transform parent, string name, Type t)
+        static object Make(Transform parent, string name, Type t, string owner)
         {
             Transform child = NewChild(parent, name);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
-            if (concrete.TryGetValue(t, out var k)) t = k;
+            t = Concrete(t);
             if (t.IsAbstract) return null;
+            ownerKey = owner;
             return child.gameObject.AddComponent(t);
         }
 

@@ -1,0 +1,68 @@
+// The start: what Unity's scene and asset files hold (the scene's root objects, prefab names whose
+// root component has another name, array lengths and the serialized values the code needs), then
+// the engine's loop with the console as display and input.
+using System.Collections.Generic;
+using UnityEngine;
+
+static class Program
+{
+    static void Main()
+    {
+        Realizer.PrefabRoots["FindFrame"] = typeof(Find);
+        Realizer.PrefabRoots["PlayerListCanvas"] = typeof(PlayerList);
+        Realizer.PrefabRoots["Labels"] = typeof(LabelsFrame);
+        Realizer.PrefabRoots["home"] = typeof(HomeModel);
+
+        foreach (var (field, n) in new (string, int)[]
+        {
+            ("HomeFrame.images", 3), ("HomeFrame.scrollViewNodes", 3), ("HomeFrame.ImageOnClick", 3),
+            ("HomeFrame.toggles", 5), ("HomeFrame.scroll", 3), ("ScrollUnlimit.listeners", 3),
+            ("IMAXFrame.zscrollViews", 3), ("IMAXTmp.zDragItems", 1),
+            ("Image_ChangeFrame.cam", 3), ("Image_ChangeFrame.render", 3), ("Image_ChangeFrame.imageDragViews", 3),
+            ("Find.RankSelects", 3), ("Find.RankPanels", 3), ("Searchs.AllSelectTxts", 3), ("Searchs.views", 3),
+            ("TeachPayFrame.toggles", 4), ("UpLoadErrorFrame.toggles", 6),
+            ("VR_PlayerControllerFrame.volumn", 10), ("VR_PlayerControllerFrame.rates", 3),
+            ("DetailSettingPancel.quaSelectTogs", 3),
+        })
+            Realizer.Lengths[field] = n;
+
+        var v = Realizer.Values;
+        v["UI_Root.UICamera.orthographic"] = true;
+        v["UI_Root.UICamera.orthographicSize"] = Screen.height / 2f;
+        v["HomeFrame.bigSU.isAuToMove"] = true;
+        v["IMAXFrame.scrollUnlimit.isAuToMove"] = true;
+        v["HomeFrame.toggles.group"] = 1;
+        v["TeachPayFrame.toggles.group"] = 2;
+        foreach (var scroll in new[] { "Find.SubZScroll", "IMAXFrame.normalScoll", "ImageFullScreen.scroll", "DetailVideoFrame_more.zScrollSmall", "LabelsFrame.zScrollSmall" })
+            v[scroll + ".moveDirction"] = ZScrollView.MoveDirction.Horizontal;
+        v["TweenAlpha.during"] = 0.2f;
+        v["TweenPosition.during"] = 0.2f;
+        v["TweenPosition.moveDis"] = 20;
+        v["VR_ChangeBGFrame.modelName"] = new List<string>();
+
+        foreach (var field in new[]
+        {
+            "UI_Root.MoreBtnsPanel", "VRMgr.loadingObj", "VR_MaskFrame.fadeMask", "VR_MaskFrame.mask",
+            "HomeFrame.smallWindow", "HomeFrame.su", "HomeFrame.images", "DetailVideoFrame.btnSmall", "DetailVideoFrame.selectTime",
+            "VR_PlayerControllerFrame.selectTime", "VR_PlayerControllerFrame.zSlider", "TitleFrame.btnPrefab",
+            "BasePlayTmp.time_Total", "HomeFrameTmp.time", "VR_ChangeBGFrame.grid", "VR_DetailFrame.time",
+        })
+            Realizer.Nested.Add(field);
+
+        // The scene's root objects.
+        Realizer.SceneObject<UI_Root>("UI_Root");
+        var dragView = Realizer.SceneObject<DragView>("DragView");
+        var camera = Realizer.SceneObject<Camera>("Main Camera");
+        camera.transform.SetParent(dragView.transform);
+        Realizer.SceneObject<Camera>("RightEye").transform.SetParent(camera.transform);
+        camera.gameObject.AddComponent<RayEventMgr>();
+        Realizer.SceneObject<FocusPoint>("FocusPoint").transform.SetParent(camera.transform);
+        Realizer.SceneObject<CameraController>("CameraController");
+        Realizer.SceneObject<VR_ButtonTips>("VR_ButtonTips");
+        Realizer.SceneObject<VR_MaskFrame>("VR_MaskFrame");
+        Realizer.SceneObject<VRMgr>("VRMgr");
+        Realizer.SceneObject<AppConst>("ConstObj");
+
+        DeviceConsole.Run();
+    }
+}
