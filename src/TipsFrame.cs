@@ -124,6 +124,7 @@ public class TipsFrame : BaseFrame
     public void SetFlowTips(string s, Color? bgCol = null, Color? textCol = null, float time = 3.0f, Mode mode = Mode.None)
     {
         flowTips.SetActive(true);
+        Current = mode;
         text.text = s;
         int len = CommonFunc.GetTextLenth(text);
         int screenlen = (int)(textRect.rect.xMax - textRect.rect.xMin);
@@ -170,6 +171,7 @@ public class TipsFrame : BaseFrame
     public void SetSaveTips(string s, bool save = true, float time = 3.0f, Mode mode = Mode.None)
     {
         SaveTips.SetActive(true);
+        Current = mode;
         sTxt.text = s;
         isSave.interactable = save;
 

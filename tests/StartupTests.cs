@@ -1,0 +1,50 @@
+using LitJson;
+using Xunit;
+
+public class StartupTests
+{
+    [Fact]
+    public void StartUpLogsInAndShowsTheCatalogue()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        var run = PlayerRun.Run("wait 3\nshow TitleFrame\nshow HomeFrame", server);
+        Assert.Contains("\"推荐\"", run.Output);
+        Assert.Contains("\"VR视频\"", run.Output);
+        Assert.Contains("\"雪山滑翔\"", run.Output);
+        Assert.Contains("\"小城故事 第1集\"", run.Output);
+        var asked = server.Requests.Select(r => r.Attribute).ToList();
+        foreach (var a in new[] { "json_get_asg_info", "json_get_logon_time", "json_user_logon", "json_get_tree", "json_getassociated",
+                     "json_get_channel", "json_week_play_top", "json_myplay", "json_mybookmark" })
+            Assert.Contains(a, asked);
+    }
+
+    [Fact]
+    public void LoginRefusedOnWrongPasswordFetchesNoUserLists()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        server.Catalogue.Salt = "another salt";
+        PlayerRun.Run("wait 3", server);
+        var asked = server.Requests.Select(r => r.Attribute).ToList();
+        Assert.Contains("json_user_logon", asked);
+        Assert.DoesNotContain("json_myplay", asked);
+        Assert.DoesNotContain("json_mybookmark", asked);
+    }
+
+    [Fact]
+    public void GetErrorGivesDataAreaRootOrNull()
+    {
+        JsonData ok = ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"200\",\"x\":1}}");
+        Assert.Equal(1, (int)ok["x"]);
+        JsonData withMessage = ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"200\",\"message\":\"m\"}}");
+        Assert.True(withMessage.Keys.Contains("DataArea"));
+        Assert.Null(ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"403\",\"message\":\"m\"}}"));
+    }
+}
+
+/// <summary>Stops the server stand-in at the end of a test.</summary>
+public sealed class Stopper : IDisposable
+{
+    readonly AsgServer.Server server;
+    public Stopper(AsgServer.Server server, out AsgServer.Server s) { this.server = s = server; }
+    public void Dispose() => server.Stop();
+}
