@@ -271,14 +271,16 @@ public class IMAXFrame : BaseFrame
     public override void Close()
     {
         
-        // In live mode the frame stays in the open list and only the player stops. The catalogue
-        // closes normally.
+        // In live mode the player stops. Back (which has taken the frame off the open list) puts
+        // it back, so the catalogue shows again; any other close hides it as in catalogue mode.
         if(bigFlag == 1){
-            FrameMgr.OpenFrame.Add(this);
             DevideScreenPlayer.Ins.Close();
-        }else{
-            base.Close();
+            if(!FrameMgr.OpenFrame.Contains(this)){
+                FrameMgr.OpenFrame.Add(this);
+                return;
+            }
         }
+        base.Close();
     }
 
     public void Init(){

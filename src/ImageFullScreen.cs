@@ -304,7 +304,7 @@ public class ImageFullScreen : MonoBehaviour
                 spheres.render[selfIdx].sharedMaterial.mainTexture = CacheImage.GetCacheImage(url);
                 spheres.imageDragViews[selfIdx].transform.localEulerAngles = new Vector3(0.0f, 0.0f, -spheres.sphereDemo.eulerAngles.y);
                 //只有当前大图才播放视频
-                if (currentData == ImageFullScreenFrame.Ins.mainData)
+                if (currentData.Data == ImageFullScreenFrame.Ins.mainData.Data)
                 {
                     DevideScreenPlayer.Ins.player.Play();
                 }

@@ -154,6 +154,7 @@ public class ImageFullScreenFrame : BaseFrame
 		switch (notificationName) {
 			case "CombineTips":
 				imageFullScreens [mainScreenIdx].Tips.SetTips (DetailVideoFrame_Tips.TipsType.CombineTips);
+				imageFullScreens [mainScreenIdx].GetVideoPayData (false);
 				break;
 			case "OTTCombineSuccess":
 				if (imageFullScreens [mainScreenIdx].Tips.CurrentTipsType == DetailVideoFrame_Tips.TipsType.CombineTips) {

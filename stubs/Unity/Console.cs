@@ -144,23 +144,21 @@ namespace UnityEngine
 
         static bool NameIs(GameObject go, string part) => go.name == part || go.name == part + "(Clone)";
 
-        /// <summary>The first active object (depth first) whose own name and its parents' names end the path.</summary>
+        /// <summary>The first active object (depth first) whose own name and its parents' names end the path;
+        /// a path ending in [N] takes the N-th such object (from 0), for same-named clones.</summary>
         public static GameObject Find(string path)
         {
+            int nth = 0, b = path.LastIndexOf('[');
+            if (path.EndsWith("]") && b > 0 && int.TryParse(path.Substring(b + 1, path.Length - b - 2), out nth)) path = path.Substring(0, b);
             var parts = path.Trim('/').Split('/');
-            foreach (var root in EngineLoop.SceneRoots())
+            return EngineLoop.SceneRoots().SelectMany(root => Walk(root.transform)).Where(t =>
             {
-                var found = Walk(root.transform).FirstOrDefault(t =>
-                {
-                    if (!t.gameObject.activeInHierarchy) return false;
-                    var cur = t;
-                    for (int i = parts.Length - 1; i >= 0; i--, cur = cur.parent)
-                        if (cur == null || !NameIs(cur.gameObject, parts[i])) return false;
-                    return true;
-                });
-                if (found != null) return found.gameObject;
-            }
-            return null;
+                if (!t.gameObject.activeInHierarchy) return false;
+                var cur = t;
+                for (int i = parts.Length - 1; i >= 0; i--, cur = cur.parent)
+                    if (cur == null || !NameIs(cur.gameObject, parts[i])) return false;
+                return true;
+            }).Skip(nth).FirstOrDefault()?.gameObject;
         }
 
         static IEnumerable<Transform> Walk(Transform t) => new[] { t }.Concat(t.children.ToList().SelectMany(Walk));

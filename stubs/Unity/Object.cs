@@ -159,7 +159,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
+            // A realized object with none answers as for GetComponent (the prefab's part, e.g. a button's label).
+            return all.Length > 0 ? all[0] : go.realized ? GetComponent<T>() : default;
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
