@@ -20,7 +20,7 @@ static class Program
             ("IMAXFrame.zscrollViews", 3), ("IMAXTmp.zDragItems", 1),
             ("Image_ChangeFrame.cam", 3), ("Image_ChangeFrame.render", 3), ("Image_ChangeFrame.imageDragViews", 3),
             ("Find.RankSelects", 3), ("Find.RankPanels", 3), ("Searchs.AllSelectTxts", 3), ("Searchs.views", 3),
-            ("TeachPayFrame.toggles", 4), ("UpLoadErrorFrame.toggles", 6),
+            ("TeachPayFrame.toggles", 4), ("ScrollUnlimit2.listeners", 4), ("UpLoadErrorFrame.toggles", 6),
             ("VR_PlayerControllerFrame.volumn", 10), ("VR_PlayerControllerFrame.rates", 3),
             ("DetailSettingPancel.quaSelectTogs", 3),
         })
@@ -48,6 +48,12 @@ static class Program
             "BasePlayTmp.time_Total", "HomeFrameTmp.time", "VR_ChangeBGFrame.grid", "VR_DetailFrame.time",
         })
             Realizer.Nested.Add(field);
+        foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab" })
+            Realizer.Inactive.Add(field);
+        Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
+        v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
+        v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;
+        Realizer.Components["DetailVideoFrame_Tips.btnTeach"] = new[] { typeof(UnityEngine.UI.Text) };
 
         // The scene's root objects.
         Realizer.SceneObject<UI_Root>("UI_Root");

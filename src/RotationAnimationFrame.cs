@@ -76,10 +76,9 @@ public class RotationAnimationFrame : BaseFrame
                   
                     OrentationRotateEnd?.Invoke();
                     orentationTime = -1;
+                    return;
                 }
             }
-            // Still adds deltaTime after the -1 reset, so the loop carries on from about -1 on
-            // later frames.
             orentationTime += Time.deltaTime;
             rotate.transform.localEulerAngles = new Vector3(0, 0, GetRotationForOrientation(orentationTime));
             if (orentationTime > 2)

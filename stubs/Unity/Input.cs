@@ -13,8 +13,15 @@ namespace UnityEngine
     public class Gyroscope
     {
         public Quaternion attitude { get; set; } = Quaternion.identity;
-        /// <summary>Upright portrait by default.</summary>
-        public Vector3 gravity { get; set; } = new Vector3(0, -1, 0);
+        Vector3 device = new Vector3(0, -1, 0);
+        /// <summary>Set (the console's `tilt`) in the phone's own axes, upright portrait by default; read in
+        /// the screen's axes, as the code compares it with down while the screen is landscape-left (the
+        /// phone turned onto its left edge, `tilt -1 0 0`).</summary>
+        public Vector3 gravity
+        {
+            get => Screen.orientation == ScreenOrientation.LandscapeLeft ? new Vector3(-device.y, device.x, device.z) : device;
+            set => device = value;
+        }
     }
 
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }

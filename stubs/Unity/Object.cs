@@ -163,12 +163,14 @@ namespace UnityEngine
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        /// <summary>The object's own components are found whatever its active state (DetailVideoFrame_Tips
+        /// reads a hidden button's label); inactive children are skipped unless includeInactive.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             void Walk(Transform t)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+                if (!includeInactive && t != transform && !t.gameObject.activeInHierarchy) return;
                 list.AddRange(t.gameObject.All(typeof(T)).Cast<T>());
                 foreach (var ch in t.children.ToList()) Walk(ch);
             }

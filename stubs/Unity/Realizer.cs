@@ -28,10 +28,15 @@ namespace UnityEngine
         };
 
         /// <summary>Serialized values by "Class.member" (every realized Class) or "Owner.field.member"
-        /// (the component realized for that field): what the scene file would set.</summary>
+        /// (the component realized for that field): what the scene file would set. A Func&lt;Component, object&gt;
+        /// is a reference the scene holds to another object, found from the component.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
+        /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
+        public static readonly HashSet<string> Inactive = new HashSet<string>();
+        /// <summary>"Owner.field": further components the scene puts on that field's object(s).</summary>
+        public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
         [ThreadStatic] static string ownerKey;
 
         internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
@@ -47,8 +52,9 @@ namespace UnityEngine
                     string member = kv.Key.Substring(key.Length + 1);
                     var t = c.GetType();
                     var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    if (f != null) f.SetValue(c, kv.Value);
-                    else t.GetProperty(member)?.SetValue(c, kv.Value);
+                    var value = kv.Value is Func<Component, object> find ? find(c) : kv.Value;
+                    if (f != null) f.SetValue(c, value);
+                    else t.GetProperty(member)?.SetValue(c, value);
                 }
         }
 
@@ -159,6 +165,9 @@ namespace UnityEngine
         static object Make(Transform parent, string name, Type t, string owner)
         {
             Transform child = NewChild(parent, name);
+            if (Inactive.Contains(owner)) child.gameObject.SetActive(false);
+            if (Components.TryGetValue(owner, out var more))
+                foreach (var m in more) child.gameObject.AddComponent(m);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
             t = Concrete(t);
