@@ -140,6 +140,7 @@ namespace UnityEngine
                     .FirstOrDefault(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().GetAddressBytes().Length == 6);
                 return nic == null ? null : string.Join(":", nic.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("x2")));
             }
+            else Debug.Log("activity: " + cmd);
             return "";
         }
 
