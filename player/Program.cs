@@ -54,6 +54,8 @@ static class Program
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;
         Realizer.Components["DetailVideoFrame_Tips.btnTeach"] = new[] { typeof(UnityEngine.UI.Text) };
+        foreach (var field in new[] { "input", "btnEnsure", "btnClose2", "parent" })
+            Realizer.Holders["ChangeAsgFrame." + field] = "part2";
 
         // The scene's root objects.
         Realizer.SceneObject<UI_Root>("UI_Root");

@@ -94,15 +94,15 @@ show ChangeAsgFrame/part2
 click TipsFrame/btnCenter
 wait 0.3
 show ChangeAsgFrame/part2
-type ChangeAsgFrame/input 127.0.0.1
-click ChangeAsgFrame/btnEnsure
+type ChangeAsgFrame/part2/input 127.0.0.1
+click ChangeAsgFrame/part2/btnEnsure
 wait 0.3
-type ChangeAsgFrame/input 127.0.0.1:port
-click ChangeAsgFrame/btnEnsure
+type ChangeAsgFrame/part2/input 127.0.0.1:port
+click ChangeAsgFrame/part2/btnEnsure
 wait 0.3
 show ChangeAsgFrame/text2
-type ChangeAsgFrame/input 127.0.0.1:{server.HttpPort}
-click ChangeAsgFrame/btnEnsure
+type ChangeAsgFrame/part2/input 127.0.0.1:{server.HttpPort}
+click ChangeAsgFrame/part2/btnEnsure
 wait 3
 show ChangeAsgFrame
 click Selection

@@ -33,6 +33,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
+        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field "other", declared before it.</summary>
+        public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
         /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
         public static readonly HashSet<string> Inactive = new HashSet<string>();
         /// <summary>"Owner.field": further components the scene puts on that field's object(s).</summary>
@@ -133,7 +135,8 @@ namespace UnityEngine
                     string key = c.GetType().Name + "." + f.Name;
                     if (IsObjectRef(ft))
                     {
-                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : c.transform;
+                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
+                            : Holders.TryGetValue(key, out var holder) ? c.transform.Find(holder) : c.transform;
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
                     else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
