@@ -28,10 +28,17 @@ namespace UnityEngine
         };
 
         /// <summary>Serialized values by "Class.member" (every realized Class) or "Owner.field.member"
-        /// (the component realized for that field): what the scene file would set.</summary>
+        /// (the component realized for that field): what the scene file would set. A Func&lt;Component, object&gt;
+        /// is a reference the scene holds to another object, found from the component.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
+        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field "other", declared before it.</summary>
+        public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
+        /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
+        public static readonly HashSet<string> Inactive = new HashSet<string>();
+        /// <summary>"Owner.field": further components the scene puts on that field's object(s).</summary>
+        public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
         [ThreadStatic] static string ownerKey;
 
         internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
@@ -47,8 +54,9 @@ namespace UnityEngine
                     string member = kv.Key.Substring(key.Length + 1);
                     var t = c.GetType();
                     var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    if (f != null) f.SetValue(c, kv.Value);
-                    else t.GetProperty(member)?.SetValue(c, kv.Value);
+                    var value = kv.Value is Func<Component, object> find ? find(c) : kv.Value;
+                    if (f != null) f.SetValue(c, value);
+                    else t.GetProperty(member)?.SetValue(c, value);
                 }
         }
 
@@ -127,7 +135,8 @@ namespace UnityEngine
                     string key = c.GetType().Name + "." + f.Name;
                     if (IsObjectRef(ft))
                     {
-                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : c.transform;
+                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
+                            : Holders.TryGetValue(key, out var holder) ? c.transform.Find(holder) : c.transform;
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
                     else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
@@ -159,6 +168,9 @@ namespace UnityEngine
         static object Make(Transform parent, string name, Type t, string owner)
         {
             Transform child = NewChild(parent, name);
+            if (Inactive.Contains(owner)) child.gameObject.SetActive(false);
+            if (Components.TryGetValue(owner, out var more))
+                foreach (var m in more) child.gameObject.AddComponent(m);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
             t = Concrete(t);
