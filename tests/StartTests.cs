@@ -10,6 +10,8 @@ wait 2
 show TitleFrame
 show HomeFrame
 show TipsFrame
+net off
+wait 1.5
 click Find
 wait 0.5
 show FindFrame
@@ -37,7 +39,7 @@ show TitleFrame");
         // Back closes Mine, then asks for a second press, which quits.
         Assert.Equal(1, run.Output.Split("MineListFrame(Clone) [MineListFrame").Length - 1);
         Assert.Contains("再按一次退出应用", run.Output);
-        // The second Back ends the process before the last show.
+        // With Wi-Fi off no retry replaces the tip; the second Back ends the process before the last show.
         Assert.Equal(1, run.Output.Split("TitleFrame(Clone) [TitleFrame").Length - 1);
     }
 }
