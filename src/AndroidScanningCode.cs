@@ -185,6 +185,8 @@ public class AndroidScanningCode : BaseFrame
         }
 
         data = ChoiceStr(data);
+        if (data == null)
+            return;
         ClientCommond.User_Logon(data);
     }
 
@@ -232,9 +234,12 @@ public class AndroidScanningCode : BaseFrame
     string ChoiceStr(string str)
     {
         // Accepts one or more CJK characters in U+4E00–U+9FA5, ASCII letters or digits. Anything
-        // else, including an empty string, is replaced by the tip text.
+        // else, including an empty string, shows the tip and gives null.
         if (!System.Text.RegularExpressions.Regex.Match(str, @"^[\u4E00-\u9FA5A-Za-z0-9]+$").Success)//不是中文等数据
-            return "包含特殊字符，请扫描正确二维码或条码";
+        {
+            TipsFrame.Ins.SetFlowTips("包含特殊字符，请扫描正确二维码或条码");
+            return null;
+        }
         return str;
     }
     

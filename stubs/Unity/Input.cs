@@ -136,7 +136,8 @@ namespace UnityEngine
             return "";
         }
 
-        /// <summary>The camera read a code: handed to the registered callback object and method.</summary>
+        /// <summary>The camera read a code: handed to the registered callback object and method as
+        /// "scan_code:result=" + the code (AndroidScanningCode.GetData takes what follows the first '=').</summary>
         public static bool Scan(string text)
         {
             var go = callbackObject == null ? null : GameObject.Find(callbackObject);
@@ -146,7 +147,7 @@ namespace UnityEngine
                 var m = c.GetType().GetMethod(callbackMethod, new[] { typeof(string) });
                 if (m != null)
                 {
-                    m.Invoke(c, new object[] { text });
+                    m.Invoke(c, new object[] { "scan_code:result=" + text });
                     return true;
                 }
             }
