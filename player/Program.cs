@@ -61,7 +61,7 @@ static class Program
         Realizer.SceneObject<VR_ButtonTips>("VR_ButtonTips");
         Realizer.SceneObject<VR_MaskFrame>("VR_MaskFrame");
         Realizer.SceneObject<VRMgr>("VRMgr");
-        Realizer.SceneObject<AppConst>("ConstObj");
+        Realizer.SceneObject<AppConst>("ConstObj").gameObject.AddComponent<UdpMgr>();
 
         DeviceConsole.Run();
     }

@@ -134,9 +134,10 @@ public class UdpClient : MonoBehaviour
         // A placeholder sender. ReceiveFrom overwrites it with the sender of each packet.
         serverEnd = (EndPoint)(received);//因为只关注传输，所以udp可以不用bind绑定
         isStartHeart = true;
-        // timerRate starts at 5, so on a new instance the first heartbeat is sent at once. That
-        // first SendTo also binds the socket to a local port, which ReceiveFrom needs, so it must
-        // come before the thread starts.
+        // timerRate is set back to its start value 5, so the first heartbeat of each session is
+        // sent at once. That first SendTo also binds the socket to a local port, which ReceiveFrom
+        // needs, so it must come before the thread starts.
+        timerRate = 5f;
         HeartSend();
 
 

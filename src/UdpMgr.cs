@@ -6,6 +6,7 @@ public class UdpMgr : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        Init();
     }
 
     // Update is called once per frame
@@ -18,7 +19,7 @@ public class UdpMgr : MonoBehaviour
     void Init()
     {
 
-        AppConst.Ins.gameObject.AddComponent<UdpClient>();
+        // UdpClient comes from its prefab through UdpClient.instance when a projection starts.
         AppConst.Ins.gameObject.AddComponent<SendUV>();
 		AppConst.Ins.gameObject.AddComponent<VideoControl>();
 

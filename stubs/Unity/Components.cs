@@ -153,7 +153,23 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
+    /// <summary>The code puts it on the video sphere (SendUV), whose mesh has radius 100 (as CreateSphere
+    /// builds it): a ray from outside hits the near surface; from inside nothing (faces point outward).</summary>
+    public class MeshCollider : Collider
+    {
+        internal bool Hit(Ray ray, out float distance)
+        {
+            distance = 0;
+            Vector3 o = transform.InverseTransformPoint(ray.origin);
+            Vector3 d = transform.InverseTransformDirectionScaled(ray.direction);
+            float a = Vector3.Dot(d, d), b = Vector3.Dot(o, d), c = Vector3.Dot(o, o) - 100f * 100f, disc = b * b - a * c;
+            if (c < 0 || disc < 0) return false;
+            float t = (-b - (float)Math.Sqrt(disc)) / a;
+            if (t < 0) return false;
+            distance = Vector3.Distance(ray.origin, transform.TransformPoint(o + d * t));
+            return true;
+        }
+    }
 
     public struct RaycastHit
     {
@@ -166,7 +182,7 @@ namespace UnityEngine
     {
         public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity, -1);
 
-        /// <summary>The nearest enabled, active BoxCollider on a layer in the mask.</summary>
+        /// <summary>The nearest enabled, active BoxCollider or MeshCollider on a layer in the mask.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
             hit = default;
@@ -174,12 +190,16 @@ namespace UnityEngine
             foreach (var go in EngineLoop.roots.ToList())
             {
                 if (go.destroyed || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
-                foreach (var box in go.components.OfType<BoxCollider>())
-                    if (box.enabled && box.Hit(ray, out float dist) && dist <= maxDistance && (!found || dist < hit.distance))
+                foreach (var col in go.components.OfType<Collider>())
+                {
+                    float dist = 0;
+                    if (col.enabled && (col is BoxCollider box ? box.Hit(ray, out dist) : col is MeshCollider mesh && mesh.Hit(ray, out dist))
+                        && dist <= maxDistance && (!found || dist < hit.distance))
                     {
                         found = true;
-                        hit = new RaycastHit { collider = box, distance = dist, point = ray.origin + ray.direction * dist };
+                        hit = new RaycastHit { collider = col, distance = dist, point = ray.origin + ray.direction * dist };
                     }
+                }
             }
             return found;
         }

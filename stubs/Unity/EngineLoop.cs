@@ -275,11 +275,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Quitting: OnApplicationQuit to every behaviour, then the prefs are written.</summary>
+        /// <summary>Quitting: OnApplicationQuit to every live behaviour (not prefab assets or inactive
+        /// objects), then the prefs are written.</summary>
         public static void Quit()
         {
             foreach (var mb in behaviours.ToList())
-                if (!mb.destroyed) Call(mb, "OnApplicationQuit");
+                if (Live(mb)) Call(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
         }
 
