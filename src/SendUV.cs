@@ -48,7 +48,7 @@ public class SendUV : MonoBehaviour
                 if (DevideScreenPlayer.Ins.CurrentVideoType == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                 {
                     // Coordinates are scaled down by 100, so a hit at (250, -50, 0) is sent as
-                    // "2.5_-0.5_0". Other video types keep the previous string.
+                    // "2.5_-0.5_0". Other video types send no point.
                     pointxyz = string.Format("{0}_{1}_{2}", hit.point.x / 100, hit.point.y / 100, hit.point.z / 100);
                 }
                 else if(DevideScreenPlayer.Ins.CurrentVideoType == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_VIDEO 
@@ -59,6 +59,8 @@ public class SendUV : MonoBehaviour
                     // "2.5_-0.5_0_12345".
                     pointxyz = string.Format("{0}_{1}_{2}_{3}", hit.point.x / 100, hit.point.y / 100, hit.point.z / 100, (long)VideoCurrentTime);
                 }
+                else
+                    return;
 
 
                 // The timer only advances on frames with a hit, so points are sent at most about
