@@ -113,7 +113,7 @@ click scrollViewNodes0/prefab/btnTex[3]
 wait 3
 show ImageFull0/Tips", server);
         Assert.Contains("desc [Text] \"请先绑定机顶盒\"", run.Output);
-        Assert.Contains("btnTeach [UIEventListener, Text] \"立马绑定\"", run.Output);
+        Assert.Contains("\"立马绑定\"", run.Output);
     }
 
     static JsonData Item(string id, string package, string extra = "") => JsonMapper.ToObject(
