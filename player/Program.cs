@@ -39,6 +39,8 @@ static class Program
         v["TweenPosition.during"] = 0.2f;
         v["TweenPosition.moveDis"] = 20;
         v["VR_ChangeBGFrame.modelName"] = new List<string>();
+        v["MyFavorite.tog_AllChose.isOn"] = false;
+        v["BasePlayTmp.Edit_Delete.isOn"] = false;
 
         foreach (var field in new[]
         {

@@ -43,10 +43,11 @@ public class BookMarkProxy : BaseProxy
 
 
     /// <summary>
-    /// key is unused; the request fetches one bookmark, and its reply is parsed elsewhere.
+    /// key is unused; the whole list is fetched again (its reply replaces the list), and its reply
+    /// is parsed elsewhere.
     /// </summary>
     public void AddSingleData(string key)
     {
-        ClientCommond.Getmybookmark(page_size: 1, user_code: DataMgr.userInfo.UserCode);
+        ClientCommond.Getmybookmark(1, user_code: DataMgr.userInfo.UserCode);
     }
 }

@@ -695,8 +695,8 @@ public class ClientInvoked
 		if (result != null)
 		{
 			var proxy = (BookMarkProxy)DataMgr.GetProxy("BookMark");
-			// Bookmarks, history and the search list are cleared before adding, so each reply
-			// replaces the whole list. Other proxies merge by key.
+			// Bookmarks and history are cleared before adding, so each reply replaces the whole
+			// list. Other proxies merge by key.
 			proxy.Clear();
 			proxy.AddOrUpdateDatas("BookMark", result.GetValue("ListOfBookmark"));
 			Notifications.SendNotification("VideoDataUpdate", "BookMark");
@@ -860,8 +860,8 @@ public class ClientInvoked
 
 		if (result != null)
 		{
+			// SearchAllNode clears the list before asking its three roots, so each reply adds to it.
 			var proxy = DataMgr.GetProxy("SearchList");
-			proxy.Clear();
 			proxy.AddOrUpdateDatas("SearchList", result.GetValue("ListOfSearchMovie"));
 			Notifications.SendNotification("SearchListUpdate");
 		}

@@ -48,10 +48,13 @@ public class History : BaseFrame
             if (i >= GoPool.Count)
             {
                 GoPool.Add(Instantiate(prefab, ZScroll.transform.GetChild(0)));
+                GoPool[i].btn_Play.GetComponent<ZDragItem>().scroll = ZScroll;
             }
             HistoryPrefabTmp tmp = GoPool[i];
+            int idx = i;
             tmp.gameObject.SetActive(true);
             tmp.title.text = history.GetName();
+            LoadImage.Ins.ImageLoad(tmp.poster, history.GetPoster());
             tmp.time_Pass.text = "观看至" + CommonFunc.FormatTimeCN(history.GetResumePoint());
             tmp.time_LastWatch.text = history.ModifyTime();
             tmp.btn_Play.onClick = (eventData) =>
@@ -60,6 +63,8 @@ public class History : BaseFrame
                 BaseData info = history.GetInfo();
                 if (info == null)
                     return;
+                DataMgr.CurrentPlayNodeIdx = "History";
+                DataMgr.CurrentPlayIdx = idx;
                 FrameMgr.ActiveFrame("DetailVideoFrame", true, info, 0, true);
             };
         }

@@ -90,10 +90,11 @@ public class MyFavorite : BaseFrame
         Count.text = len.ToString();
         for (int i = 0; i < len; i++)
         {
-            // Bookmark and movie info share the asset id key, so the same key indexes both tables.
+            // Bookmark and movie info share the asset id key, so the same key indexes both tables;
+            // until the movie info has arrived the row shows the bookmark and MovieInfoUpdate redraws.
             string realidx = DataMgr.GetProxy("BookMark").keys[i];//获取"{"BookMark":"assetId"}"的key
             BaseData bk = DataMgr.GetDatas("BookMark")[realidx];
-            BaseData _data = DataMgr.GetDatas("MoviewInfo")[realidx];
+            BaseData _data = MovieInfoProxy.OnlyGetInfo(realidx) ?? bk;
             // New rows are created only when the pool is smaller than the list; favorites and
             // GoPool stay index-aligned.
             if (i >= GoPool.Count)
@@ -240,7 +241,7 @@ public class MyFavorite : BaseFrame
 
     public override string[] Listeners()
     {
-        return new string[] { "VideoDataUpdate" };
+        return new string[] { "VideoDataUpdate", "MovieInfoUpdate" };
     }
 
     public override void HandleNotifications(string notificationName, params object[] data)
@@ -251,6 +252,12 @@ public class MyFavorite : BaseFrame
                 {
                     // Redraws only for bookmark data, and only while this frame is shown.
                     if(gameObject.activeSelf && data[0].ToString().CompareTo("BookMark")==0)
+                        GetBookMarkMassage();
+                    break;
+                }
+            case "MovieInfoUpdate":
+                {
+                    if (gameObject.activeSelf)
                         GetBookMarkMassage();
                     break;
                 }

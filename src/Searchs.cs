@@ -359,10 +359,10 @@ public class Searchs : BaseFrame
     {
         views.ForEach((GameObject view) => { view.gameObject.SetActive(false); });
         views[idx].SetActive(true);
-        // Any view other than hot words resets the type label to "all". curResultIdx is not reset
-        // here.
+        // Any view other than hot words resets the type label and the filter to "all".
         if (idx != 0)
         {
+            curResultIdx = 0;
             AllSelectTxts.ForEach((Text txt) => { txt.fontStyle = FontStyle.Normal; });
             AllSelectTxts[0].fontStyle = FontStyle.Bold;
             Btn_Select.GetComponent<Text>().text = AllSelectTxts[0].text;

@@ -159,7 +159,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
+            // None in the subtree: a realized object answers as GetComponent does (the prefab holds one).
+            return all.Length > 0 ? all[0] : GetComponent<T>();
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
