@@ -187,11 +187,12 @@ public class MyFavorite : BaseFrame
         ViewShow(1);
     }
     void OnDeleteBookMark() {
-        // Counts rows left after deletion so Edit is disabled when none remain.
-        int len = favorites.Count;
+        // Counts rows left after deletion so Edit is disabled when none remain; pooled rows hidden
+        // by a shorter list hold stale bookmarks and are skipped.
+        int len = favorites.FindAll((mf) => mf.gameObject.activeSelf).Count;
         favorites.ForEach((mf) =>
         {
-            if (mf.Edit_Delete.isOn)
+            if (mf.gameObject.activeSelf && mf.Edit_Delete.isOn)
             {
                 ClientCommond.Isbookmark(mf.baseData.GetAssetId(), mf.baseData.GetName(),mf.baseData.GetPoid(), "delete", mf.VideoId);
                 mf.gameObject.SetActive(false);
@@ -199,6 +200,7 @@ public class MyFavorite : BaseFrame
             }
         });
         ViewShow(0);
+        Count.text = len.ToString();
         EditSetting(len!=0);
     }
     /// <summary>

@@ -19,30 +19,43 @@ click scrollViewNodes0/prefab/Dot
 click Btn_Later
 wait 1
 click Find
-wait 2
+wait 1
 click WeekZScroll/videoObj/btn_More
 click Btn_Later
-wait 2
+wait 1
 click Selection
 wait 1
 click scrollViewNodes0/prefab/Dot
 show UI_Root/Txt_Later
+click Mine
+wait 1
+click MyFavorite
+wait 1
+show MyFavorite/ZScroll
+click btn_Back
+click Selection
+wait 1
+click scrollViewNodes0/prefab/Dot
 click Btn_Later
 wait 1
 click Mine
 wait 1
 click MyFavorite
-wait 2
-show MyFavorite
+wait 1
 click btn_Edit
-click ZScroll/grid/videoObj/Edit_Delete
+click tog_AllChose
 click btn_Remove
 click btn_DelSure
-wait 2", server);
+wait 2
+show TipsFrame/sTxt
+show MyFavorite/Count", server);
         // The first bookmark is still known after the second was added: the popup offers removal.
         Assert.Contains("Txt_Later [Text] \"            取消收藏\"", run.Output);
-        Assert.Contains("Count [Text] \"1\"", run.Output);
-        Assert.Contains("\"星际航线\"", run.Output);
+        string list = run.Output.Split("ZScroll [ZScrollView]")[1];
+        Assert.Contains("\"星际航线\"", list);
+        Assert.Contains("\"雪山滑翔\"", list);
+        Assert.Contains("sTxt [Text] \"取消收藏成功\"", run.Output);
+        Assert.EndsWith("Count [Text] \"0\"", run.Output.Trim());
         Assert.DoesNotContain("Exception", run.Errors);
         var bookmarks = server.Requests.Where(r => r.Attribute == "json_bookmark").Select(r => r.Query["type"] + r.Query["asset_id"]);
         Assert.Equal(new[] { "addV102", "addM201", "deleteV102", "deleteM201" }, bookmarks);
