@@ -33,6 +33,8 @@ static class Program
         v["IMAXFrame.scrollUnlimit.isAuToMove"] = true;
         v["HomeFrame.toggles.group"] = 1;
         v["TeachPayFrame.toggles.group"] = 2;
+        v["DetailSettingPancel.quaSelectTogs.group"] = 1;
+        Realizer.Inactive.Add("DetailVideoFrame.detailSettingPancel");
         foreach (var scroll in new[] { "Find.SubZScroll", "IMAXFrame.normalScoll", "ImageFullScreen.scroll", "DetailVideoFrame_more.zScrollSmall", "LabelsFrame.zScrollSmall" })
             v[scroll + ".moveDirction"] = ZScrollView.MoveDirction.Horizontal;
         v["TweenAlpha.during"] = 0.2f;

@@ -148,7 +148,7 @@ public class DetailVideoFrame_Tips : MonoBehaviour
                 {
                     CloseTips();
                 }
-            },2);
+            },2f);
             return;
         }
         CurrentTipsType = type;
@@ -168,7 +168,7 @@ public class DetailVideoFrame_Tips : MonoBehaviour
                 {
                     SetTips(TipsType.NetWorkError);
                 }
-            },5);
+            },5f);
             return;
         }
         else if (type == TipsType.AvproError)

@@ -179,9 +179,8 @@ public class DevideScreenPlayer : MonoBehaviour
                         {
                             if (FrameMgr.GetCurrentFrame().Equals(FrameMgr.GetFrame("DetailVideoFrame")))
                             {
-                                // The index is advanced before the item type is checked, so it
-                                // already points at the next item even when that item is an image.
-                                DataMgr.CurrentPlayIdx += 1;
+                                // The index moves to the item GetNextData found, past any images.
+                                DataMgr.CurrentPlayIdx = DataMgr.GetProxy(DataMgr.CurrentPlayNodeIdx).keys.IndexOf(nextdata.GetAssetId());
                                 if (nextdata.GetVideoType()== VideoType.ASSET_TYPE_VR_IMAGE)
                                 {
                                     BaseProxy bs = DataMgr.GetProxy(DataMgr.CurrentPlayNodeIdx);

@@ -155,7 +155,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        /// <summary>A realized object with no such component below answers as GetComponent does (e.g. a button's label).</summary>
+        public T GetComponentInChildren<T>()
+        {
+            T c = GetComponentInChildren<T>(false);
+            return c != null || !go.realized ? c : go.GetComponent<T>();
+        }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var all = GetComponentsInChildren<T>(includeInactive);

@@ -32,6 +32,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
+        /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
+        public static readonly HashSet<string> Inactive = new HashSet<string>();
         [ThreadStatic] static string ownerKey;
 
         internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
@@ -129,6 +131,7 @@ namespace UnityEngine
                     {
                         Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : c.transform;
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
+                        if (Inactive.Contains(key)) parent.Find(f.Name).gameObject.SetActive(false);
                     }
                     else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
                     {

@@ -140,6 +140,8 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool on = true;
+        /// <summary>The scene's toggle group: toggles with the same non-zero number under one parent turn each other off.</summary>
+        public int group;
 
         public bool isOn
         {
@@ -148,13 +150,16 @@ namespace UnityEngine.UI
             {
                 if (on == value) return;
                 on = value;
+                if (value && group != 0 && transform.parent != null)
+                    foreach (var t in transform.parent.GetComponentsInChildren<Toggle>(true))
+                        if (t != this && t.group == group && t.transform.parent == transform.parent) t.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable && enabled && gameObject.activeInHierarchy) isOn = !isOn;
+            if (interactable && enabled && gameObject.activeInHierarchy && (group == 0 || !isOn)) isOn = !isOn;
         }
     }
 

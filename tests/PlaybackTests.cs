@@ -1,0 +1,155 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 5: video detail and playback, quality, trial, reports, bookmark, problem report form.</summary>
+public class PlaybackTests
+{
+    // Binds the set-top box from the title bar's scan screen, then opens the third home item (小城故事 第1集).
+    const string BindAndOpenEpisode = "wait 3\nclick TitleFrame/RichScan\nwait 0.5\nscan scan_code:serialNumber=STB20190001\nwait 1.5\nkey Escape\nwait 0.5\n" +
+                                      "click scrollViewNodes0/prefab#3/btnTex\nwait 3\n";
+
+    static List<AsgServer.RequestRecord> Asked(AsgServer.Server server, string attribute, string assetId) =>
+        server.Requests.Where(r => r.Attribute == attribute && r.Query.GetValueOrDefault("asset_id") == assetId).ToList();
+
+    [Fact]
+    public void PlayPauseSeekQualityEpisodeBookmarkAndReports()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        var run = PlayerRun.Run(BindAndOpenEpisode + @"
+show DetailVideoFrame/videoDesc
+click DetailVideoFrame/btnPause
+wait 1
+show DetailVideoFrame/btnPlay
+click DetailVideoFrame/btnPlay
+drag DetailVideoFrame/zSlider/listener 25 0
+wait 1
+show DetailVideoFrame/currentTime
+click DetailVideoFrame/btnMore
+wait 0.5
+click detailSettingPancel/btnQuality
+wait 0.5
+show detailSettingPancel
+click detailSettingPancel/quaSelectTogs1
+wait 2
+click DetailVideoFrame/btnMore
+wait 0.5
+click detailSettingPancel/btnFavorite
+wait 1
+click DetailVideoFrame/btnMore
+wait 0.5
+show detailSettingPancel/btnFavorite
+click detailSettingPancel/btnFavorite
+wait 1
+click authologyParent/authologyPrefab#2/btnSelect
+wait 2
+show DetailVideoFrame/videoDesc", server);
+        Assert.Contains("videoDesc [Text] \"小城故事 第1集\"", run.Output);
+        Assert.Contains("btnPlay [Button]", run.Output);
+        Assert.Matches("currentTime \\[Text\\] \"3[34]:", run.Output); // 0.75 of 45:00
+        Assert.Contains("quaSelectTogs1 [Toggle, Text] isOn=False \"1440P\"", run.Output);
+        Assert.Contains("btnFavorite [Button, Text] \"取消收藏\"", run.Output);
+        Assert.Contains("videoDesc [Text] \"小城故事 第2集\"", run.Output);
+
+        Assert.Single(Asked(server, "json_get_vrplay_bitrate", "F40201"));
+        Assert.Equal(new[] { "HD", "SD" }, Asked(server, "json_play", "F40201").Select(r => r.Query["format"]));
+        Assert.Equal(new[] { "add", "delete" }, Asked(server, "json_bookmark", "F40201").Select(r => r.Query["type"]));
+        Assert.Single(Asked(server, "json_play", "F40202"));
+        var resume = server.Reports.Single(r => r.Kind == "resume_point" && r.Fields["asset_id"] == "F40201");
+        Assert.InRange(int.Parse(resume.Fields["resume_point"]), 2000, 2100);
+        Assert.Contains(server.Reports, r => r.Kind == "play_end");
+        Assert.Contains(server.Reports, r => r.Kind == "nms_getOttPlayEndData");
+    }
+
+    [Fact]
+    public void ProblemReportRefusesABadNumberSendsAGoodOneAndCloses()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        var run = PlayerRun.Run(@"
+wait 3
+click scrollViewNodes0/prefab#3/btnTex
+wait 3
+click DetailVideoFrame/btnMore
+wait 1
+click detailSettingPancel/btnQuestion
+wait 1
+click UpLoadErrorFrame/toggles0
+click UpLoadErrorFrame/toggles3
+type UpLoadErrorFrame/inputDesc 画面卡住
+type UpLoadErrorFrame/inputPhoneNum 12345678901
+click UpLoadErrorFrame/btn_Send
+wait 1
+show TipsFrame/text
+type UpLoadErrorFrame/inputPhoneNum 13912345678
+click UpLoadErrorFrame/btn_Send
+wait 2
+show TipsFrame/desc
+click TipsFrame/btnCenter
+wait 1
+show UpLoadErrorFrame", server);
+        Assert.Contains("\"请输入正确的手机号\"", run.Output);
+        Assert.Contains("\"感谢您的反馈，我们将及时处理\"", run.Output);
+        Assert.Contains("no such object: UpLoadErrorFrame", run.Output);
+        var sent = server.Reports.Single(r => r.Kind == "feedback");
+        Assert.Equal("画面卡住", sent.Fields["feedback"]);
+        Assert.Equal("页面加载失败;播放卡顿;13912345678", sent.Fields["contact_info"]);
+    }
+
+    [Fact]
+    public void TrialStopsAtFreeTimeAndSeeksNoFurther()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        server.Catalogue.Play("V102")["freeTime"] = 6;
+        var run = PlayerRun.Run(@"
+wait 3
+click scrollViewNodes0/prefab/btnTex
+wait 1
+show DetailVideoFrame_Tips/testPlayTips
+wait 8
+drag DetailVideoFrame/zSlider/listener 40 0
+wait 2
+show DetailVideoFrame/currentTime
+show DetailVideoFrame_Tips/desc", server);
+        Assert.DoesNotContain("no such object: DetailVideoFrame_Tips/testPlayTips", run.Output);
+        Assert.Contains("currentTime [Text] \"00:06\"", run.Output);
+        Assert.Contains("订购后可继续观看", run.Output);
+        Assert.Contains("\"subFlag\":\"1\"", Asked(server, "json_play", "V102").Single().Reply);
+    }
+
+    [Fact]
+    public void EndOfVideoPlaysTheNextVideoPastImagesOnce()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        // 小城故事 第3集 is followed by an image (海岛日出) and then 午夜列车, the list's last video.
+        PlayerRun.Run(BindAndOpenEpisode.Replace("prefab#3", "prefab#5") + @"
+drag DetailVideoFrame/zSlider/listener 50 0
+wait 4
+drag DetailVideoFrame/zSlider/listener 50 0
+wait 4", server);
+        Assert.Single(Asked(server, "json_play", "F404"));
+        Assert.Empty(Asked(server, "json_play", "P303"));
+    }
+
+    [Fact]
+    public void NoSupportedRateAsksForSD()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        ClientInvoked.GetVRplayBitrate("{\"DataArea\":{\"responseCode\":\"200\"}}", "X1",
+            $"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_play&asset_id=X1");
+        Assert.Equal("SD", DataMgr.playInfo.currentRate);
+        for (int i = 0; i < 200 && Asked(server, "json_play", "X1").Count == 0; i++)
+        {
+            EngineLoop.Frame(0.02f);
+            Thread.Sleep(10);
+        }
+        Assert.Equal("SD", Asked(server, "json_play", "X1").Single().Query["format"]);
+    }
+
+    [Fact]
+    public void PhoneNumberRule()
+    {
+        Assert.True(CommonFunc.UserTelNumeIsLegal("13912345678"));
+        Assert.True(CommonFunc.UserTelNumeIsLegal("17612345678"));
+        Assert.False(CommonFunc.UserTelNumeIsLegal("12345678901"));
+        Assert.False(CommonFunc.UserTelNumeIsLegal("1391234567"));
+    }
+}
