@@ -6,7 +6,7 @@ public class PlaybackTests
 {
     // Binds the set-top box from the title bar's scan screen, then opens the third home item (小城故事 第1集).
     const string BindAndOpenEpisode = "wait 3\nclick TitleFrame/RichScan\nwait 0.5\nscan scan_code:serialNumber=STB20190001\nwait 1.5\nkey Escape\nwait 0.5\n" +
-                                      "click scrollViewNodes0/prefab#3/btnTex\nwait 3\n";
+                                      "click scrollViewNodes0/prefab/btnTex[2]\nwait 3\n";
 
     static List<AsgServer.RequestRecord> Asked(AsgServer.Server server, string attribute, string assetId) =>
         server.Requests.Where(r => r.Attribute == attribute && r.Query.GetValueOrDefault("asset_id") == assetId).ToList();
@@ -40,7 +40,7 @@ wait 0.5
 show detailSettingPancel/btnFavorite
 click detailSettingPancel/btnFavorite
 wait 1
-click authologyParent/authologyPrefab#2/btnSelect
+click authologyParent/authologyPrefab/btnSelect[1]
 wait 2
 show DetailVideoFrame/videoDesc", server);
         Assert.Contains("videoDesc [Text] \"小城故事 第1集\"", run.Output);
@@ -66,7 +66,7 @@ show DetailVideoFrame/videoDesc", server);
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run(@"
 wait 3
-click scrollViewNodes0/prefab#3/btnTex
+click scrollViewNodes0/prefab/btnTex[2]
 wait 3
 click DetailVideoFrame/btnMore
 wait 1
@@ -120,7 +120,7 @@ show DetailVideoFrame_Tips/desc", server);
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         // 小城故事 第3集 is followed by an image (海岛日出) and then 午夜列车, the list's last video.
-        PlayerRun.Run(BindAndOpenEpisode.Replace("prefab#3", "prefab#5") + @"
+        PlayerRun.Run(BindAndOpenEpisode.Replace("btnTex[2]", "btnTex[4]") + @"
 drag DetailVideoFrame/zSlider/listener 50 0
 wait 4
 drag DetailVideoFrame/zSlider/listener 50 0

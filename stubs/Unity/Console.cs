@@ -142,19 +142,7 @@ namespace UnityEngine
             return (string.Join(" ", words.Take(words.Length - n)), words.Skip(words.Length - n).ToArray());
         }
 
-        /// <summary>"name#N" takes the N-th active sibling of that name (e.g. the third row of a list).</summary>
-        static bool NameIs(GameObject go, string part)
-        {
-            int k = part.LastIndexOf('#');
-            if (k > 0 && int.TryParse(part.Substring(k + 1), out int n))
-            {
-                part = part.Substring(0, k);
-                var parent = go.transform.parent;
-                return NameIs(go, part) && parent != null &&
-                       parent.children.Where(c => c.gameObject.activeInHierarchy && NameIs(c.gameObject, part)).ElementAtOrDefault(n - 1) == go.transform;
-            }
-            return go.name == part || go.name == part + "(Clone)";
-        }
+        static bool NameIs(GameObject go, string part) => go.name == part || go.name == part + "(Clone)";
 
         /// <summary>The first active object (depth first) whose own name and its parents' names end the path;
         /// a path ending in [N] takes the N-th such object (from 0), for same-named clones.</summary>
