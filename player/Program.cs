@@ -39,6 +39,14 @@ static class Program
         v["TweenPosition.during"] = 0.2f;
         v["TweenPosition.moveDis"] = 20;
         v["VR_ChangeBGFrame.modelName"] = new List<string>();
+        // VR world-space canvases: rect sizes the gaze colliders take (canvas units); a poster's play
+        // button sits just in front of the poster.
+        v["PlayerListPrefab.btn.sizeDelta"] = new Vector2(320, 180);
+        v["PlayerListPrefab.btnPlay.localPosition"] = new Vector3(0, 0, -1);
+        v["PlayerListPrefab.box.size"] = Vector3.zero; // the poster's collider is its btn's
+        v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
+        v["ZSlider.listener.sizeDelta"] = new Vector2(600, 20);
+        v["TweenPosition.rel"] = null; // the listener it follows is its own or its parent's (AddEvent, AddEventInParent)
 
         foreach (var field in new[]
         {
@@ -48,6 +56,15 @@ static class Program
             "BasePlayTmp.time_Total", "HomeFrameTmp.time", "VR_ChangeBGFrame.grid", "VR_DetailFrame.time",
         })
             Realizer.Nested.Add(field);
+
+        Realizer.Carries["PlayerList.prefab"] = typeof(PlayerListPrefab);
+        Realizer.Carries["VR_ImageFrame.imageTmpObj"] = typeof(PlayerListPrefab);
+        Realizer.Carries["VR_PlayerControllerFrame.rates"] = typeof(UIEventListener);
+        Realizer.Carries["VR_PlayerControllerFrame.zSlider"] = typeof(TweenPosition);
+        var parts = Realizer.Children;
+        parts["PlayerList.btnPrefab"] = new (string, System.Type)[] { ("Child0", null), ("text", typeof(UnityEngine.UI.Text)) };
+        parts["PlayerListPrefab.tweenAlpha"] = new (string, System.Type)[] { ("image", typeof(UnityEngine.UI.Image)) };
+        parts["VR_DetailFrame.btnBack"] = parts["VR_DetailFrame.btnPlay"] = new (string, System.Type)[] { ("Child0", typeof(TweenPosition)) };
 
         // The scene's root objects.
         Realizer.SceneObject<UI_Root>("UI_Root");

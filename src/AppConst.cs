@@ -20,9 +20,9 @@ public class AppConst : Listener
     {
         NormalUI,
         VRUI,
-        UI3D = NormalUI,
         CursorMode,
         CVR,
+        UI3D = NormalUI,
     }
     public enum CurrentView
     {

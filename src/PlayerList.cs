@@ -657,8 +657,8 @@ public class PlayerList : BaseFrame {
         playerlist[i].btnPlay.onClick = delegate (PointerEventData eventData) {
             VRMgr.ListenButtonClick = false;
             DataMgr.CurrentPlayNodeIdx = currentNode;
-            DataMgr.CurrentPlayIdx = i;
-            string key = DataMgr.GetProxy(currentNode).keys[i];
+            DataMgr.CurrentPlayIdx = i + currentPages * raws * cols;
+            string key = DataMgr.GetProxy(currentNode).keys[DataMgr.CurrentPlayIdx];
             BaseData data = DataMgr.GetDatas(currentNode)[key];
             selectIdx = i;
             if (data.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)

@@ -123,6 +123,7 @@ public class VR_ImageFrame : BaseFrame
         if(data.Length > 0)
         {
             currentdata = (ImageData)data[0];
+            currentPage = 0;
             freeImage = !currentdata.IsPay();
         }
         VRMgr.GetFrame("VR_PlayerControllerFrame").Close();

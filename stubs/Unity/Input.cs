@@ -105,10 +105,10 @@ namespace UnityEngine
                 case "GPSServerISOpen": return false;
                 case "GPSServerToOpen": return null;
                 case "GetBright": return Bright;
-                case "SetBright": Bright = (int)args[0]; return null;
+                case "SetBright": Bright = (int)args[0]; Debug.Log("activity: bright " + Bright); return null;
                 case "GetMaxVolumn": return MaxVolume;
                 case "GetCurrentVolumn": return Volume;
-                case "SetVolumn": Volume = Mathf.Clamp((int)args[0], 0, MaxVolume); return null;
+                case "SetVolumn": Volume = Mathf.Clamp((int)args[0], 0, MaxVolume); Debug.Log("activity: volume " + Volume); return null;
                 case "HasNotchInScreen": return false;
                 case "GetStatusBarHeight": return 0;
             }

@@ -28,10 +28,15 @@ namespace UnityEngine
         };
 
         /// <summary>Serialized values by "Class.member" (every realized Class) or "Owner.field.member"
-        /// (the component realized for that field): what the scene file would set.</summary>
+        /// (the component realized for that field; a member it lacks is set on its RectTransform): what the scene file would set.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
+        /// <summary>"Owner.field" whose object also carries this component (a prefab template's root, a listener), realized in turn.</summary>
+        public static readonly Dictionary<string, Type> Carries = new Dictionary<string, Type>();
+        /// <summary>"Owner.field" whose object has these children (name, component or null) in this order,
+        /// as the scene builds it (for code that reads a child by index or GetComponentInChildren).</summary>
+        public static readonly Dictionary<string, (string name, Type type)[]> Children = new Dictionary<string, (string, Type)[]>();
         [ThreadStatic] static string ownerKey;
 
         internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
@@ -48,7 +53,8 @@ namespace UnityEngine
                     var t = c.GetType();
                     var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     if (f != null) f.SetValue(c, kv.Value);
-                    else t.GetProperty(member)?.SetValue(c, kv.Value);
+                    else if (t.GetProperty(member) is PropertyInfo pi) pi.SetValue(c, kv.Value);
+                    else typeof(RectTransform).GetProperty(member)?.SetValue(c.transform, kv.Value); // its rect: size, position
                 }
         }
 
@@ -125,6 +131,7 @@ namespace UnityEngine
                     if (!Serialized(f) || f.IsDefined(typeof(HideInInspector))) continue;
                     Type ft = f.FieldType;
                     string key = c.GetType().Name + "." + f.Name;
+                    if (Values.TryGetValue(key, out var given) && given == null) continue; // the scene leaves it empty
                     if (IsObjectRef(ft))
                     {
                         Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : c.transform;
@@ -159,6 +166,13 @@ namespace UnityEngine
         static object Make(Transform parent, string name, Type t, string owner)
         {
             Transform child = NewChild(parent, name);
+            if (Children.TryGetValue(owner, out var parts))
+                foreach (var (n, ty) in parts)
+                {
+                    var part = NewChild(child, n);
+                    if (ty != null) part.gameObject.AddComponent(ty);
+                }
+            if (Carries.TryGetValue(owner, out var carried)) child.gameObject.AddComponent(carried);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
             t = Concrete(t);
