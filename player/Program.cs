@@ -41,6 +41,9 @@ static class Program
         v["VR_ChangeBGFrame.modelName"] = new List<string>();
         // VR world-space canvases: rect sizes the gaze colliders take (canvas units); a poster's play
         // button sits just in front of the poster.
+        v["PlayerList.grid.localPosition"] = new Vector3(0, -300, 0); // the posters sit below the tabs
+        v["PlayerList.btnLast.localPosition"] = new Vector3(-150, -640, 0);
+        v["PlayerList.btnNext.localPosition"] = new Vector3(150, -640, 0);
         v["PlayerListPrefab.btn.sizeDelta"] = new Vector2(320, 180);
         v["PlayerListPrefab.btnPlay.localPosition"] = new Vector3(0, 0, -1);
         v["PlayerListPrefab.box.size"] = Vector3.zero; // the poster's collider is its btn's
@@ -58,6 +61,7 @@ static class Program
             Realizer.Nested.Add(field);
 
         Realizer.Carries["PlayerList.prefab"] = typeof(PlayerListPrefab);
+        Realizer.Carries["PlayerList.btnPrefab"] = typeof(UIEventListener);
         Realizer.Carries["VR_ImageFrame.imageTmpObj"] = typeof(PlayerListPrefab);
         Realizer.Carries["VR_PlayerControllerFrame.rates"] = typeof(UIEventListener);
         Realizer.Carries["VR_PlayerControllerFrame.zSlider"] = typeof(TweenPosition);

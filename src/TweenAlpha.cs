@@ -31,7 +31,7 @@ public class TweenAlpha : MonoBehaviour
         currentTime = 0;
         if(graphic == null)
         {
-            graphic = transform.GetComponentsInChildren<Graphic>();
+            graphic = transform.GetComponentsInChildren<Graphic>(true);
         }
        customShader = transform.GetComponentInChildren<CustomShader>(true);
         if (customShader != null)

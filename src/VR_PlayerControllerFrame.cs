@@ -717,6 +717,7 @@ public class VR_PlayerControllerFrame : BaseFrame {
             ClientCommond.GetVideoURL(DataMgr.playInfo.data.GetAssetId(), DataMgr.playInfo.data.GetPoid(), DataMgr.playInfo.supportRates[id]);
 
             Close();
+            VRMgr.currentView = VRMgr.CurrentView.PlayView;
         };
     }
 }

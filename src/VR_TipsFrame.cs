@@ -263,7 +263,7 @@ public class VR_TipsFrame : BaseFrame
         if (tipsType == TipsType.CommonFlowTips)
         {
             img_quit.gameObject.SetActive(true);
-            // Starts fully transparent. The fade-in is followed by a fade-out after a delay of 2.
+            // Starts fully transparent. The fade-in is followed by a fade-out 2 seconds later.
             img_quit.color = new Color(1, 1, 1, 0);
             text.text = content;
             quitTween.from = 0;
@@ -275,7 +275,7 @@ public class VR_TipsFrame : BaseFrame
                 quitTween.from = 1;
                 quitTween.to = 0;
                 quitTween.StartTween();
-            }, 2);
+            }, 2f);
         }
         else if (tipsType == TipsType.NetError)
         {

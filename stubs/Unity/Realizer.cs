@@ -173,6 +173,7 @@ namespace UnityEngine
                     if (ty != null) part.gameObject.AddComponent(ty);
                 }
             if (Carries.TryGetValue(owner, out var carried)) child.gameObject.AddComponent(carried);
+            if (t == typeof(GameObject) || t == typeof(Transform) || t == typeof(RectTransform)) SetValues(child, owner);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
             t = Concrete(t);
