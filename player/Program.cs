@@ -43,6 +43,17 @@ static class Program
         v["VR_ChangeBGFrame.modelName"] = new List<string>();
         v["MyFavorite.tog_AllChose.isOn"] = false;
         v["BasePlayTmp.Edit_Delete.isOn"] = false;
+        // VR world-space canvases: rect sizes the gaze colliders take (canvas units); a poster's play
+        // button sits just in front of the poster.
+        v["PlayerList.grid.localPosition"] = new Vector3(0, -300, 0); // the posters sit below the tabs
+        v["PlayerList.btnLast.localPosition"] = new Vector3(-150, -640, 0);
+        v["PlayerList.btnNext.localPosition"] = new Vector3(150, -640, 0);
+        v["PlayerListPrefab.btn.sizeDelta"] = new Vector2(320, 180);
+        v["PlayerListPrefab.btnPlay.localPosition"] = new Vector3(0, 0, -1);
+        v["PlayerListPrefab.box.size"] = Vector3.zero; // the poster's collider is its btn's
+        v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
+        v["ZSlider.listener.sizeDelta"] = new Vector2(600, 20);
+        v["TweenPosition.rel"] = null; // the listener it follows is its own or its parent's (AddEvent, AddEventInParent)
 
         foreach (var field in new[]
         {
@@ -60,6 +71,16 @@ static class Program
         Realizer.Components["DetailVideoFrame_Tips.btnTeach"] = new[] { typeof(UnityEngine.UI.Text) };
         foreach (var field in new[] { "input", "btnEnsure", "btnClose2", "parent" })
             Realizer.Holders["ChangeAsgFrame." + field] = "part2";
+
+        Realizer.Components["PlayerList.prefab"] = new[] { typeof(PlayerListPrefab) };
+        Realizer.Components["PlayerList.btnPrefab"] = new[] { typeof(UIEventListener) };
+        Realizer.Components["VR_ImageFrame.imageTmpObj"] = new[] { typeof(PlayerListPrefab) };
+        Realizer.Components["VR_PlayerControllerFrame.rates"] = new[] { typeof(UIEventListener) };
+        Realizer.Components["VR_PlayerControllerFrame.zSlider"] = new[] { typeof(TweenPosition) };
+        var parts = Realizer.Children;
+        parts["PlayerList.btnPrefab"] = new (string, System.Type)[] { ("Child0", null), ("text", typeof(UnityEngine.UI.Text)) };
+        parts["PlayerListPrefab.tweenAlpha"] = new (string, System.Type)[] { ("image", typeof(UnityEngine.UI.Image)) };
+        parts["VR_DetailFrame.btnBack"] = parts["VR_DetailFrame.btnPlay"] = new (string, System.Type)[] { ("Child0", typeof(TweenPosition)) };
 
         // The scene's root objects.
         Realizer.SceneObject<UI_Root>("UI_Root");

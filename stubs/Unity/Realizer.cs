@@ -28,8 +28,9 @@ namespace UnityEngine
         };
 
         /// <summary>Serialized values by "Class.member" (every realized Class) or "Owner.field.member"
-        /// (the component realized for that field): what the scene file would set. A Func&lt;Component, object&gt;
-        /// is a reference the scene holds to another object, found from the component.</summary>
+        /// (the component realized for that field; a member it lacks is set on its RectTransform): what the
+        /// scene file would set. A Func&lt;Component, object&gt; is a reference the scene holds to another
+        /// object, found from the component.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
@@ -37,8 +38,12 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
         /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
         public static readonly HashSet<string> Inactive = new HashSet<string>();
-        /// <summary>"Owner.field": further components the scene puts on that field's object(s).</summary>
+        /// <summary>"Owner.field": further components the scene puts on that field's object(s) (a prefab
+        /// template's root, a listener), realized in turn.</summary>
         public static readonly Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
+        /// <summary>"Owner.field" whose object has these children (name, component or null) in this order,
+        /// as the scene builds it (for code that reads a child by index or GetComponentInChildren).</summary>
+        public static readonly Dictionary<string, (string name, Type type)[]> Children = new Dictionary<string, (string, Type)[]>();
         [ThreadStatic] static string ownerKey;
 
         internal static Type Concrete(Type t) => concrete.TryGetValue(t, out var k) ? k : t;
@@ -56,7 +61,8 @@ namespace UnityEngine
                     var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     var value = kv.Value is Func<Component, object> find ? find(c) : kv.Value;
                     if (f != null) f.SetValue(c, value);
-                    else t.GetProperty(member)?.SetValue(c, value);
+                    else if (t.GetProperty(member) is PropertyInfo pi) pi.SetValue(c, value);
+                    else typeof(RectTransform).GetProperty(member)?.SetValue(c.transform, value); // its rect: size, position
                 }
         }
 
@@ -133,6 +139,7 @@ namespace UnityEngine
                     if (!Serialized(f) || f.IsDefined(typeof(HideInInspector))) continue;
                     Type ft = f.FieldType;
                     string key = c.GetType().Name + "." + f.Name;
+                    if (Values.TryGetValue(key, out var given) && given == null) continue; // the scene leaves it empty
                     if (IsObjectRef(ft))
                     {
                         Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
@@ -169,8 +176,15 @@ namespace UnityEngine
         {
             Transform child = NewChild(parent, name);
             if (Inactive.Contains(owner)) child.gameObject.SetActive(false);
+            if (Children.TryGetValue(owner, out var parts))
+                foreach (var (n, ty) in parts)
+                {
+                    var part = NewChild(child, n);
+                    if (ty != null) part.gameObject.AddComponent(ty);
+                }
             if (Components.TryGetValue(owner, out var more))
                 foreach (var m in more) child.gameObject.AddComponent(m);
+            if (t == typeof(GameObject) || t == typeof(Transform) || t == typeof(RectTransform)) SetValues(child, owner);
             if (t == typeof(GameObject)) return child.gameObject;
             if (t == typeof(Transform) || t == typeof(RectTransform)) return child;
             t = Concrete(t);
