@@ -21,7 +21,7 @@ click DetailVideoFrame/btnPause
 wait 1
 show DetailVideoFrame/btnPlay
 click DetailVideoFrame/btnPlay
-drag DetailVideoFrame/zSlider/listener 25 0
+drag DetailVideoFrame/zSlider/listener 150 0
 wait 1
 show DetailVideoFrame/currentTime
 click DetailVideoFrame/btnMore
@@ -105,7 +105,7 @@ click scrollViewNodes0/prefab/btnTex
 wait 1
 show DetailVideoFrame_Tips/testPlayTips
 wait 8
-drag DetailVideoFrame/zSlider/listener 40 0
+drag DetailVideoFrame/zSlider/listener 240 0
 wait 2
 show DetailVideoFrame/currentTime
 show DetailVideoFrame_Tips/desc", server);
@@ -121,9 +121,9 @@ show DetailVideoFrame_Tips/desc", server);
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         // 小城故事 第3集 is followed by an image (海岛日出) and then 午夜列车, the list's last video.
         PlayerRun.Run(BindAndOpenEpisode.Replace("btnTex[2]", "btnTex[4]") + @"
-drag DetailVideoFrame/zSlider/listener 50 0
+drag DetailVideoFrame/zSlider/listener 300 0
 wait 4
-drag DetailVideoFrame/zSlider/listener 50 0
+drag DetailVideoFrame/zSlider/listener 300 0
 wait 4", server);
         Assert.Single(Asked(server, "json_play", "F404"));
         Assert.Empty(Asked(server, "json_play", "P303"));

@@ -5,7 +5,7 @@ using Xunit;
 public class VRModeTests
 {
     // Gaze angles of the VR home wall's parts (canvas 4.5 ahead, scale 0.004, posters 300 below the tabs).
-    const string Enter = "wait 4\nclick Steep\nwait 3\n";
+    const string Enter = "wait 4\nclick Steep\nwait 3\ntilt -1 0 0\nwait 0.5\n"; // the phone turned to landscape ends the orientation tutorial
     const string TabVR = "look -8.94 0\nwait 1.6\n";
     const string Poster0 = "look -42.04 5.77\nwait 1.6\n", Poster1 = "look -25.07 5.65\nwait 1.6\n", Poster2 = "look -8.33 5.59\nwait 1.6\n";
     const string Away = "look 0 -60\nwait 0.3\n";
