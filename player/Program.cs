@@ -52,7 +52,16 @@ static class Program
         v["PlayerListPrefab.btnPlay.localPosition"] = new Vector3(0, 0, -1);
         v["PlayerListPrefab.box.size"] = Vector3.zero; // the poster's collider is its btn's
         v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
+        v["VR_PlayerControllerFrame.bright.localPosition"] = new Vector3(0, -250, 0);
+        v["VR_PlayerControllerFrame.bright.sizeDelta"] = new Vector2(80, 20); // its click reads the hit's x over -40..40
         v["ZSlider.listener.sizeDelta"] = new Vector2(600, 20);
+        // The background picker: its canvas at the frame's origin (the camera's), its row 4.5 ahead and
+        // below the controls; the template inactive, its thumbnails the gaze buttons.
+        v["VR_ChangeBGFrame.localScale"] = Vector3.one * 0.004f;
+        v["VR_ChangeBGFrame.grid.parent.localPosition"] = new Vector3(0, -450, 1125);
+        v["VR_ChangeBGTmp.btn.sizeDelta"] = new Vector2(320, 180);
+        v["VR_ChangeBGFrame.moveAndScale.parent"] = (System.Func<Component, object>)(c => c.GetComponentInParent<BaseFrame>());
+        v["VR_ChangeBGFrame.moveAndScale.grid"] = (System.Func<Component, object>)(c => c.GetComponentInParent<VR_ChangeBGFrame>().grid);
         v["TweenPosition.rel"] = null; // the listener it follows is its own or its parent's (AddEvent, AddEventInParent)
 
         foreach (var field in new[]
@@ -63,17 +72,21 @@ static class Program
             "BasePlayTmp.time_Total", "HomeFrameTmp.time", "VR_ChangeBGFrame.grid", "VR_DetailFrame.time",
         })
             Realizer.Nested.Add(field);
-        foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab" })
+        foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab", "VR_ChangeBGFrame.prefab" })
             Realizer.Inactive.Add(field);
         Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;
         Realizer.Components["DetailVideoFrame_Tips.btnTeach"] = new[] { typeof(UnityEngine.UI.Text) };
+        foreach (var side in new[] { "left", "right" })
+            for (int i = 1; i <= 2; i++)
+                Realizer.Holders["VR_ButtonTips." + side + "Text" + i] = side + "Line" + i;
         foreach (var field in new[] { "input", "btnEnsure", "btnClose2", "parent" })
             Realizer.Holders["ChangeAsgFrame." + field] = "part2";
 
         Realizer.Components["PlayerList.prefab"] = new[] { typeof(PlayerListPrefab) };
         Realizer.Components["PlayerList.btnPrefab"] = new[] { typeof(UIEventListener) };
+        Realizer.Components["VR_ChangeBGFrame.prefab"] = new[] { typeof(VR_ChangeBGTmp) };
         Realizer.Components["VR_ImageFrame.imageTmpObj"] = new[] { typeof(PlayerListPrefab) };
         Realizer.Components["VR_PlayerControllerFrame.rates"] = new[] { typeof(UIEventListener) };
         Realizer.Components["VR_PlayerControllerFrame.zSlider"] = new[] { typeof(TweenPosition) };

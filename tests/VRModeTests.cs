@@ -46,10 +46,11 @@ public class VRModeTests
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run(Enter + Poster1 + Play +
             "look 0 25\nwait 0.5\nshow VR_PlayerControllerFrame/title\n" +        // not yet down enough
-            "look 0 60\nwait 0.5\nshow VR_PlayerControllerFrame/title\nwait 3.5\nshow VR_PlayerControllerFrame/title\n" +   // hides after 3 s
+            "look 0 60\nwait 0.5\nshow VR_PlayerControllerFrame/title\nshow VR_ButtonTips\nwait 3.5\nshow VR_PlayerControllerFrame/title\n" +   // hides after 3 s
             Away + "look 0 60\nwait 0.5\n" + Away +
             "hover VR_PlayerControllerFrame/btnPlay\nwait 1.3\nshow VR_PlayerControllerFrame/currentTime\nwait 2\nshow VR_PlayerControllerFrame/currentTime\n" +
-            "look 10.08 7.48\nwait 1.5\nshow VR_PlayerControllerFrame/currentTime\n" + Away +  // gaze at 5/6 of the slider
+            "look 10.08 7.48\nwait 1.5\nshow VR_PlayerControllerFrame/currentTime\n" +  // gaze at 5/6 of the slider
+            "look 1.02 12.53\nwait 1.5\n" + Away +                                     // at 3/4 of the bright bar
             "hover VR_PlayerControllerFrame/volumn3\nwait 1.3\n" +
             "hover VR_PlayerControllerFrame/btnCurrentRate\nwait 1.3\nshow VR_PlayerControllerFrame/rates2\nhover VR_PlayerControllerFrame/rates2\nwait 2.5\n" +
             "key V\nwait 0.3\nhover VR_PlayerControllerFrame/btnNext\nwait 3\nkey V\nwait 0.3\nshow VR_PlayerControllerFrame/title", server);
@@ -60,6 +61,8 @@ public class VRModeTests
         var times = run.Output.Split('\n').Where(l => l.Contains("currentTime [Text]")).ToList();
         Assert.Equal(times[0], times[1]);                      // paused
         Assert.StartsWith("currentTime [Text] \"01:16:", times[2].Trim());   // 5/6 of 1:32:00
+        Assert.Contains("rightText2 [Text] \"按1次返回上一级\\n按2次返回首页\"", run.Output);
+        Assert.Contains("activity: bright 191", run.Errors);    // 3/4 of 255
         Assert.Contains("activity: volume 6", run.Errors);      // 4th step of 10 of 15
         Assert.Contains("rates2 [UIEventListener, Text, BoxCollider] \"1440P\"", run.Output);
         Assert.Equal(new[] { "M201:FHD", "M201:SD", "P30101:SD" }, Plays(server));
@@ -103,15 +106,28 @@ public class VRModeTests
     public void NetTipRetryResendsAndBackLeavesVR()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run(Enter + "net off\nwait 1\n" + TabVR + Away + "wait 1\nshow VR_TipsFrame/desc\nnet on\nwait 1\n" +
-            "hover VR_TipsFrame/btnRetry\nwait 2.5\nshow VR_TipsFrame/image\nshow PlayerListCanvas/grid/004/videoName\n" +
-            "key Escape\nwait 2\nshow TitleFrame/Steep\nshow VRMgr", server);
+        var run = PlayerRun.Run("wait 3\nclick Mine\n" + Enter + "net off\nwait 1\n" + TabVR + Away + "wait 1\nshow VR_TipsFrame/desc\nnet on\nwait 1\n" +
+            "hover VR_TipsFrame/btnRetry\nwait 2.5\nshow VR_TipsFrame/image\nshow PlayerListCanvas/grid/004/videoName\nshow VR_ButtonTips\n" +
+            "key Escape\nwait 2\nshow TitleFrame/Steep\nshow VRMgr\nshow MediaPlayer/both", server);
         Assert.Contains("desc [Text] \"当前没有可用网络\"", run.Output);
         Assert.Contains("no such object: VR_TipsFrame/image", run.Output);
         Assert.Contains("videoName [Text] \"草原奔马\"", run.Output);     // VR视频's list came with the retry
         Assert.Contains(server.Requests, r => r.Attribute == "json_get_tree" && r.Query["node_id"] == "101" && r.Status == 200);
         Assert.Contains("Steep [Button]", run.Output);
         Assert.Contains("no such object: VRMgr", run.Output);
+        Assert.Contains("rightText2 [Text] \"按2次退出应用\"", run.Output);  // the wall's hint alone
+        Assert.DoesNotContain("leftText1", run.Output);
+        Assert.EndsWith("texture=冰岛杰古沙龙冰川湖-", run.Output.Trim());   // "LeaveVR" reloaded Mine's background over the wall's
+    }
+
+    [Fact]
+    public void BackgroundPickerOfA3DFilmSwitchesTheBackgroundByGaze()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        // M201 (3D left-right) opens the picker below the controls: the home model, then bg1..bg3; the third one is gazed at.
+        var run = PlayerRun.Run(Enter + Poster1 + Play + "wait 1\nlook 0 60\nwait 0.5\nshow VR_ChangeBGFrame/text\nlook 39.4 17.18\nwait 2.5\nshow MediaPlayer/both", server);
+        Assert.Contains("text [Text] \"4场景\"", run.Output);
+        Assert.Contains("both [MeshRenderer, ApplyToMesh] texture=bg2", run.Output);
     }
 
     [Fact]

@@ -250,6 +250,7 @@ namespace UnityEngine
                     case InputField x: sb.Append(" input=\"").Append(x.text).Append('"'); break;
                     case Toggle x: sb.Append(" isOn=").Append(x.isOn); break;
                     case RawImage x when x.texture != null: sb.Append(" texture=").Append(x.texture.name); break;
+                    case Renderer x when x.sharedMaterial.mainTexture != null: sb.Append(" texture=").Append(x.sharedMaterial.mainTexture.name); break;
                 }
             sb.AppendLine();
             foreach (var ch in t.children.ToList()) Print(ch, depth + 1, sb);

@@ -32,7 +32,8 @@ namespace UnityEngine
         /// scene file would set. A Func&lt;Component, object&gt; is a reference the scene holds to another
         /// object, found from the component.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-        /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it.</summary>
+        /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
+        /// (the holder's values: "Owner.field.parent.member").</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
         /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field "other", declared before it.</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
@@ -144,6 +145,7 @@ namespace UnityEngine
                     {
                         Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
                             : Holders.TryGetValue(key, out var holder) ? c.transform.Find(holder) : c.transform;
+                        if (Nested.Contains(key)) SetValues(parent, key + ".parent"); // the holder's own: "Owner.field.parent.member"
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
                     else if (ft.IsArray && IsObjectRef(ft.GetElementType()))
