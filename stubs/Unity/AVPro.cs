@@ -52,8 +52,6 @@ namespace RenderHeads.Media.AVProVideo
         public IMediaInfo Info => media;
         /// <summary>Raised when the media can't be opened.</summary>
         public event Action PlayerError;
-        /// <summary>The URL last opened (what the renderer would show).</summary>
-        public string Url { get; private set; }
 
         class Media : IMediaControl, IMediaInfo
         {
@@ -71,7 +69,6 @@ namespace RenderHeads.Media.AVProVideo
         public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true)
         {
             CloseVideo();
-            Url = path;
             this.autoPlay = autoPlay;
             opening = Length(path);
             return true;
