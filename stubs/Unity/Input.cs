@@ -90,8 +90,6 @@ namespace UnityEngine
     {
         public static int Bright = 128, Volume = 5, MaxVolume = 15;
         public static string PackageName = "com.example.vrclient", VersionName = "1.0.0";
-        /// <summary>What the code asked the activity to do (check_update, scan_code, ...), in order.</summary>
-        public static readonly List<string> Requests = new List<string>();
         static string callbackObject, callbackMethod;
         internal static readonly AndroidJavaObject Object = new AndroidJavaObject(Answer);
 
@@ -125,7 +123,6 @@ namespace UnityEngine
 
         static string Transmit(string cmd)
         {
-            Requests.Add(cmd);
             if (cmd.StartsWith("set_callback:"))
             {
                 var p = cmd.Substring("set_callback:".Length).Split(',');
