@@ -773,7 +773,7 @@ public class DevideScreenPlayer : MonoBehaviour
     public void Close()
     {
         // IsPlay is cleared first, so a first frame that arrives late closes instead of showing.
-        ClientCommond.PlayEndUpLoad();
+        if (IsPlay) ClientCommond.PlayEndUpLoad();
         IsPlay = false;
         SetVideoUrl();
         player.Stop();

@@ -42,7 +42,12 @@ click detailSettingPancel/btnFavorite
 wait 1
 click authologyParent/authologyPrefab/btnSelect[1]
 wait 2
-show DetailVideoFrame/videoDesc", server);
+show DetailVideoFrame/videoDesc
+click TitleFrame/Mine
+wait 1
+click TitleFrame/Selection
+click scrollViewNodes0/prefab/btnTex[6]
+wait 2", server);
         Assert.Contains("videoDesc [Text] \"小城故事 第1集\"", run.Output);
         Assert.Contains("btnPlay [Button]", run.Output);
         Assert.Matches("currentTime \\[Text\\] \"3[34]:", run.Output); // 0.75 of 45:00
@@ -54,10 +59,12 @@ show DetailVideoFrame/videoDesc", server);
         Assert.Equal(new[] { "HD", "SD" }, Asked(server, "json_play", "F40201").Select(r => r.Query["format"]));
         Assert.Equal(new[] { "add", "delete" }, Asked(server, "json_bookmark", "F40201").Select(r => r.Query["type"]));
         Assert.Single(Asked(server, "json_play", "F40202"));
-        var resume = server.Reports.Single(r => r.Kind == "resume_point" && r.Fields["asset_id"] == "F40201");
-        Assert.InRange(int.Parse(resume.Fields["resume_point"]), 2000, 2100);
-        Assert.Contains(server.Reports, r => r.Kind == "play_end");
-        Assert.Contains(server.Reports, r => r.Kind == "nms_getOttPlayEndData");
+        // Each play is reported once, when it is left: the episode switch, then the Mine tab.
+        var resumes = server.Reports.Where(r => r.Kind == "resume_point").ToList();
+        Assert.Equal(new[] { "F40201", "F40202" }, resumes.Select(r => r.Fields["asset_id"]));
+        Assert.InRange(int.Parse(resumes[0].Fields["resume_point"]), 2000, 2100);
+        Assert.Equal(2, server.Reports.Count(r => r.Kind == "play_end"));
+        Assert.Equal(2, server.Reports.Count(r => r.Kind == "nms_getOttPlayEndData"));
     }
 
     [Fact]
