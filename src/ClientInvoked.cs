@@ -500,7 +500,7 @@ public class ClientInvoked
 		JsonData data = GetError(json);
 
 		// Login runs whatever the bind result is. The success tip and notice only appear when
-		// GetError returned data; a refused serial shows the failure tip.
+		// GetError returned data.
 		Login(json);
 
 		if (data != null)
@@ -508,8 +508,6 @@ public class ClientInvoked
 			TipsFrame.Ins.SetFlowTips("绑定成功");
 			Notifications.SendNotification("OTTCombineSuccess");
 		}
-		else
-			TipsFrame.Ins.SetFlowTips("绑定失败");
 	}
 
 

@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 硬件检测: shows the CPU check that start-up asked the server for (json_cpu_validate) and the
-/// device facts.
+/// 硬件检测: shows the CPU check that start-up asked the server for (json_cpu_validate).
 /// </summary>
 public class HardwareFrame : BaseFrame
 {
@@ -14,8 +13,6 @@ public class HardwareFrame : BaseFrame
 
     public Button Back;
     public Text CpuResult;
-    public Text DeviceModel;
-    public Text GyroResult;
 
     void Start()
     {
@@ -31,7 +28,5 @@ public class HardwareFrame : BaseFrame
         base.Loaded();
         TitleFrame.Ins.BottomView(false);
         CpuResult.text = CPUOK ? "CPU支持播放" : "CPU不支持播放";
-        DeviceModel.text = SystemInfo.deviceModel;
-        GyroResult.text = SystemInfo.supportsGyroscope ? "支持陀螺仪" : "不支持陀螺仪";
     }
 }

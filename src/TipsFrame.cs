@@ -171,7 +171,6 @@ public class TipsFrame : BaseFrame
     public void SetSaveTips(string s, bool save = true, float time = 3.0f, Mode mode = Mode.None)
     {
         SaveTips.SetActive(true);
-        Current = mode;
         sTxt.text = s;
         isSave.interactable = save;
 

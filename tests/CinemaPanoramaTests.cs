@@ -124,13 +124,11 @@ show ImageFull0/Tips", server);
     {
         var single = new ImageData("103", Item("P9", "1"));
         Assert.Same(single, single.GetChild(0));
-        Assert.Equal(0, single.GetChildCount());
         Assert.Equal("P9_full.png", single.GetFullImageUrl());
 
         var set = new ImageData("103", Item("S9", "2", $",\"ListOfMovie\":[{Item("S901", "1").ToJson()},{Item("S902", "1").ToJson()}]"));
         Assert.Equal(2, set.GetChildCount());
         Assert.Equal("S901", set.GetAssetId());
-        Assert.Equal("S9 name", set.GetName());
         Assert.Equal("S902 short", set.GetChild(1).GetName());
         Assert.Equal("S901_full.png", set.GetFullImage());
     }

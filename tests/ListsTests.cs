@@ -66,12 +66,12 @@ show MyFavorite/Count", server);
     public void BookmarkDeleteRefusedByServerShowsFailureAndDropsIt()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        // The bookmark is removed elsewhere (another device) once the app has fetched it.
+        // The bookmark is removed elsewhere (another device) once the app has fetched the list again after adding it.
         var elsewhere = Task.Run(async () =>
         {
-            while (!server.Requests.Any(r => r.Attribute == "json_bookmark"))
+            for (var t = System.Diagnostics.Stopwatch.StartNew(); t.Elapsed.TotalSeconds < 60
+                 && !server.Requests.SkipWhile(r => r.Attribute != "json_bookmark").Any(r => r.Attribute == "json_mybookmark");)
                 await Task.Delay(100);
-            await Task.Delay(500);
             using var http = new HttpClient();
             await http.GetStringAsync($"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_bookmark&type=delete&asset_id=V102&user_code={UserOf(server)}");
         });
@@ -85,7 +85,7 @@ wait 1
 show TipsFrame/sTxt
 click scrollViewNodes0/prefab/Dot
 show UI_Root/Txt_Later", server);
-        elsewhere.Wait();
+        Assert.True(elsewhere.Wait(TimeSpan.FromSeconds(30)));
         Assert.Contains("sTxt [Text] \"取消收藏失败\"", run.Output);
         Assert.EndsWith("Txt_Later [Text] \"            收藏\"", run.Output.Trim());
         Assert.Contains("no such bookmark", server.Requests.Last(r => r.Attribute == "json_bookmark").Reply);

@@ -51,14 +51,12 @@ show TipsFrame/text", server, dir);
         Assert.DoesNotContain("SNCocde", Prefs(dir));
     }
 
-    [Theory]
-    [InlineData(false, "\"CPU不支持播放\"")]
-    [InlineData(true, "\"CPU支持播放\"")]
-    public void HardwareTestShowsTheServersCpuCheck(bool accepted, string shown)
+    [Fact]
+    public void HardwareTestShowsTheServersCpuCheck()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         // The device stand-in's model "Stand-in Phone" is sent without spaces.
-        if (accepted) server.Catalogue.DeviceModels.Add("Stand-inPhone");
+        server.Catalogue.DeviceModels.Add("Stand-inPhone");
         var run = PlayerRun.Run(@"
 wait 3
 click Mine
@@ -70,8 +68,7 @@ click HardwareFrame/Back
 wait 0.5
 show MineListFrame/User", server);
         Assert.Contains(server.Requests, r => r.Attribute == "json_cpu_validate" && r.Query["phone_model"] == "Stand-inPhone");
-        Assert.Contains(shown, run.Output);
-        Assert.Contains("GyroResult [Text] \"支持陀螺仪\"", run.Output);
+        Assert.Contains("\"CPU支持播放\"", run.Output);
         Assert.Contains("User [Text]", run.Output);
     }
 

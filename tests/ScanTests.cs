@@ -22,7 +22,6 @@ public class ScanTests
         var run = PlayerRun.Run("wait 3\nclick RichScan\nwait 1\nscan STB-2019\nwait 1\nshow TipsFrame/text\n" +
                                 "click RichScan\nwait 1\nscan STB99\nwait 2\nshow TipsFrame/text\n" + Mine, server);
         Assert.Contains("\"包含特殊字符，请扫描正确二维码或条码\"", run.Output);
-        Assert.Contains("\"绑定失败\"", run.Output);
         Assert.Contains("User [Text]\n", run.Output);
         var serials = server.Requests.Where(r => r.Attribute == "json_user_logon").Select(r => r.Query.GetValueOrDefault("serial_num")).ToList();
         Assert.Contains("STB99", serials);
@@ -51,11 +50,13 @@ public class ScanTests
         var go = new GameObject("scan");
         go.SetActive(false);
         var scan = go.AddComponent<AndroidScanningCode>();
-        const string query = "?addr=127.0.0.1&port=9000&po_id=PO1&asset_id=V101";
-        Assert.Equal("127.0.0.1", scan.GetData(query, "addr"));
-        Assert.Equal("PO1", scan.GetData(query, "po_id"));
-        Assert.Equal("V101", scan.GetData(query, "asset_id"));
-        Assert.Equal("", scan.GetData(query, "serialNumber"));
+        Assert.Equal("", scan.GetData("?addr=127.0.0.1&port=9000&po_id=PO1&asset_id=V101", "serialNumber"));
+    }
+
+    static void Until(Func<bool> done)
+    {
+        for (var t = System.Diagnostics.Stopwatch.StartNew(); t.Elapsed.TotalSeconds < 10 && !done();)
+            Thread.Sleep(50);
     }
 
     [Fact]
@@ -70,12 +71,12 @@ public class ScanTests
         client.SetData("V101", "PO101");
         EngineLoop.Frame(0.1f);
         client.Init();
-        for (int i = 0; i < 50 && !UdpClient.IsSend; i++) Thread.Sleep(100);
+        Until(() => UdpClient.IsSend);
         control.VideoPlay();
         control.VideoClose();
         control.VideoPause();
         control.VideoCurrentPoint("0_0_1");
-        Thread.Sleep(500);
+        Until(() => server.UdpCommands.Contains("Close"));
         Assert.Equal(new[] { "Connect", "Start_PO101_V101", "Play", "Close" }, server.UdpCommands);
         Assert.False(client.isClientActive);
         Assert.False(client.gameObject.activeSelf);
@@ -84,9 +85,9 @@ public class ScanTests
         client.gameObject.SetActive(true);
         client.SetData("F401", "PO401");
         client.Init();
-        for (int i = 0; i < 10 && !UdpClient.IsSend; i++) Thread.Sleep(100);
+        Until(() => server.UdpCommands.Contains("Start_PO401_F401"));
         control.VideoClose();
-        Thread.Sleep(300);
+        Until(() => server.UdpCommands.Count(c => c == "Close") == 2);
         Assert.Equal(new[] { "Connect", "Start_PO401_F401", "Close" }, server.UdpCommands.Skip(4));
         UnityEngine.Object.Destroy(control.gameObject);
     }

@@ -31,7 +31,6 @@ public partial class Server
         Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(time + Catalogue.Salt)));
 
     public Account AccountOf(string nameOrCode) { lock (gate) return accounts.GetValueOrDefault(nameOrCode ?? ""); }
-    public IReadOnlyDictionary<string, string> SmsCodes { get { lock (gate) return new Dictionary<string, string>(smsCodes); } }
     public IReadOnlyList<string> BookmarkedAssets(string userCode) { lock (gate) return bookmarks.GetValueOrDefault(userCode ?? "")?.Select(b => (string)b["MovieInfo"]["assetId"]).ToList() ?? new(); }
     public IReadOnlyList<(string AssetId, int ResumePoint)> History(string userCode) { lock (gate) return history.GetValueOrDefault(userCode ?? "")?.Select(h => ((string)h["assetId"], int.Parse((string)h["resumePoint"]))).ToList() ?? new(); }
 

@@ -6,7 +6,6 @@ namespace AsgServer;
 
 public class Catalogue
 {
-    public JsonObject Data { get; }
     public string MovieRootId, FindRootId, LiveRootId, WeekRankId, Salt;
     public int DefaultDuration;
     public List<string> Tags, CpuTypes, DeviceModels, SetTopBoxes;
@@ -22,7 +21,6 @@ public class Catalogue
 
     public Catalogue(JsonObject data)
     {
-        Data = data;
         var roots = data["roots"].AsObject();
         MovieRootId = (string)roots["movie"];
         FindRootId = (string)roots["find"];

@@ -10,13 +10,7 @@ namespace AsgServer;
 public class SetTopBox
 {
     public int Port { get; }
-    public int AliveCount { get; private set; }
-    /// <summary>What the box is showing: Start_ sets it, Play/Pause/Seek_/Close change it.</summary>
-    public string PoId { get; private set; }
-    public string AssetId { get; private set; }
-    public bool Connected { get; private set; }
-    public bool Playing { get; private set; }
-    public double PositionMs { get; private set; }
+    int aliveCount;
 
     readonly UdpClient udp;
     readonly List<string> commands = new();
@@ -46,31 +40,12 @@ public class SetTopBox
             catch { return; }
             if (text == "Alive")
             {
-                if (AliveCount++ == 0) log($"UDP box: first Alive from {from}, answering Keeping");
+                if (aliveCount++ == 0) log($"UDP box: first Alive from {from}, answering Keeping");
                 try { udp.Send(Encoding.UTF8.GetBytes("Keeping"), from); } catch { }
                 continue;
             }
-            lock (commands)
-            {
-                commands.Add(text);
-                Apply(text);
-            }
-            log($"UDP box <- {text}   [{(Connected ? "connected" : "idle")} {AssetId} {(Playing ? "playing" : "paused")} {PositionMs:0}ms]");
-        }
-    }
-
-    void Apply(string c)
-    {
-        var parts = c.Split('_');
-        switch (parts[0])
-        {
-            case "Connect": Connected = true; break;
-            case "Start" when parts.Length >= 3:
-                PoId = parts[1]; AssetId = string.Join("_", parts.Skip(2)); Playing = true; PositionMs = 0; break;
-            case "Play": Playing = true; break;
-            case "Pause": Playing = false; break;
-            case "Seek" when parts.Length > 1 && double.TryParse(parts[1], out var ms): PositionMs = ms; break;
-            case "Close": Connected = false; Playing = false; break;
+            lock (commands) commands.Add(text);
+            log($"UDP box <- {text}");
         }
     }
 }
