@@ -396,6 +396,7 @@ public class ImageFullScreen : MonoBehaviour
     {
         haveGetvideoData = false;
         payImageView = false;
+        haveSetTips = false;
     }
 
     //获取付费状态

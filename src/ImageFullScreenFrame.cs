@@ -157,7 +157,7 @@ public class ImageFullScreenFrame : BaseFrame
 				imageFullScreens [mainScreenIdx].GetVideoPayData (false);
 				break;
 			case "OTTCombineSuccess":
-				if (imageFullScreens [mainScreenIdx].Tips.CurrentTipsType == DetailVideoFrame_Tips.TipsType.CombineTips) {
+				if (gameObject.activeSelf && imageFullScreens [mainScreenIdx].Tips.CurrentTipsType == DetailVideoFrame_Tips.TipsType.CombineTips) {
 					imageFullScreens [mainScreenIdx].CombineSucess ();
 				}
 				break;

@@ -105,15 +105,27 @@ show HomeFrame/scrollViewNodes0/prefab/state", server);
     }
 
     [Fact]
-    public void PaidImageWithoutBoxShowsTheBindTip()
+    public void PaidImageShowsTheBindTipThenAfterABindFromHomeThePurchaseTip()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run(OpenSet + @"
 click scrollViewNodes0/prefab/btnTex[3]
 wait 3
-show ImageFull0/Tips", server);
+show ImageFull0/Tips
+key Escape
+wait 1
+click TitleFrame/RichScan
+wait 0.5
+scan STB20190001
+wait 2
+click scrollViewNodes0/prefab/btnTex[3]
+wait 3
+show ImageFull0/Tips/desc", server);
         Assert.Contains("desc [Text] \"请先绑定机顶盒\"", run.Output);
         Assert.Contains("\"立马绑定\"", run.Output);
+        // The closed viewer stays silent after the bind: P304 is asked for only when opened.
+        Assert.Equal(2, Asked(server, "json_play", "asset_id").Count(id => id == "P304"));
+        Assert.EndsWith("订购后可继续观看\"", run.Output.Trim());
     }
 
     static JsonData Item(string id, string package, string extra = "") => JsonMapper.ToObject(
