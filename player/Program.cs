@@ -74,6 +74,25 @@ static class Program
             Realizer.Nested.Add(field);
         foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab", "VR_ChangeBGFrame.prefab" })
             Realizer.Inactive.Add(field);
+        // What the code shows when something happens starts hidden (dialogs, tab markers, rank badges, the
+        // edit bar, templates); the dialogs hold their parts, and each rank list sits in its panel.
+        foreach (var field in new[]
+        {
+            "TipsFrame.flowTips", "TipsFrame.rectTips", "TipsFrame.SaveTips", "TipsFrame.bindTips", "TitleFrame.btnPrefab/Image",
+            "Find.None3", "Find.RankSelects1", "Find.RankSelects2", "Find.RankPanels1", "Find.RankPanels2",
+            "BasePlayTmp.obj_Rank/Child0", "BasePlayTmp.obj_Rank/Child1", "BasePlayTmp.obj_Rank/Child2",
+            "LabelsTmp.Tag_Rank/Child0", "LabelsTmp.Tag_Rank/Child1", "LabelsTmp.Tag_Rank/Child2",
+            "MyFavorite.EditView", "MyFavorite.RemoveView", "ImageFullScreenFrame.fullScreen",
+        })
+            Realizer.Inactive.Add(field);
+        foreach (var (holder, fields) in new[] { ("flowTips", "image text textRect bgRect"), ("rectTips", "mask bg title desc btnLeft btnRight btnCenter left right center"), ("SaveTips", "isSave sTxt"), ("bindTips", "btnSure btnClose") })
+            foreach (var field in fields.Split(' '))
+                Realizer.Holders["TipsFrame." + field] = holder;
+        foreach (var (field, holder) in new[] { ("tog_AllChose", "EditView"), ("btn_Remove", "EditView"), ("btn_DelSure", "RemoveView"), ("btn_DelCancel", "RemoveView") })
+            Realizer.Holders["MyFavorite." + field] = holder;
+        Realizer.Holders["Find.WeekZScroll"] = "RankPanels0";
+        Realizer.Holders["Find.ColZScroll"] = "RankPanels1";
+        Realizer.Holders["Find.LabelZScroll"] = "RankPanels2";
         Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;
@@ -91,6 +110,9 @@ static class Program
         Realizer.Components["VR_PlayerControllerFrame.rates"] = new[] { typeof(UIEventListener) };
         Realizer.Components["VR_PlayerControllerFrame.zSlider"] = new[] { typeof(TweenPosition) };
         var parts = Realizer.Children;
+        parts["TitleFrame.btnPrefab"] = new (string, System.Type)[] { ("Image", null) };
+        parts["BasePlayTmp.obj_Rank"] = new (string, System.Type)[] { ("Child0", null), ("Child1", null), ("Child2", null) };
+        parts["LabelsTmp.Tag_Rank"] = new (string, System.Type)[] { ("Child0", null), ("Child1", null), ("Child2", null), ("Child3", null) };
         parts["PlayerList.btnPrefab"] = new (string, System.Type)[] { ("Child0", null), ("text", typeof(UnityEngine.UI.Text)) };
         parts["PlayerListPrefab.tweenAlpha"] = new (string, System.Type)[] { ("image", typeof(UnityEngine.UI.Image)) };
         parts["VR_DetailFrame.btnBack"] = parts["VR_DetailFrame.btnPlay"] = new (string, System.Type)[] { ("Child0", typeof(TweenPosition)) };

@@ -77,7 +77,7 @@ click ImageFull0/btnMore
 wait 1
 click ImageFull0/detailSettingPancel/btnFavorite
 wait 1
-click TipsFrame/btnSure
+click bindTips/btnSure
 wait 1
 scan scan_code:serialNumber=STB20190001
 wait 2

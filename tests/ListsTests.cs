@@ -31,7 +31,7 @@ click Mine
 wait 1
 click MyFavorite
 wait 1
-show MyFavorite/ZScroll
+show MyFavorite
 click btn_Back
 click Selection
 wait 1
@@ -47,7 +47,7 @@ click tog_AllChose
 click btn_Remove
 click btn_DelSure
 wait 2
-show TipsFrame/sTxt
+show SaveTips/sTxt
 show MyFavorite/Count", server);
         // The first bookmark is still known after the second was added: the popup offers removal.
         Assert.Contains("Txt_Later [Text] \"            取消收藏\"", run.Output);
@@ -56,6 +56,7 @@ show MyFavorite/Count", server);
         Assert.Contains("\"雪山滑翔\"", list);
         Assert.Contains("sTxt [Text] \"取消收藏成功\"", run.Output);
         Assert.EndsWith("Count [Text] \"0\"", run.Output.Trim());
+        Assert.DoesNotContain("tog_AllChose", run.Output); // the edit bar shows in edit mode only
         Assert.DoesNotContain("Exception", run.Errors);
         var bookmarks = server.Requests.Where(r => r.Attribute == "json_bookmark").Select(r => r.Query["type"] + r.Query["asset_id"]);
         Assert.Equal(new[] { "addV102", "addM201", "deleteV102", "deleteM201" }, bookmarks);
@@ -82,7 +83,7 @@ wait 3
 click scrollViewNodes0/prefab/Dot
 click Btn_Later
 wait 1
-show TipsFrame/sTxt
+show SaveTips/sTxt
 click scrollViewNodes0/prefab/Dot
 show UI_Root/Txt_Later", server);
         Assert.True(elsewhere.Wait(TimeSpan.FromSeconds(30)));
@@ -201,13 +202,14 @@ wait 3
 click Find
 wait 2
 show FindFrame/SubZScroll
-show FindFrame/WeekZScroll
+show RankPanels0
 click CollectsClick
 wait 1
-show FindFrame/ColZScroll
+show RankPanels0
+show RankPanels1/ColZScroll
 click LabelsClick
 wait 1
-show FindFrame/LabelZScroll
+show RankPanels2/LabelZScroll
 click SubButton
 wait 1
 show Subject
@@ -220,6 +222,9 @@ click Labels/authologyParent/0/btn_Play
 wait 2", server);
         foreach (var s in new[] { "\"海底世界\"", "\"周末影院\"", "\"午夜列车\"", "\"山间来信\"", "共有2张全景图", "\"海岛日出\"", "共有1个视频,可沉浸2分钟45秒" })
             Assert.Contains(s, run.Output);
+        // One rank list at a time; each of the first three rows shows its own badge only.
+        string week = run.Output.Split("RankPanels0\n")[1].Split("no such object: RankPanels0")[0];
+        Assert.Equal(3, week.Split("        Child").Length - 1);
         string tags = run.Output.Split("LabelZScroll [ZScrollView]")[1].Split("Subject(Clone)")[0];
         Assert.Single(tags.Split("\"自然\"").Skip(1));
         string subject = run.Output.Split("Subject(Clone)")[1].Split("Labels(Clone)")[0];

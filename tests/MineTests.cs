@@ -34,10 +34,10 @@ click MineListFrame/VersionChecking
 click MineListFrame/FreeCombine
 wait 1
 show MineListFrame/User
-show TipsFrame/text
+show flowTips/text
 click MineListFrame/FreeCombine
 wait 0.3
-show TipsFrame/text", server, dir);
+show flowTips/text", server, dir);
         Assert.Contains("User [Text] \"STB20190001\"", run.Output);
         Assert.Contains("TwoScreenStudy(Clone) [TwoScreenStudy", run.Output);
         Assert.Contains("MyFavorite(Clone) [MyFavorite", run.Output);
@@ -88,7 +88,7 @@ wait 0.5
 show ChangeAsgFrame/text3
 show ChangeAsgFrame/part2
 {taps}wait 0.3
-click TipsFrame/btnCenter
+click rectTips/btnCenter
 wait 0.3
 show ChangeAsgFrame/part2
 type ChangeAsgFrame/part2/input 127.0.0.1

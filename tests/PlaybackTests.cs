@@ -85,12 +85,12 @@ type UpLoadErrorFrame/inputDesc 画面卡住
 type UpLoadErrorFrame/inputPhoneNum 12345678901
 click UpLoadErrorFrame/btn_Send
 wait 1
-show TipsFrame/text
+show flowTips/text
 type UpLoadErrorFrame/inputPhoneNum 13912345678
 click UpLoadErrorFrame/btn_Send
 wait 2
-show TipsFrame/desc
-click TipsFrame/btnCenter
+show rectTips/desc
+click rectTips/btnCenter
 wait 1
 show UpLoadErrorFrame", server);
         Assert.Contains("\"请输入正确的手机号\"", run.Output);

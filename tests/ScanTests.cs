@@ -9,7 +9,7 @@ public class ScanTests
     public void ScannedSerialBindsTheBox()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run("wait 3\nclick RichScan\nwait 1\nscan http://box.example/bind?serialNumber=STB20190002\nwait 2\nshow TipsFrame/text\n" + Mine, server);
+        var run = PlayerRun.Run("wait 3\nclick RichScan\nwait 1\nscan http://box.example/bind?serialNumber=STB20190002\nwait 2\nshow flowTips/text\n" + Mine, server);
         Assert.Contains("\"绑定成功\"", run.Output);
         Assert.Contains("User [Text] \"STB20190002\"", run.Output);
         Assert.Contains(server.Requests, r => r.Attribute == "json_user_logon" && r.Query.GetValueOrDefault("serial_num") == "STB20190002");
@@ -19,8 +19,8 @@ public class ScanTests
     public void RefusedCodesShowTheirTipAndBindNothing()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run("wait 3\nclick RichScan\nwait 1\nscan STB-2019\nwait 1\nshow TipsFrame/text\n" +
-                                "click RichScan\nwait 1\nscan STB99\nwait 2\nshow TipsFrame/text\n" + Mine, server);
+        var run = PlayerRun.Run("wait 3\nclick RichScan\nwait 1\nscan STB-2019\nwait 1\nshow flowTips/text\n" +
+                                "click RichScan\nwait 1\nscan STB99\nwait 2\nshow flowTips/text\n" + Mine, server);
         Assert.Contains("\"包含特殊字符，请扫描正确二维码或条码\"", run.Output);
         Assert.Contains("User [Text]\n", run.Output);
         var serials = server.Requests.Where(r => r.Attribute == "json_user_logon").Select(r => r.Query.GetValueOrDefault("serial_num")).ToList();

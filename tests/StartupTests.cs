@@ -7,7 +7,10 @@ public class StartupTests
     public void StartUpLogsInAndShowsTheCatalogue()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run("wait 3\nshow TitleFrame\nshow HomeFrame", server);
+        var run = PlayerRun.Run("wait 3\nshow TitleFrame\nshow HomeFrame\nshow TipsFrame", server);
+        // One tab is marked, and no dialog shows until one is raised.
+        Assert.Single(run.Output.Split("\n      Image\n").Skip(1));
+        Assert.EndsWith("TipsFrame(Clone) [TipsFrame, Canvas]", run.Output.Trim());
         Assert.Contains("\"推荐\"", run.Output);
         Assert.Contains("\"VR视频\"", run.Output);
         Assert.Contains("\"雪山滑翔\"", run.Output);

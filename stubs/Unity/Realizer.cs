@@ -35,9 +35,10 @@ namespace UnityEngine
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
         /// (the holder's values: "Owner.field.parent.member").</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
-        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field "other", declared before it.</summary>
+        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field (or array element) "other".</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
-        /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
+        /// <summary>"Owner.field" whose object(s) the scene holds inactive; "Owner.fieldN" one element of an
+        /// array or list, "Owner.field/child" one of its Children.</summary>
         public static readonly HashSet<string> Inactive = new HashSet<string>();
         /// <summary>"Owner.field": further components the scene puts on that field's object(s) (a prefab
         /// template's root, a listener), realized in turn.</summary>
@@ -176,12 +177,13 @@ namespace UnityEngine
 
         static object Make(Transform parent, string name, Type t, string owner)
         {
-            Transform child = NewChild(parent, name);
-            if (Inactive.Contains(owner)) child.gameObject.SetActive(false);
+            Transform child = parent.Find(name); // a holder made for a field declared before it is this object
+            if (Inactive.Contains(owner) || Inactive.Contains(owner.Remove(owner.IndexOf('.') + 1) + name)) child.gameObject.SetActive(false);
             if (Children.TryGetValue(owner, out var parts))
                 foreach (var (n, ty) in parts)
                 {
                     var part = NewChild(child, n);
+                    if (Inactive.Contains(owner + "/" + n)) part.gameObject.SetActive(false);
                     if (ty != null) part.gameObject.AddComponent(ty);
                 }
             if (Components.TryGetValue(owner, out var more))
