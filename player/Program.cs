@@ -74,6 +74,9 @@ static class Program
             Realizer.Nested.Add(field);
         foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab", "VR_ChangeBGFrame.prefab" })
             Realizer.Inactive.Add(field);
+        Realizer.Components["ScrollUnlimit.listeners"] = new[] { typeof(ScrollUnlimitItem) };
+        v["ScrollUnlimitItem.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit>());
+        v["ScrollUnlimitItem.mode"] = ScrollUnlimitItem.MoveMode.Horizontal;
         Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;

@@ -137,10 +137,10 @@ public class HomeFrame : BaseFrame
 
             // An image is loaded only when the root list holds that item, so a short list leaves
             // the old texture in place.
-            if (DataMgr.GetProxy(key).keys.Count > _offset)
+            if (DataMgr.GetProxy(DataMgr.loginInfo.MovieRootId).keys.Count > _offset)
             {
-                bool isPay = DataMgr.GetDatas(key, _offset).IsPay();
-                LoadTexture(idx, DataMgr.GetDatas(key, _offset).GetPoster(), isPay);
+                bool isPay = DataMgr.GetDatas(DataMgr.loginInfo.MovieRootId, _offset).IsPay();
+                LoadTexture(idx, DataMgr.GetDatas(DataMgr.loginInfo.MovieRootId, _offset).GetPoster(), isPay);
             }
 
             dataOfObj[idx] = _offset;
@@ -173,8 +173,6 @@ public class HomeFrame : BaseFrame
             }
 
             int tempDataIdx = tempObjIdx;
-
-            dataOfObj[idx] = tempDataIdx;
 
             // Current page data index; dragging stops at page 0 and at the last category,
             // nodes.Count.
@@ -281,10 +279,10 @@ public class HomeFrame : BaseFrame
         {
             // dataOfObj maps this image object to the carousel item it currently shows.
             int _index = dataOfObj[i];
-            string _key = DataMgr.GetProxy(key).keys[_index];
-            DataMgr.CurrentPlayNodeIdx = key;
+            string _key = DataMgr.GetProxy(DataMgr.loginInfo.MovieRootId).keys[_index];
+            DataMgr.CurrentPlayNodeIdx = DataMgr.loginInfo.MovieRootId;
             DataMgr.CurrentPlayIdx = _index;
-            BaseData data = DataMgr.GetDatas(key)[_key];
+            BaseData data = DataMgr.GetDatas(DataMgr.loginInfo.MovieRootId)[_key];
             VideoPlay(data);
         };
     }
@@ -345,8 +343,8 @@ public class HomeFrame : BaseFrame
                 su.transform.parent.gameObject.SetActive(true);
                 for (int i = 0; i < 3; i++)
                 {
-                    bool isPay = DataMgr.GetDatas(_key, i).IsPay();
-                    LoadTexture(i, DataMgr.GetDatas(_key, i).GetPoster(), isPay);
+                    bool isPay = DataMgr.GetDatas(_key, dataOfObj[i]).IsPay();
+                    LoadTexture(i, DataMgr.GetDatas(_key, dataOfObj[i]).GetPoster(), isPay);
                 }
             }
             else

@@ -19,6 +19,25 @@ public class StartupTests
     }
 
     [Fact]
+    public void CarouselSlotOpensTheItemItShowsAfterTabSwitches()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        var run = PlayerRun.Run(@"
+wait 3
+click TitleFrame/btnPrefab/btnPrefab[1]
+wait 1.5
+click TitleFrame/btnPrefab/btnPrefab[0]
+wait 1.5
+show HomeFrame/images2
+click HomeFrame/ImageOnClick2
+wait 2", server);
+        // A set opens its first scene (P301 → P30101).
+        string shown = System.Text.RegularExpressions.Regex.Match(run.Output, @"images2 \[RawImage\] texture=/poster/(\w+)\.png").Groups[1].Value;
+        Assert.NotEmpty(shown);
+        Assert.StartsWith(shown, server.Requests.First(r => r.Attribute == "json_play").Query["asset_id"]);
+    }
+
+    [Fact]
     public void LoginRefusedOnWrongPasswordFetchesNoUserLists()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
