@@ -93,6 +93,9 @@ static class Program
         Realizer.Holders["Find.WeekZScroll"] = "RankPanels0";
         Realizer.Holders["Find.ColZScroll"] = "RankPanels1";
         Realizer.Holders["Find.LabelZScroll"] = "RankPanels2";
+        Realizer.Components["ScrollUnlimit.listeners"] = new[] { typeof(ScrollUnlimitItem) };
+        v["ScrollUnlimitItem.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit>());
+        v["ScrollUnlimitItem.mode"] = ScrollUnlimitItem.MoveMode.Horizontal;
         Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;
