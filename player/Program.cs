@@ -78,7 +78,7 @@ static class Program
         // edit bar, templates); the dialogs hold their parts, and each rank list sits in its panel.
         foreach (var field in new[]
         {
-            "TipsFrame.flowTips", "TipsFrame.rectTips", "TipsFrame.SaveTips", "TipsFrame.bindTips", "TitleFrame.btnPrefab/Image",
+            "TipsFrame.flowTips", "TipsFrame.rectTips", "TipsFrame.SaveTips", "TipsFrame.bindTips", "TitleFrame.btnPrefab/Image", "IMAXFrame.btnPrefab/Child0",
             "Find.None3", "Find.RankSelects1", "Find.RankSelects2", "Find.RankPanels1", "Find.RankPanels2",
             "BasePlayTmp.obj_Rank/Child0", "BasePlayTmp.obj_Rank/Child1", "BasePlayTmp.obj_Rank/Child2",
             "LabelsTmp.Tag_Rank/Child0", "LabelsTmp.Tag_Rank/Child1", "LabelsTmp.Tag_Rank/Child2",
@@ -114,6 +114,7 @@ static class Program
         Realizer.Components["VR_PlayerControllerFrame.zSlider"] = new[] { typeof(TweenPosition) };
         var parts = Realizer.Children;
         parts["TitleFrame.btnPrefab"] = new (string, System.Type)[] { ("Image", null) };
+        parts["IMAXFrame.btnPrefab"] = new (string, System.Type)[] { ("Child0", null) };
         parts["BasePlayTmp.obj_Rank"] = new (string, System.Type)[] { ("Child0", null), ("Child1", null), ("Child2", null) };
         parts["LabelsTmp.Tag_Rank"] = new (string, System.Type)[] { ("Child0", null), ("Child1", null), ("Child2", null), ("Child3", null) };
         parts["PlayerList.btnPrefab"] = new (string, System.Type)[] { ("Child0", null), ("text", typeof(UnityEngine.UI.Text)) };

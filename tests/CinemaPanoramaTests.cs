@@ -40,6 +40,7 @@ wait 1
 show IMAXFrame", server);
         // The second topic is highlighted, its page shown and the page past the last topic hidden.
         Assert.Contains("\"VR影院\"\n    Child0", run.Output);
+        Assert.DoesNotContain("\"巨幕影院\"\n    Child0", run.Output);
         Assert.Contains("\"极光之夜\"", run.Output);
         Assert.DoesNotContain("zscrollViews2", run.Output);
         // The item plays in VR (the 2D screens are hidden), and Back leaves VR to the cinema tab.
