@@ -50,7 +50,19 @@ static class Program
         v["PlayerList.btnNext.localPosition"] = new Vector3(150, -640, 0);
         v["PlayerListPrefab.btn.sizeDelta"] = new Vector2(320, 180);
         v["PlayerListPrefab.btnPlay.localPosition"] = new Vector3(0, 0, -1);
-        v["PlayerListPrefab.box.size"] = Vector3.zero; // the poster's collider is its btn's
+        v["PlayerListPrefab.box.size"] = new Vector3(320, 180, 0); // the poster's collider, on its btn
+        Realizer.On["PlayerListPrefab.box"] = "btn";
+        // The controls: each button at its own place; the volume steps in a row beside the bright bar.
+        foreach (var (field, x, y) in new[] { ("btnBack", -450, 0), ("btnBackLast", -300, 0), ("btnLast", -150, 0), ("btnPlay", 0, 0), ("btnNext", 150, 0),
+            ("btnAnthologyView", 300, 0), ("btnSetting", 450, 0), ("btnResetForward", -150, 120), ("btnLockScrren", 0, 120), ("quality", 150, 120),
+            ("btnSet", 300, 120), ("btnCurrentRate", 400, -150) })
+            v["VR_PlayerControllerFrame." + field + ".localPosition"] = new Vector3(x, y, 0);
+        v["VR_PlayerControllerFrame.btnCurrentRate.sizeDelta"] = new Vector2(80, 30);
+        v["VR_PlayerControllerFrame.volumn.localPosition"] = (System.Func<Component, object>)(c => new Vector3(100 + 30 * int.Parse(c.name.Substring(6)), -250, 0));
+        v["VR_PlayerControllerFrame.volumn.sizeDelta"] = new Vector2(20, 20);
+        v["VR_PlayerControllerFrame.rates.localPosition"] = (System.Func<Component, object>)(c => new Vector3(400, -120 + 20 * int.Parse(c.name.Substring(5)), 0));
+        v["VR_PlayerControllerFrame.rates.sizeDelta"] = new Vector2(80, 20);
+        Realizer.Holders["VR_PlayerControllerFrame.rates"] = "ratesObj";
         v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
         v["VR_PlayerControllerFrame.bright.localPosition"] = new Vector3(0, -250, 0);
         v["VR_PlayerControllerFrame.bright.sizeDelta"] = new Vector2(80, 20); // its click reads the hit's x over -40..40
@@ -74,6 +86,14 @@ static class Program
             Realizer.Nested.Add(field);
         foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab", "VR_ChangeBGFrame.prefab" })
             Realizer.Inactive.Add(field);
+        // VR: templates, a poster's play button and the tips' panels hidden until shown; the end card's content (child 0,
+        // shown by the countdown) and the tips' buttons inside their panels.
+        foreach (var field in new[] { "PlayerList.prefab", "PlayerList.btnPrefab", "VR_ImageFrame.imageTmpObj", "PlayerListPrefab.btnPlay", "VR_TipsFrame.image", "VR_TipsFrame.payCourse" })
+            Realizer.Inactive.Add(field);
+        foreach (var field in new[] { "circle", "btnClose", "tweenAlpha", "left", "center", "right" })
+            Realizer.Holders["VR_PlayEndFrame." + field] = "tips";
+        Realizer.Holders["VR_TipsFrame.btnRetry"] = "image";
+        Realizer.Holders["VR_TipsFrame.payCoursebtn"] = "payCourse";
         Realizer.Components["ScrollUnlimit2.listeners"] = new[] { typeof(ScrollUnlimitItem2) };
         v["ScrollUnlimitItem2.scroll"] = (System.Func<Component, object>)(c => c.GetComponentInParent<ScrollUnlimit2>());
         v["ScrollUnlimitItem2.mode"] = ScrollUnlimitItem2.MoveMode.Horizontal;

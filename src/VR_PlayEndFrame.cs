@@ -241,8 +241,9 @@ public class VR_PlayEndFrame : BaseFrame
 	{
 		VRMgr.currentView = VRMgr.CurrentView.EndView;
 		// current is captured here so clicks and auto-advance count from the video that was
-		// playing when the screen opened.
+		// playing when the screen opened; next goes back to the following video.
 		current = DataMgr.CurrentPlayIdx;
+		next = 1;
 		if (VRMgr.GetFrame("VR_PlayerControllerFrame").gameObject.activeSelf)
 		{
 			VRMgr.GetFrame("VR_PlayerControllerFrame").Close();

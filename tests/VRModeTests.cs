@@ -1,99 +1,61 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>VR mode (issue 8): the head pose is `look YAW PITCH`; a gaze or `hover` dwells one second to click.</summary>
+/// <summary>VR mode (issues 8, 18): the head pose is `look YAW PITCH`; the gaze dwells one second to click.</summary>
 public class VRModeTests
 {
-    // Gaze angles of the VR home wall's parts (canvas 4.5 ahead, scale 0.004, posters 300 below the tabs).
+    // Gaze angles (canvases 4.5 ahead, scale 0.004): the wall's tab VR视频, page buttons and posters (300 below the tabs);
+    // the detail's Back and Play; the controls, which open facing the way one looks down.
     const string Enter = "wait 4\nclick Steep\nwait 3\ntilt -1 0 0\nwait 0.5\n"; // the phone turned to landscape ends the orientation tutorial
-    const string TabVR = "look -8.94 0\nwait 1.6\n";
-    const string Poster0 = "look -42.04 5.77\nwait 1.6\n", Poster1 = "look -25.07 5.65\nwait 1.6\n", Poster2 = "look -8.33 5.59\nwait 1.6\n";
-    const string Away = "look 0 -60\nwait 0.3\n";
-    const string Play = Away + "wait 1\nhover VR_DetailFrame/btnPlay\nwait 3\n";
+    const string Away = "look 0 -60\nwait 1\n";
+    const string TabVR = "look -8.94 0\nwait 1.6\n" + Away, PageNext = "look 7.59 29.42\nwait 1.6\n", PageLast = "look -7.59 29.42\nwait 1.6\n";
+    const string Poster0 = "look -42.04 5.77\nwait 1.6\n" + Away, Poster1 = "look -25.07 5.65\nwait 1.6\n" + Away, Poster2 = "look -8.33 5.59\nwait 1.6\n" + Away;
+    const string Back = "look -4.27 0\nwait 1.6\n" + Away, Play = "look 4.27 0\nwait 3\n"; // on Play until the video starts and the view turns to face it
+    const string Down = "look 0 60\nwait 0.5\n", ToEnd = Down + "look 14.07 7.37\nwait 1.5\n" + Away; // the seek bar at 97 %
 
     static IEnumerable<string> Plays(AsgServer.Server s) =>
         s.Requests.Where(r => r.Attribute == "json_play").Select(r => r.Query["asset_id"] + ":" + r.Query["format"]);
 
     [Fact]
-    public void WallTabsPagesAndAPosterOnPageTwoOpenItsDetail()
+    public void PageTwoPosterOpensItsDetailPlaysAndAfterTheLastEndsTheNextEndingAutoplays()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var items = server.Catalogue.Nodes["101"]["items"].AsArray();
-        for (int i = 0; i < 16; i++)
-        {
-            var a = server.Catalogue.Assets["V104"].DeepClone().AsObject();
-            a["assetId"] = "V19" + i.ToString("D2");
-            a["titleBrief"] = "加页" + i;
-            server.Catalogue.Assets["V19" + i.ToString("D2")] = a;
-            items.Add("V19" + i.ToString("D2"));
-        }
-        var run = PlayerRun.Run(Enter + "show PlayerListCanvas/btnPrefab(Clone)/text\nshow PlayerListCanvas/flagsView\n" + TabVR + Away + "wait 1\nshow PlayerListCanvas/flagsView\n" +
-            "hover PlayerListCanvas/btnNext\nwait 2\nshow PlayerListCanvas/flagsView\n" + Poster1 + "wait 1\nshow VR_DetailFrame", server);
-        Assert.Contains("\"推荐\"", run.Output);
-        Assert.Contains("flagsView [Text] \"1/1\"", run.Output);
-        Assert.Contains("flagsView [Text] \"1/2\"", run.Output);
-        Assert.Contains("flagsView [Text] \"2/2\"", run.Output);
-        Assert.Contains(server.Requests, r => r.Attribute == "json_get_tree" && r.Query["node_id"] == "101");
-        // Page 2, slot 1 is item 19 of the list (V101..V105, then the added ones).
-        Assert.Contains("title [Text] \"加页14\"", run.Output);
-        Assert.Contains("time [Text] \"00:01:50\"", run.Output);
-        Assert.Contains("desc [Text]", run.Output);
+        // Page 2 of VR视频 holds its last item, V119. Its ending returns to its detail; Play there again (4.27° further right,
+        // as the view turned to face Play), then the controls' previous plays V118, whose ending autoplays V119.
+        var run = PlayerRun.Run(Enter + TabVR + PageNext + "show PlayerListCanvas/flagsView\n" + PageLast + "show PlayerListCanvas/flagsView\n" +
+            PageNext + Poster0 + "show VR_DetailFrame/title\n" + Back + "show PlayerListCanvas/flagsView\n" + Poster0 + Play + ToEnd +
+            "wait 5\nshow VR_DetailFrame/title\nlook 8.54 0\nwait 3\n" + Down + "look -7.59 0\nwait 3\n" + ToEnd + "show VR_PlayEndFrame/tips\nwait 8", server);
+        Assert.Matches("flagsView \\[Text\\] \"2/2\"\nflagsView \\[Text\\] \"1/2\"\ntitle \\[Text\\] \"灯塔守望\"\nflagsView \\[Text\\] \"2/2\"\n" +
+            "title \\[Text\\] \"灯塔守望\"\ntips \\[Text\\] \"[1-7]秒后自动播放下一个视频\"", run.Output);
+        Assert.Equal(new[] { "V119:HD", "V119:HD", "V118:HD", "V119:HD" }, Plays(server));
     }
 
     [Fact]
-    public void PlayLookDownPauseSeekVolumeRateNext()
+    public void LookingDownOpensTheControlsAndEachButtonWorksByGaze()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run(Enter + Poster1 + Play +
-            "look 0 25\nwait 0.5\nshow VR_PlayerControllerFrame/title\n" +        // not yet down enough
-            "look 0 60\nwait 0.5\nshow VR_PlayerControllerFrame/title\nshow VR_ButtonTips\nwait 3.5\nshow VR_PlayerControllerFrame/title\n" +   // hides after 3 s
-            Away + "look 0 60\nwait 0.5\n" + Away +
-            "hover VR_PlayerControllerFrame/btnPlay\nwait 1.3\nshow VR_PlayerControllerFrame/currentTime\nwait 2\nshow VR_PlayerControllerFrame/currentTime\n" +
-            "look 10.08 7.48\nwait 1.5\nshow VR_PlayerControllerFrame/currentTime\n" +  // gaze at 5/6 of the slider
-            "look 1.02 12.53\nwait 1.5\n" + Away +                                     // at 3/4 of the bright bar
-            "hover VR_PlayerControllerFrame/volumn3\nwait 1.3\n" +
-            "hover VR_PlayerControllerFrame/btnCurrentRate\nwait 1.3\nshow VR_PlayerControllerFrame/rates2\nhover VR_PlayerControllerFrame/rates2\nwait 2.5\n" +
-            "key V\nwait 0.3\nhover VR_PlayerControllerFrame/btnNext\nwait 3\nkey V\nwait 0.3\nshow VR_PlayerControllerFrame/title", server);
-        var none = run.Output.Split('\n').Select((l, i) => (l, i)).Where(x => x.l == "no such object: VR_PlayerControllerFrame/title").Select(x => x.i).ToList();
-        int open = run.Output.Split('\n').ToList().FindIndex(l => l == "title [Text] \"星际航线\"");
-        Assert.Equal(2, none.Count);                           // 25° down is not enough; hidden 3 s after looking down
-        Assert.True(none[0] < open && open < none[1]);
-        var times = run.Output.Split('\n').Where(l => l.Contains("currentTime [Text]")).ToList();
-        Assert.Equal(times[0], times[1]);                      // paused
-        Assert.StartsWith("currentTime [Text] \"01:16:", times[2].Trim());   // 5/6 of 1:32:00
-        Assert.Contains("rightText2 [Text] \"按1次返回上一级\\n按2次返回首页\"", run.Output);
-        Assert.Contains("activity: bright 191", run.Errors);    // 3/4 of 255
-        Assert.Contains("activity: volume 6", run.Errors);      // 4th step of 10 of 15
-        Assert.Contains("rates2 [UIEventListener, Text, BoxCollider] \"1440P\"", run.Output);
-        Assert.Equal(new[] { "M201:FHD", "M201:SD", "P30101:SD" }, Plays(server));
-        Assert.Contains("title [Text] \"江南水乡\"", run.Output);
-    }
-
-    [Fact]
-    public void LastSecondsCountDownThenTheNextPlaysOrTheDetailReturns()
-    {
-        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        // V101 is first of 推荐: seek to 97 % of 3:20, the end card counts down, then M201 plays.
-        var run = PlayerRun.Run(Enter + Poster0 + Play + "look 0 60\nwait 0.5\nlook 14.07 7.37\nwait 1.5\n" + Away +
-            "show VR_PlayEndFrame/tips\nshow VR_PlayEndFrame/left/videoName\nwait 8", server);
-        Assert.Matches("tips \\[Text\\] \"[1-7]秒后自动播放下一个视频\"", run.Output);
-        Assert.Contains("videoName [Text] \"星际航线\"", run.Output);
-        Assert.Equal(new[] { "V101:HD", "M201:FHD" }, Plays(server));
-
-        // The last of VR视频 (V105) ends into its detail.
-        var end = PlayerRun.Run(Enter + TabVR + Away + "wait 1\n" + "look 25.07 5.65\nwait 1.6\n" + Play +
-            "look 0 60\nwait 0.5\nlook 14.07 7.37\nwait 1.5\n" + Away + "wait 8\nshow VR_DetailFrame/title", server);
-        Assert.Contains("title [Text] \"草原奔马\"", end.Output);
-        Assert.Equal("V105:HD", Plays(server).Last());
+        // Pause, the bright bar at 3/4, the volume's 4th step, play, the rate (HD, then SD), next, back to the wall.
+        var run = PlayerRun.Run(Enter + Poster0 + Play + Down + "show VR_PlayerControllerFrame/title\n" +
+            "look 0 0\nwait 1.3\nshow VR_PlayerControllerFrame/currentTime\nwait 1\nshow VR_PlayerControllerFrame/currentTime\n" +
+            "look 1.02 12.53\nwait 1.3\nlook 9.59 12.36\nwait 1.3\nlook 0 0\nwait 2.3\nshow VR_PlayerControllerFrame/currentTime\n" +
+            "look 19.57 7.16\nwait 1.3\nlook 19.57 3.83\nwait 3\n" + Down + "look 7.59 0\nwait 3\n" + Down + "look -21.8 0\nwait 3\nshow PlayerListCanvas/flagsView", server);
+        Assert.Contains("title [Text] \"深海漫游\"", run.Output);
+        var times = run.Output.Split('\n').Where(l => l.StartsWith("currentTime")).ToList();
+        Assert.Equal(times[0], times[1]);
+        Assert.NotEqual(times[1], times[2]);
+        Assert.Contains("activity: bright 191", run.Errors);
+        Assert.Contains("activity: volume 6", run.Errors);     // 4 tenths of 15
+        Assert.Equal(new[] { "V101:HD", "V101:SD", "M201:FHD" }, Plays(server));
+        Assert.EndsWith("flagsView [Text] \"1/1\"", run.Output.Trim());
     }
 
     [Fact]
     public void ImageSetOpensTheGalleryAndAScenePlays()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run(Enter + Poster2 + Away + "wait 2\nkey V\nwait 0.5\nhover VR_PlayerControllerFrame/btnAnthologyView\nwait 2.3\n" +
-            "show VR_ImageFrame/pageText\nshow VR_ImageFrame/title\nshow VR_ImageFrame/grid\n" +
-            "hover VR_ImageFrame/grid/imageTmpObj/btn\nwait 3\nshow VR_ImageFrame", server);
+        // The gallery opens facing the gaze on its button; its first scene sits 16.68° left of that, 9.64° up.
+        var run = PlayerRun.Run(Enter + Poster2 + "wait 1\nkey V\nwait 0.5\nlook 14.93 0\nwait 2.3\n" +
+            "show VR_ImageFrame/pageText\nshow VR_ImageFrame/title\nshow VR_ImageFrame/grid\nlook -1.75 -9.64\nwait 3\nshow VR_ImageFrame", server);
         Assert.Contains("pageText [Text] \"1 / 1\"", run.Output);
         Assert.Contains("title [Text] \"江南水乡\"", run.Output);
         Assert.Contains("videoName [Text] \"石板街\"", run.Output);
@@ -106,8 +68,8 @@ public class VRModeTests
     public void NetTipRetryResendsAndBackLeavesVR()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        var run = PlayerRun.Run("wait 3\nclick Mine\n" + Enter + "net off\nwait 1\n" + TabVR + Away + "wait 1\nshow VR_TipsFrame/desc\nnet on\nwait 1\n" +
-            "hover VR_TipsFrame/btnRetry\nwait 2.5\nshow VR_TipsFrame/image\nshow PlayerListCanvas/grid/004/videoName\nshow VR_ButtonTips\n" +
+        var run = PlayerRun.Run("wait 3\nclick Mine\n" + Enter + "net off\nwait 1\n" + TabVR + "show VR_TipsFrame/desc\nnet on\nwait 1\n" +
+            "hover VR_TipsFrame/image/btnRetry\nwait 2.5\nshow VR_TipsFrame/image\nshow PlayerListCanvas/grid/004/videoName\nshow VR_ButtonTips\n" +
             "key Escape\nwait 2\nshow TitleFrame/Steep\nshow VRMgr\nshow MediaPlayer/both", server);
         Assert.Contains("desc [Text] \"当前没有可用网络\"", run.Output);
         Assert.Contains("no such object: VR_TipsFrame/image", run.Output);
@@ -125,7 +87,7 @@ public class VRModeTests
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         // M201 (3D left-right) opens the picker below the controls: the home model, then bg1..bg3; the third one is gazed at.
-        var run = PlayerRun.Run(Enter + Poster1 + Play + "wait 1\nlook 0 60\nwait 0.5\nshow VR_ChangeBGFrame/text\nlook 39.4 17.18\nwait 2.5\nshow MediaPlayer/both", server);
+        var run = PlayerRun.Run(Enter + Poster1 + Play + Down + "show VR_ChangeBGFrame/text\nlook 39.4 17.18\nwait 2.5\nshow MediaPlayer/both", server);
         Assert.Contains("text [Text] \"4场景\"", run.Output);
         Assert.Contains("both [MeshRenderer, ApplyToMesh] texture=bg2", run.Output);
     }

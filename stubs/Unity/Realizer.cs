@@ -35,8 +35,10 @@ namespace UnityEngine
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
         /// (the holder's values: "Owner.field.parent.member").</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
-        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field "other", declared before it.</summary>
+        /// <summary>"Owner.field" → "other": the field's object (each, for an array) sits inside the object of the field "other", declared before it.</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
+        /// <summary>"Owner.field" → "other": the field's component sits on the object of the field "other", declared before it (a button's collider).</summary>
+        public static readonly Dictionary<string, string> On = new Dictionary<string, string>();
         /// <summary>"Owner.field" whose object the scene holds inactive.</summary>
         public static readonly HashSet<string> Inactive = new HashSet<string>();
         /// <summary>"Owner.field": further components the scene puts on that field's object(s) (a prefab
@@ -141,10 +143,10 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     string key = c.GetType().Name + "." + f.Name;
                     if (Values.TryGetValue(key, out var given) && given == null) continue; // the scene leaves it empty
+                    Transform at = Holders.TryGetValue(key, out var holder) || On.TryGetValue(key, out holder) ? c.transform.Find(holder) : c.transform;
                     if (IsObjectRef(ft))
                     {
-                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
-                            : Holders.TryGetValue(key, out var holder) ? c.transform.Find(holder) : c.transform;
+                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : at;
                         if (Nested.Contains(key)) SetValues(parent, key + ".parent"); // the holder's own: "Owner.field.parent.member"
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
@@ -152,14 +154,14 @@ namespace UnityEngine
                     {
                         int n = Length(c, f);
                         var arr = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) arr.SetValue(Make(c.transform, f.Name + i, ft.GetElementType(), key), i);
+                        for (int i = 0; i < n; i++) arr.SetValue(Make(at, f.Name + i, ft.GetElementType(), key), i);
                         f.SetValue(c, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectRef(ft.GetGenericArguments()[0]))
                     {
                         int n = Length(c, f);
                         var list = (IList)Activator.CreateInstance(ft);
-                        for (int i = 0; i < n; i++) list.Add(Make(c.transform, f.Name + i, ft.GetGenericArguments()[0], key));
+                        for (int i = 0; i < n; i++) list.Add(Make(at, f.Name + i, ft.GetGenericArguments()[0], key));
                         f.SetValue(c, list);
                     }
                 }
@@ -176,7 +178,7 @@ namespace UnityEngine
 
         static object Make(Transform parent, string name, Type t, string owner)
         {
-            Transform child = NewChild(parent, name);
+            Transform child = On.ContainsKey(owner) ? parent : NewChild(parent, name);
             if (Inactive.Contains(owner)) child.gameObject.SetActive(false);
             if (Children.TryGetValue(owner, out var parts))
                 foreach (var (n, ty) in parts)
