@@ -35,8 +35,10 @@ namespace UnityEngine
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
         /// (the holder's values: "Owner.field.parent.member").</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
-        /// <summary>"Owner.field" → "other": the field's object sits inside the object of the field (or array element) "other".</summary>
+        /// <summary>"Owner.field" → "other": the field's object (each, for an array) sits inside the object of the field (or array element) "other".</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
+        /// <summary>"Owner.field" → "other": the field's component sits on the object of the field "other", declared before it (a button's collider).</summary>
+        public static readonly Dictionary<string, string> On = new Dictionary<string, string>();
         /// <summary>"Owner.field" whose object(s) the scene holds inactive; "Owner.fieldN" one element of an
         /// array or list, "Owner.field/child" one of its Children.</summary>
         public static readonly HashSet<string> Inactive = new HashSet<string>();
@@ -142,10 +144,10 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     string key = c.GetType().Name + "." + f.Name;
                     if (Values.TryGetValue(key, out var given) && given == null) continue; // the scene leaves it empty
+                    Transform at = Holders.TryGetValue(key, out var holder) || On.TryGetValue(key, out holder) ? c.transform.Find(holder) : c.transform;
                     if (IsObjectRef(ft))
                     {
-                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name)
-                            : Holders.TryGetValue(key, out var holder) ? c.transform.Find(holder) : c.transform;
+                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : at;
                         if (Nested.Contains(key)) SetValues(parent, key + ".parent"); // the holder's own: "Owner.field.parent.member"
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
@@ -153,14 +155,14 @@ namespace UnityEngine
                     {
                         int n = Length(c, f);
                         var arr = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) arr.SetValue(Make(c.transform, f.Name + i, ft.GetElementType(), key), i);
+                        for (int i = 0; i < n; i++) arr.SetValue(Make(at, f.Name + i, ft.GetElementType(), key), i);
                         f.SetValue(c, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectRef(ft.GetGenericArguments()[0]))
                     {
                         int n = Length(c, f);
                         var list = (IList)Activator.CreateInstance(ft);
-                        for (int i = 0; i < n; i++) list.Add(Make(c.transform, f.Name + i, ft.GetGenericArguments()[0], key));
+                        for (int i = 0; i < n; i++) list.Add(Make(at, f.Name + i, ft.GetGenericArguments()[0], key));
                         f.SetValue(c, list);
                     }
                 }
@@ -177,7 +179,7 @@ namespace UnityEngine
 
         static object Make(Transform parent, string name, Type t, string owner)
         {
-            Transform child = parent.Find(name); // a holder made for a field declared before it is this object
+            Transform child = On.ContainsKey(owner) ? parent : parent.Find(name); // a holder made for a field declared before it is this object
             if (Inactive.Contains(owner) || Inactive.Contains(owner.Remove(owner.IndexOf('.') + 1) + name)) child.gameObject.SetActive(false);
             if (Children.TryGetValue(owner, out var parts))
                 foreach (var (n, ty) in parts)
