@@ -24,7 +24,6 @@ public partial class Server
     readonly HashSet<string> nmsTokens = new();
     readonly Dictionary<string, string> smsCodes = new();                  // phone -> code
     readonly Dictionary<string, int> plays = new();                        // asset -> links handed out
-    readonly HashSet<(string, string)> bought = new();                     // (user name, asset), recorded only by Buy
     int nextBookmarkId = 1;
 
     /// <summary>The password the client sends for a login time: MD5 hex (upper case) of time + salt, as LoginData.GetPassword.</summary>
@@ -32,8 +31,6 @@ public partial class Server
         Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(time + Catalogue.Salt)));
 
     public Account AccountOf(string nameOrCode) { lock (gate) return accounts.GetValueOrDefault(nameOrCode ?? ""); }
-    /// <summary>A test's own call: the user (by name) has bought the item. Nothing else records a purchase.</summary>
-    public void Buy(string userName, string assetId) { lock (gate) bought.Add((userName, assetId)); }
     public IReadOnlyList<string> BookmarkedAssets(string userCode) { lock (gate) return bookmarks.GetValueOrDefault(userCode ?? "")?.Select(b => (string)b["MovieInfo"]["assetId"]).ToList() ?? new(); }
     public IReadOnlyList<(string AssetId, int ResumePoint)> History(string userCode) { lock (gate) return history.GetValueOrDefault(userCode ?? "")?.Select(h => ((string)h["assetId"], int.Parse((string)h["resumePoint"]))).ToList() ?? new(); }
 
@@ -260,19 +257,18 @@ public partial class Server
         return Json(Error("404", "unknown attribute " + attr), 200, "UNKNOWN ATTRIBUTE");
     }
 
-    /// <summary>A media link on this server with a fresh token. A paid item is a trial (subFlag "1",
-    /// freeTime from the catalogue), bound box or not, unless the user bought it (Buy).</summary>
+    /// <summary>A media link on this server with a fresh token. As billing it answers unpaid: a paid item
+    /// is always a trial (subFlag "1", freeTime from the catalogue), bound box or not.</summary>
     Reply PlayLink(string id, string file, int playType, bool paid, string host, string userCode)
     {
-        bool trial = paid && !bought.Contains((accounts.GetValueOrDefault(userCode ?? "")?.UserName, id));
         string token = Guid.NewGuid().ToString("N");
         tokens[token] = (id, userCode);
         string url = $"http://{host}/media/{id}/{file}?token={token}";
         return Json(Ok(new JsonObject
         {
             ["url"] = url, ["token"] = token, ["playType"] = playType.ToString(),
-            ["subFlag"] = trial ? "1" : "0", ["freeTime"] = trial ? ((int?)Catalogue.Play(id)["freeTime"] ?? 0).ToString() : "0",
-        }), 200, $"{url}{(trial ? " trial" : "")}");
+            ["subFlag"] = paid ? "1" : "0", ["freeTime"] = paid ? ((int?)Catalogue.Play(id)["freeTime"] ?? 0).ToString() : "0",
+        }), 200, $"{url}{(paid ? " trial" : "")}");
     }
 
     Reply Bookmark(string user, string type, string assetId, string id)
