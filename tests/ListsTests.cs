@@ -68,13 +68,11 @@ show MyFavorite/Count", server);
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         // The bookmark is removed elsewhere (another device) once the app has fetched the list again after adding it.
-        var elsewhere = Task.Run(async () =>
+        var elsewhere = Task.Run(() =>
         {
-            for (var t = System.Diagnostics.Stopwatch.StartNew(); t.Elapsed.TotalSeconds < 60
-                 && !server.Requests.SkipWhile(r => r.Attribute != "json_bookmark").Any(r => r.Attribute == "json_mybookmark");)
-                await Task.Delay(100);
+            PlayerRun.Until(() => server.Requests.SkipWhile(r => r.Attribute != "json_bookmark").Any(r => r.Attribute == "json_mybookmark"), 60);
             using var http = new HttpClient();
-            await http.GetStringAsync($"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_bookmark&type=delete&asset_id=V102&user_code={UserOf(server)}");
+            http.GetStringAsync($"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_bookmark&type=delete&asset_id=V102&user_code={UserOf(server)}").Wait();
         });
         var run = PlayerRun.Run(Bind + @"
 click scrollViewNodes0/prefab/Dot

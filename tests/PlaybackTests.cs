@@ -143,11 +143,7 @@ wait 4", server);
         ClientInvoked.GetVRplayBitrate("{\"DataArea\":{\"responseCode\":\"200\"}}", "X1",
             $"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_play&asset_id=X1");
         Assert.Equal("SD", DataMgr.playInfo.currentRate);
-        for (var t = System.Diagnostics.Stopwatch.StartNew(); t.Elapsed.TotalSeconds < 30 && Asked(server, "json_play", "X1").Count == 0;)
-        {
-            EngineLoop.Frame(0.02f);
-            Thread.Sleep(10);
-        }
+        PlayerRun.Until(() => { EngineLoop.Frame(0.02f); return Asked(server, "json_play", "X1").Count > 0; }, 30);
         Assert.Equal("SD", Asked(server, "json_play", "X1").Single().Query["format"]);
     }
 

@@ -18,6 +18,13 @@ public sealed class PlayerRun
         return port;
     }
 
+    /// <summary>Polls until done, for at most that many seconds.</summary>
+    public static void Until(Func<bool> done, int seconds)
+    {
+        for (var t = Stopwatch.StartNew(); t.Elapsed.TotalSeconds < seconds && !done();)
+            Thread.Sleep(50);
+    }
+
     /// <summary>The server stand-in on free ports, for one test.</summary>
     public static AsgServer.Server StartServer()
     {

@@ -53,12 +53,6 @@ public class ScanTests
         Assert.Equal("", scan.GetData("?addr=127.0.0.1&port=9000&po_id=PO1&asset_id=V101", "serialNumber"));
     }
 
-    static void Until(Func<bool> done)
-    {
-        for (var t = System.Diagnostics.Stopwatch.StartNew(); t.Elapsed.TotalSeconds < 10 && !done();)
-            Thread.Sleep(50);
-    }
-
     [Fact]
     public void BoxSessionStopsAfterClose()
     {
@@ -71,12 +65,12 @@ public class ScanTests
         client.SetData("V101", "PO101");
         EngineLoop.Frame(0.1f);
         client.Init();
-        Until(() => UdpClient.IsSend);
+        PlayerRun.Until(() => UdpClient.IsSend, 10);
         control.VideoPlay();
         control.VideoClose();
         control.VideoPause();
         control.VideoCurrentPoint("0_0_1");
-        Until(() => server.UdpCommands.Contains("Close"));
+        PlayerRun.Until(() => server.UdpCommands.Contains("Close"), 10);
         Assert.Equal(new[] { "Connect", "Start_PO101_V101", "Play", "Close" }, server.UdpCommands);
         Assert.False(client.isClientActive);
         Assert.False(client.gameObject.activeSelf);
@@ -85,9 +79,9 @@ public class ScanTests
         client.gameObject.SetActive(true);
         client.SetData("F401", "PO401");
         client.Init();
-        Until(() => server.UdpCommands.Contains("Start_PO401_F401"));
+        PlayerRun.Until(() => server.UdpCommands.Contains("Start_PO401_F401"), 10);
         control.VideoClose();
-        Until(() => server.UdpCommands.Count(c => c == "Close") == 2);
+        PlayerRun.Until(() => server.UdpCommands.Count(c => c == "Close") == 2, 10);
         Assert.Equal(new[] { "Connect", "Start_PO401_F401", "Close" }, server.UdpCommands.Skip(4));
         UnityEngine.Object.Destroy(control.gameObject);
     }

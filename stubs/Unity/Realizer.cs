@@ -179,7 +179,7 @@ namespace UnityEngine
 
         static object Make(Transform parent, string name, Type t, string owner)
         {
-            Transform child = On.ContainsKey(owner) ? parent : parent.Find(name); // a holder made for a field declared before it is this object
+            Transform child = On.ContainsKey(owner) ? parent : parent.Find(name); // the holder an earlier field made under this name, if any
             if (Inactive.Contains(owner) || Inactive.Contains(owner.Remove(owner.IndexOf('.') + 1) + name)) child.gameObject.SetActive(false);
             if (Children.TryGetValue(owner, out var parts))
                 foreach (var (n, ty) in parts)
