@@ -62,7 +62,12 @@ static class Program
         v["VR_PlayerControllerFrame.volumn.sizeDelta"] = new Vector2(20, 20);
         v["VR_PlayerControllerFrame.rates.localPosition"] = (System.Func<Component, object>)(c => new Vector3(400, -120 + 20 * int.Parse(c.name.Substring(5)), 0));
         v["VR_PlayerControllerFrame.rates.sizeDelta"] = new Vector2(80, 20);
-        Realizer.Holders["VR_PlayerControllerFrame.rates"] = "ratesObj";
+        // The play controls and the settings (volume, brightness, rate), each shown in turn.
+        foreach (var field in "btnPlay btnNext btnLast btnBack currentTime totalTime selectTime zSlider btnSetting".Split(' '))
+            Realizer.Holders["VR_PlayerControllerFrame." + field] = "PlayerControllerObj";
+        foreach (var field in "volumn quality bright brightFg btnSet currentRate btnCurrentRate ratesObj".Split(' '))
+            Realizer.Holders["VR_PlayerControllerFrame." + field] = "SettingObj";
+        Realizer.Holders["VR_PlayerControllerFrame.rates"] = "SettingObj/ratesObj";
         v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
         v["VR_PlayerControllerFrame.bright.localPosition"] = new Vector3(0, -250, 0);
         v["VR_PlayerControllerFrame.bright.sizeDelta"] = new Vector2(80, 20); // its click reads the hit's x over -40..40
@@ -80,7 +85,7 @@ static class Program
         {
             "UI_Root.MoreBtnsPanel", "VRMgr.loadingObj", "VR_MaskFrame.fadeMask", "VR_MaskFrame.mask",
             "HomeFrame.smallWindow", "HomeFrame.su", "HomeFrame.images", "DetailVideoFrame.btnSmall", "DetailVideoFrame.selectTime",
-            "VR_PlayerControllerFrame.selectTime", "VR_PlayerControllerFrame.zSlider", "TitleFrame.btnPrefab",
+            "VR_PlayerControllerFrame.selectTime", "VR_PlayerControllerFrame.zSlider",
             "BasePlayTmp.time_Total", "HomeFrameTmp.time", "VR_ChangeBGFrame.grid", "VR_DetailFrame.time",
         })
             Realizer.Nested.Add(field);
@@ -102,6 +107,21 @@ static class Program
                 Realizer.Holders["TipsFrame." + field] = holder;
         foreach (var (field, holder) in new[] { ("tog_AllChose", "EditView"), ("btn_Remove", "EditView"), ("btn_DelSure", "RemoveView"), ("btn_DelCancel", "RemoveView") })
             Realizer.Holders["MyFavorite." + field] = holder;
+        // The title bar's top holds the tab strip (Count, which holds the tabs), its bottom the buttons; the cinema tab's
+        // catalogue, topic tabs and live view each sit in their mode's object; the search type list holds its buttons.
+        Realizer.Holders["TitleFrame.btnPrefab"] = "Top/Count";
+        Realizer.Holders["TitleFrame.Count"] = "Top";
+        foreach (var field in "Selection Selectiontext Find Findtext Steep Steeptext IMAX IMAXtext Mine RichScan Minetext".Split(' '))
+            Realizer.Holders["TitleFrame." + field] = "Buttom";
+        Realizer.Holders["IMAXFrame.btnPrefab"] = "titleObj";
+        foreach (var field in "videoPrefab zscrollViews scrollUnlimit".Split(' '))
+            Realizer.Holders["IMAXFrame." + field] = "imaxObj";
+        foreach (var field in "normalTex btnTex normalMaskObj normalTopObj normalBottomObj normalPrefab normalGrid normalScoll btnBack btnEye btnResetView btnGroup resetCenter normalName moveAndScale".Split(' '))
+            Realizer.Holders["IMAXFrame." + field] = "normalVideoObj";
+        Realizer.Inactive.Add("IMAXFrame.btnTeaching"); // the live tutorial, shown on the first visit
+        Realizer.Inactive.Add("Searchs.Select_Grid");
+        foreach (var field in new[] { "Btn_All", "Btn_Video", "Btn_FullImage" })
+            Realizer.Holders["Searchs." + field] = "Select_Grid";
         Realizer.Holders["Find.WeekZScroll"] = "RankPanels0";
         Realizer.Holders["Find.ColZScroll"] = "RankPanels1";
         Realizer.Holders["Find.LabelZScroll"] = "RankPanels2";

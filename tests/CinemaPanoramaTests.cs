@@ -17,7 +17,7 @@ public class CinemaPanoramaTests
 wait 3
 click IMAX
 wait 2
-click IMAXFrame/btnPrefab(Clone)[1]
+click titleObj/btnPrefab(Clone)[1]
 wait 1.5
 show IMAXFrame
 click zscrollViews1/videoPrefab/btn
@@ -29,33 +29,37 @@ click live_btn
 wait 2
 click normalGrid/normalPrefab/listener[1]
 wait 2
-show IMAXFrame/normalName
-click search_btn
+show IMAXFrame
+click imax_btn
 wait 1
-key Escape
-wait 1
-show IMAXFrame/titleObj
+show IMAXFrame
 key Escape
 wait 1
 show IMAXFrame", server);
+        // Each mode shows only its own parts: the catalogue and topic tabs, or the live view.
+        var modes = run.Output.Split("IMAXFrame(Clone) [IMAXFrame");
+        Assert.DoesNotContain("normalVideoObj", modes[1]);
+        Assert.DoesNotContain("titleObj", modes[2]);
+        Assert.DoesNotContain("imaxObj", modes[2]);
+        Assert.DoesNotContain("normalVideoObj", modes[3]);
         // The second topic is highlighted, its page shown and the page past the last topic hidden.
-        Assert.Contains("\"VR影院\"\n    Child0", run.Output);
-        Assert.DoesNotContain("\"巨幕影院\"\n    Child0", run.Output);
-        Assert.Contains("\"极光之夜\"", run.Output);
-        Assert.DoesNotContain("zscrollViews2", run.Output);
+        Assert.Contains("\"VR影院\"\n      Child0", modes[1]);
+        Assert.DoesNotContain("\"巨幕影院\"\n      Child0", modes[1]);
+        Assert.Contains("\"极光之夜\"", modes[1]);
+        Assert.DoesNotContain("zscrollViews2", modes[1]);
         // The item plays in VR (the 2D screens are hidden), and Back leaves VR to the cinema tab.
         Assert.Contains("V103", Asked(server, "json_play", "asset_id"));
         Assert.Contains("no such object: UI_Root/TitleFrame", run.Output);
         Assert.Equal(new[] { "CH01", "CH02" }, Asked(server, "json_play_channel", "channel_code"));
         Assert.Contains("normalName [Text] \"体育频道\"", run.Output);
-        // Search over live, then Back returns to the catalogue, and Back again leaves the tab.
-        Assert.Contains("titleObj", run.Output);
+        // The catalogue button returns from live, and Back leaves the tab.
+        Assert.Contains("titleObj", modes[3]);
         Assert.Contains("no such object: IMAXFrame", run.Output);
     }
 
     const string OpenSet = @"
 wait 3
-click TitleFrame/btnPrefab/btnPrefab[3]
+click Count/btnPrefab[3]
 wait 2
 ";
 
@@ -115,7 +119,7 @@ wait 3
 show ImageFull0/Tips
 key Escape
 wait 1
-click TitleFrame/RichScan
+click Buttom/RichScan
 wait 0.5
 scan STB20190001
 wait 2

@@ -170,13 +170,19 @@ type InputF 星
 click Btn_Search
 wait 2
 click Btn_Video
+click Btn_Select
+click Btn_Video
 show Searchs/searchZScroll
+click Btn_Select
 click Btn_FullImage
 show Searchs/searchZScroll
 click Btn_Search
 wait 2
+click Btn_Select
 click Btn_FullImage
 show Searchs/searchZScroll", server);
+        // The type list shows only once Btn_Select opens it.
+        Assert.StartsWith("no such object: Btn_Video", run.Output);
         var parts = run.Output.Split("searchZScroll [ZScrollView]");
         Assert.Equal(4, parts.Length);
         Assert.Contains("\"星际航线\"", parts[1]);

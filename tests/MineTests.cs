@@ -28,6 +28,7 @@ wait 0.5
 click MineListFrame/HistoryVideo
 wait 1
 show History
+show TitleFrame
 key Escape
 wait 0.5
 click MineListFrame/VersionChecking
@@ -42,6 +43,7 @@ show flowTips/text", server, dir);
         Assert.Contains("TwoScreenStudy(Clone) [TwoScreenStudy", run.Output);
         Assert.Contains("MyFavorite(Clone) [MyFavorite", run.Output);
         Assert.Contains("History(Clone) [History", run.Output);
+        Assert.Contains("TitleFrame(Clone) [TitleFrame, Canvas, CanvasTweenAlpha]\n  canvasGroup [CanvasGroup]\n", run.Output); // neither bar over History
         Assert.Contains("activity: check_update", run.Errors);
         Assert.Contains("User [Text]\n", run.Output);
         Assert.Contains("\"解绑成功\"", run.Output);

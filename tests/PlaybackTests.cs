@@ -5,7 +5,7 @@ using Xunit;
 public class PlaybackTests
 {
     // Binds the set-top box from the title bar's scan screen, then opens the third home item (小城故事 第1集).
-    const string BindAndOpenEpisode = "wait 3\nclick TitleFrame/RichScan\nwait 0.5\nscan scan_code:serialNumber=STB20190001\nwait 1.5\nkey Escape\nwait 0.5\n" +
+    const string BindAndOpenEpisode = "wait 3\nclick Buttom/RichScan\nwait 0.5\nscan scan_code:serialNumber=STB20190001\nwait 1.5\nkey Escape\nwait 0.5\n" +
                                       "click scrollViewNodes0/prefab/btnTex[2]\nwait 3\n";
 
     static List<AsgServer.RequestRecord> Asked(AsgServer.Server server, string attribute, string assetId) =>
@@ -43,9 +43,9 @@ wait 1
 click authologyParent/authologyPrefab/btnSelect[1]
 wait 2
 show DetailVideoFrame/videoDesc
-click TitleFrame/Mine
+click Buttom/Mine
 wait 1
-click TitleFrame/Selection
+click Buttom/Selection
 click scrollViewNodes0/prefab/btnTex[6]
 wait 2", server);
         Assert.Contains("videoDesc [Text] \"小城故事 第1集\"", run.Output);

@@ -9,7 +9,7 @@ public class StartupTests
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run("wait 3\nshow TitleFrame\nshow HomeFrame\nshow TipsFrame", server);
         // One tab is marked, and no dialog shows until one is raised.
-        Assert.Single(run.Output.Split("\n      Image\n").Skip(1));
+        Assert.Single(run.Output.Split("\n        Image\n").Skip(1));
         Assert.EndsWith("TipsFrame(Clone) [TipsFrame, Canvas]", run.Output.Trim());
         Assert.Contains("\"推荐\"", run.Output);
         Assert.Contains("\"VR视频\"", run.Output);
@@ -27,9 +27,9 @@ public class StartupTests
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run(@"
 wait 3
-click TitleFrame/btnPrefab/btnPrefab[1]
+click Count/btnPrefab[1]
 wait 1.5
-click TitleFrame/btnPrefab/btnPrefab[0]
+click Count/btnPrefab[0]
 wait 1.5
 show HomeFrame/images2
 click HomeFrame/ImageOnClick2

@@ -34,15 +34,20 @@ public class VRModeTests
     public void LookingDownOpensTheControlsAndEachButtonWorksByGaze()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        // Pause, the bright bar at 3/4, the volume's 4th step, play, the rate (HD, then SD), next, back to the wall.
+        // Pause, play (after a look beside it), the settings button; there the bright bar at 3/4, the volume's 4th step,
+        // the rate (HD, then SD); next, back to the wall.
         var run = PlayerRun.Run(Enter + Poster0 + Play + Down + "show VR_PlayerControllerFrame/title\n" +
-            "look 0 0\nwait 1.3\nshow VR_PlayerControllerFrame/currentTime\nwait 1\nshow VR_PlayerControllerFrame/currentTime\n" +
-            "look 1.02 12.53\nwait 1.3\nlook 9.59 12.36\nwait 1.3\nlook 0 0\nwait 2.3\nshow VR_PlayerControllerFrame/currentTime\n" +
+            "look 0 0\nwait 1.3\nshow PlayerControllerObj/currentTime\nwait 1\nshow PlayerControllerObj/currentTime\n" +
+            "look 4 0\nwait 0.3\nlook 0 0\nwait 2.3\nshow PlayerControllerObj/currentTime\nlook 21.8 0\nwait 1.3\nshow VR_PlayerControllerFrame\n" +
+            "look 1.02 12.53\nwait 1.3\nlook 9.59 12.36\nwait 1.3\n" +
             "look 19.57 7.16\nwait 1.3\nlook 19.57 3.83\nwait 3\n" + Down + "look 7.59 0\nwait 3\n" + Down + "look -21.8 0\nwait 3\nshow PlayerListCanvas/flagsView", server);
         Assert.Contains("title [Text] \"深海漫游\"", run.Output);
         var times = run.Output.Split('\n').Where(l => l.StartsWith("currentTime")).ToList();
         Assert.Equal(times[0], times[1]);
         Assert.NotEqual(times[1], times[2]);
+        var settings = run.Output.Split("VR_PlayerControllerFrame(Clone)")[1]; // the settings replace the play controls
+        Assert.Contains("SettingObj", settings);
+        Assert.DoesNotContain("PlayerControllerObj", settings);
         Assert.Contains("activity: bright 191", run.Errors);
         Assert.Contains("activity: volume 6", run.Errors);     // 4 tenths of 15
         Assert.Equal(new[] { "V101:HD", "V101:SD", "M201:FHD" }, Plays(server));
@@ -70,7 +75,7 @@ public class VRModeTests
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
         var run = PlayerRun.Run("wait 3\nclick Mine\n" + Enter + "net off\nwait 1\n" + TabVR + "show VR_TipsFrame/desc\nnet on\nwait 1\n" +
             "hover VR_TipsFrame/image/btnRetry\nwait 2.5\nshow VR_TipsFrame/image\nshow PlayerListCanvas/grid/004/videoName\nshow VR_ButtonTips\n" +
-            "key Escape\nwait 2\nshow TitleFrame/Steep\nshow VRMgr\nshow MediaPlayer/both", server);
+            "key Escape\nwait 2\nshow Buttom/Steep\nshow VRMgr\nshow MediaPlayer/both", server);
         Assert.Contains("desc [Text] \"当前没有可用网络\"", run.Output);
         Assert.Contains("no such object: VR_TipsFrame/image", run.Output);
         Assert.Contains("videoName [Text] \"草原奔马\"", run.Output);     // VR视频's list came with the retry

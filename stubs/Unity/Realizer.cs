@@ -33,7 +33,7 @@ namespace UnityEngine
         /// object, found from the component.</summary>
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
-        /// (the holder's values: "Owner.field.parent.member").</summary>
+        /// (the holder's values: "Owner.field.parent.member"; the holder sits in the field's Holders entry, if any).</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
         /// <summary>"Owner.field" → "other": the field's object (each, for an array) sits inside the object of the field (or array element) "other".</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
@@ -147,7 +147,7 @@ namespace UnityEngine
                     Transform at = Holders.TryGetValue(key, out var holder) || On.TryGetValue(key, out holder) ? c.transform.Find(holder) : c.transform;
                     if (IsObjectRef(ft))
                     {
-                        Transform parent = Nested.Contains(key) ? NewChild(c.transform, f.Name) : at;
+                        Transform parent = Nested.Contains(key) ? NewChild(at, f.Name) : at;
                         if (Nested.Contains(key)) SetValues(parent, key + ".parent"); // the holder's own: "Owner.field.parent.member"
                         if (f.GetValue(c) == null) f.SetValue(c, Make(parent, f.Name, ft, key));
                     }
