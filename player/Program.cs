@@ -67,7 +67,7 @@ static class Program
             Realizer.Holders["VR_PlayerControllerFrame." + field] = "PlayerControllerObj";
         foreach (var field in "volumn quality bright brightFg btnSet currentRate btnCurrentRate ratesObj".Split(' '))
             Realizer.Holders["VR_PlayerControllerFrame." + field] = "SettingObj";
-        Realizer.Holders["VR_PlayerControllerFrame.rates"] = "SettingObj/ratesObj";
+        Realizer.Holders["VR_PlayerControllerFrame.rates"] = "ratesObj";
         v["VR_PlayerControllerFrame.zSlider.localPosition"] = new Vector3(0, -150, 0);
         v["VR_PlayerControllerFrame.bright.localPosition"] = new Vector3(0, -250, 0);
         v["VR_PlayerControllerFrame.bright.sizeDelta"] = new Vector2(80, 20); // its click reads the hit's x over -40..40
@@ -92,14 +92,15 @@ static class Program
         foreach (var field in new[] { "UI_Root.ModeChangeObj", "MineListFrame.TiShi", "ChangeAsgFrame.prefab", "VR_ChangeBGFrame.prefab" })
             Realizer.Inactive.Add(field);
         // What the code shows when something happens starts hidden (dialogs, tab markers, rank badges, the
-        // edit bar, templates); the dialogs hold their parts, and each rank list sits in its panel.
+        // edit bar, templates, the live tutorial, the search type list); the dialogs hold their parts, and
+        // each rank list sits in its panel.
         foreach (var field in new[]
         {
             "TipsFrame.flowTips", "TipsFrame.rectTips", "TipsFrame.SaveTips", "TipsFrame.bindTips", "TitleFrame.btnPrefab/Image", "IMAXFrame.btnPrefab/Child0",
             "Find.None3", "Find.RankSelects1", "Find.RankSelects2", "Find.RankPanels1", "Find.RankPanels2",
             "BasePlayTmp.obj_Rank/Child0", "BasePlayTmp.obj_Rank/Child1", "BasePlayTmp.obj_Rank/Child2",
             "LabelsTmp.Tag_Rank/Child0", "LabelsTmp.Tag_Rank/Child1", "LabelsTmp.Tag_Rank/Child2",
-            "MyFavorite.EditView", "MyFavorite.RemoveView", "ImageFullScreenFrame.fullScreen",
+            "MyFavorite.EditView", "MyFavorite.RemoveView", "ImageFullScreenFrame.fullScreen", "IMAXFrame.btnTeaching", "Searchs.Select_Grid",
         })
             Realizer.Inactive.Add(field);
         foreach (var (holder, fields) in new[] { ("flowTips", "image text textRect bgRect"), ("rectTips", "mask bg title desc btnLeft btnRight btnCenter left right center"), ("SaveTips", "isSave sTxt"), ("bindTips", "btnSure btnClose") })
@@ -109,7 +110,7 @@ static class Program
             Realizer.Holders["MyFavorite." + field] = holder;
         // The title bar's top holds the tab strip (Count, which holds the tabs), its bottom the buttons; the cinema tab's
         // catalogue, topic tabs and live view each sit in their mode's object; the search type list holds its buttons.
-        Realizer.Holders["TitleFrame.btnPrefab"] = "Top/Count";
+        Realizer.Holders["TitleFrame.btnPrefab"] = "Count";
         Realizer.Holders["TitleFrame.Count"] = "Top";
         foreach (var field in "Selection Selectiontext Find Findtext Steep Steeptext IMAX IMAXtext Mine RichScan Minetext".Split(' '))
             Realizer.Holders["TitleFrame." + field] = "Buttom";
@@ -118,8 +119,6 @@ static class Program
             Realizer.Holders["IMAXFrame." + field] = "imaxObj";
         foreach (var field in "normalTex btnTex normalMaskObj normalTopObj normalBottomObj normalPrefab normalGrid normalScoll btnBack btnEye btnResetView btnGroup resetCenter normalName moveAndScale".Split(' '))
             Realizer.Holders["IMAXFrame." + field] = "normalVideoObj";
-        Realizer.Inactive.Add("IMAXFrame.btnTeaching"); // the live tutorial, shown on the first visit
-        Realizer.Inactive.Add("Searchs.Select_Grid");
         foreach (var field in new[] { "Btn_All", "Btn_Video", "Btn_FullImage" })
             Realizer.Holders["Searchs." + field] = "Select_Grid";
         Realizer.Holders["Find.WeekZScroll"] = "RankPanels0";

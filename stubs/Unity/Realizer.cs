@@ -35,7 +35,8 @@ namespace UnityEngine
         /// <summary>"Owner.field" whose object sits in a holder of the same name, as the scene nests it
         /// (the holder's values: "Owner.field.parent.member"; the holder sits in the field's Holders entry, if any).</summary>
         public static readonly HashSet<string> Nested = new HashSet<string>();
-        /// <summary>"Owner.field" → "other": the field's object (each, for an array) sits inside the object of the field (or array element) "other".</summary>
+        /// <summary>"Owner.field" → "other": the field's object (each, for an array) sits inside the object of the field (or array element) "other",
+        /// which sits in its own holder if it has one.</summary>
         public static readonly Dictionary<string, string> Holders = new Dictionary<string, string>();
         /// <summary>"Owner.field" → "other": the field's component sits on the object of the field "other", declared before it (a button's collider).</summary>
         public static readonly Dictionary<string, string> On = new Dictionary<string, string>();
@@ -144,7 +145,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     string key = c.GetType().Name + "." + f.Name;
                     if (Values.TryGetValue(key, out var given) && given == null) continue; // the scene leaves it empty
-                    Transform at = Holders.TryGetValue(key, out var holder) || On.TryGetValue(key, out holder) ? c.transform.Find(holder) : c.transform;
+                    Transform at = Holders.TryGetValue(key, out var holder) || On.TryGetValue(key, out holder) ? Holder(c, holder) : c.transform;
                     if (IsObjectRef(ft))
                     {
                         Transform parent = Nested.Contains(key) ? NewChild(at, f.Name) : at;
@@ -169,6 +170,10 @@ namespace UnityEngine
             }
             finally { depth--; }
         }
+
+        /// <summary>The object of the field (or element) of that name, inside its own holder if it has one.</summary>
+        static Transform Holder(Component c, string name) =>
+            (Holders.TryGetValue(c.GetType().Name + "." + name, out var outer) ? Holder(c, outer) : c.transform).Find(name);
 
         static int Length(Component c, FieldInfo f)
         {
