@@ -40,11 +40,14 @@ public class AuthologyProxy : BaseProxy
     {
         if (jsonData == null)
             return;
-        // Totals are reset per call, but imageKey, videoKey and imageDatas keep their entries
-        // across calls.
+        // Totals, imageKey, videoKey and imageDatas start afresh per call; new lists are made, as
+        // CurrentPlayImageList may hold the old ones.
         imageTotalTimes = 0;
         videoTotalTimes = 0;
         totalSeconds = 0;
+        imageKey = new List<string>();
+        videoKey = new List<string>();
+        imageDatas = new Dictionary<string, BaseData>();
         for (int i = 0; i < jsonData.Count; i++)
         {
             VideoData videoData = new VideoData(nodeId, jsonData[i]);
@@ -53,8 +56,8 @@ public class AuthologyProxy : BaseProxy
                 imageKey.Add(videoData.GetAssetId());
                 imageTotalTimes += videoData.GetPlayCount();
                 string key = videoData.GetAssetId();
-                // Adding the same image asset id twice throws, since Dictionary.Add rejects
-                // duplicates.
+                // Adding the same image asset id twice in one list throws, since Dictionary.Add
+                // rejects duplicates.
                 imageDatas.Add(key, (ImageData)videoData);
                 continue;
             }

@@ -86,17 +86,18 @@ public class CacheImage : MonoBehaviour
             inDownLoad = true;
             yield return uwr.SendWebRequest();
             inDownLoad = false;
-            // On a failed or empty download the queue is not resumed, so queued URLs wait until
-            // the next RefreshDownLoad or AddDownLoad.
+            // A failed or empty download moves the queue on to the next URL as well.
             if (uwr.error != null)
             {
                 Debug.Log(uwr.error);
+                GetWebImage();
             }
             else
             {
                 Texture2D image = DownloadHandlerTexture.GetContent(uwr);
                 if (image == null)
                 {
+                    GetWebImage();
                     yield break;
                 }
                 AddCache(url, image);

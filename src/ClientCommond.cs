@@ -54,7 +54,7 @@ public class ClientCommond : MonoBehaviour
     public static int timeOut = 5;
     public static string Host
     {
-        get { return string.Format("http://{0}:{1}/asg?attribute=", IP, Port); }
+        get { return host ?? string.Format("http://{0}:{1}/asg?attribute=", IP, Port); }
         set { host = value; }
     }
 
@@ -169,7 +169,7 @@ public class ClientCommond : MonoBehaviour
         if (page_size.HasValue) url += "&page_size=" + page_size;
         if (depth.HasValue) url += "&depth=" + depth;
         if (user_code != null) url += "&user_code=" + user_code;
-        if (show.HasValue) url += "&node_id=" + show;
+        if (show.HasValue) url += "&show=" + show;
         if (service_code != null) url += "&service_code=" + service_code;
         if (client_type != null) url += "&client_type=" + client_type;
         url += "&ver=2";
@@ -184,7 +184,7 @@ public class ClientCommond : MonoBehaviour
         if (page_size.HasValue) url += "&page_size=" + page_size;
         if (depth.HasValue) url += "&depth=" + depth;
         if (user_code != null) url += "&user_code=" + user_code;
-        if (show.HasValue) url += "&node_id=" + show;
+        if (show.HasValue) url += "&show=" + show;
         if (service_code != null) url += "&service_code=" + service_code;
         if (client_type != null) url += "&client_type=" + client_type;
         Ins.Commder(url, ClientInvoked.RequestID.GetAssociated, node_id.ToString());
@@ -220,7 +220,7 @@ public class ClientCommond : MonoBehaviour
         if (type != null) url += "&type=" + type;
         url += "&user_code=" + DataMgr.userInfo.UserCode;
         bool judge = true;
-        if (type.CompareTo("add") == 0)
+        if (type == "add")
         {
             judge = false;
         }

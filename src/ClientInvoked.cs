@@ -72,7 +72,7 @@ public class ClientInvoked
 				GetVideo(json, data);
 				return;
 			case RequestID.GetRecommend:
-				GetRecommend(json);
+				GetRecommend(json, data);
 				return;
 			case RequestID.GetNormalList:
 				GetNormalList(json, data);
@@ -481,6 +481,11 @@ public class ClientInvoked
 	{
 		JsonData result = GetError(json);
 
+		if (result == null)
+		{
+			return;
+		}
+
 		string mac = LoginData.GetMacAddress();
 
 		// Unlike the time-based login, user_name here is the returned userCode and serial_num is a
@@ -661,7 +666,7 @@ public class ClientInvoked
 	{
 		JsonData result = GetError(json);
 
-		if (param.Length != 0)
+		if (result != null && param.Length != 0)
 		{
 			// The movie root's tree fills the head titles. Any other node's tree is stored in the
 			// proxy keyed by that node id.
@@ -743,9 +748,10 @@ public class ClientInvoked
 			}
 			else
 			{
+				// A refused request fetches the list again, so it follows what the server holds.
 				if (cancel)
 				{
-					((BookMarkProxy)DataMgr.GetProxy("BookMark")).Remove(id);
+					((BookMarkProxy)DataMgr.GetProxy("BookMark")).AddSingleData(id);
 					TipsFrame.Ins.SetSaveTips("取消收藏失败", false);
 				}
 				else

@@ -109,8 +109,9 @@ public class GetPosition : MonoBehaviour {
             yield return new WaitForSeconds(1);
             maxWait--;
         }
-        if (maxWait < 1) {
+        if (Input.location.status == LocationServiceStatus.Initializing) {
             print("Timed out");
+            Input.location.Stop();
             yield break;
         } else {
             if (HaveGetPosition) {
@@ -118,6 +119,7 @@ public class GetPosition : MonoBehaviour {
             }
             if (Input.location.status == LocationServiceStatus.Failed) {
                 print("Unable to determine device location");
+                Input.location.Stop();
                 yield break;
             } else {
                 Debug.LogError("Location: " + Input.location.lastData.latitude + " " + Input.location.lastData.longitude + " "

@@ -155,7 +155,8 @@ public class UdpClient : MonoBehaviour
     /// </summary>
     public void SocketSend(string sendStr)
     {
-        sendData = new byte[1500];
+        // A local buffer, as the receive thread sends too.
+        byte[] sendData = new byte[1500];
         sendData = System.Text.Encoding.UTF8.GetBytes(sendStr);
         socket.SendTo(sendData, sendData.Length, SocketFlags.None, ipEnd);
     }
@@ -189,8 +190,8 @@ public class UdpClient : MonoBehaviour
         {
             if (close)
             {
-                // After CloseThread this counts loop passes. deadTime goes from -5 to 1 on the
-                // sixth pass, and then the socket is closed.
+                // After CloseThread (which closes the socket itself) this counts loop passes.
+                // deadTime goes from -5 to 1 on the sixth pass, and then the socket is closed.
                 deadTime++;
                 if (deadTime > 0)
                 {
@@ -265,9 +266,11 @@ public class UdpClient : MonoBehaviour
 
     public void CloseThread()
     {
-        // The socket is closed later by the receive loop, not here.
+        // The socket is closed here as well, which ends the receive thread's wait even if the box
+        // sends nothing more.
         SocketSend("Close");
         close = true;
         deadTime = -5f;
+        SocketQuit();
     }
 }

@@ -22,6 +22,7 @@ public class UdpMgr : MonoBehaviour
         // UdpClient comes from its prefab through UdpClient.instance when a projection starts.
         AppConst.Ins.gameObject.AddComponent<SendUV>();
 		AppConst.Ins.gameObject.AddComponent<VideoControl>();
+        init = true;
 
     }
 

@@ -90,7 +90,7 @@ public class UpLoadErrorFrame : BaseFrame
             s += "&frequency=" + SystemInfo.processorFrequency;
             s += "&memory_size=" + SystemInfo.systemMemorySize;
             s += "&gyro_flag=" + (SystemInfo.supportsGyroscope?"1":"0");
-            s += "&feedback="+inputDesc.text;
+            s += "&feedback="+System.Uri.EscapeDataString(inputDesc.text);
             // Selected types are put in front of the phone number in the same contact_info field.
             s += "&contact_info="+ contact + inputPhoneNum.text;
 

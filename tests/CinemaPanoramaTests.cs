@@ -151,6 +151,17 @@ show ImageFull0/Tips/desc", server);
     }
 
     [Fact]
+    public void CacheImageQueueGoesOnPastAFailedDownload()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        if (AppConst.Ins == null) new GameObject("ConstObj").AddComponent<AppConst>().enabled = false;
+        string good = $"http://127.0.0.1:{server.HttpPort}/poster/Q9.png";
+        CacheImage.AddDownLoad($"http://127.0.0.1:{server.HttpPort}/missing.png", good);
+        PlayerRun.Until(() => { EngineLoop.Frame(0.02f); return CacheImage.cacheUrls.Contains(good); }, 10);
+        Assert.Contains(good, CacheImage.cacheUrls);
+    }
+
+    [Fact]
     public void CacheImageKeepsSixLeastRecentlyUsedOut()
     {
         var add = typeof(CacheImage).GetMethod("AddCache", BindingFlags.NonPublic | BindingFlags.Static);

@@ -64,15 +64,16 @@ show MyFavorite/Count", server);
     }
 
     [Fact]
-    public void BookmarkDeleteRefusedByServerShowsFailureAndDropsIt()
+    public void BookmarkDeleteRefusedByServerShowsFailureAndFollowsTheServer()
     {
         using var _ = new Stopper(PlayerRun.StartServer(), out var server);
-        // The bookmark is removed elsewhere (another device) once the app has fetched the list again after adding it.
+        // The bookmark is removed and kept again elsewhere (another device; it gets a new id) once the app has fetched the list again after adding it.
         var elsewhere = Task.Run(() =>
         {
             PlayerRun.Until(() => server.Requests.SkipWhile(r => r.Attribute != "json_bookmark").Any(r => r.Attribute == "json_mybookmark"), 60);
             using var http = new HttpClient();
             http.GetStringAsync($"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_bookmark&type=delete&asset_id=V102&user_code={UserOf(server)}").Wait();
+            http.GetStringAsync($"http://127.0.0.1:{server.HttpPort}/asg?attribute=json_bookmark&type=add&asset_id=V102&user_code={UserOf(server)}").Wait();
         });
         var run = PlayerRun.Run(Bind + @"
 click scrollViewNodes0/prefab/Dot
@@ -86,8 +87,30 @@ click scrollViewNodes0/prefab/Dot
 show UI_Root/Txt_Later", server);
         Assert.True(elsewhere.Wait(TimeSpan.FromSeconds(30)));
         Assert.Contains("sTxt [Text] \"取消收藏失败\"", run.Output);
-        Assert.EndsWith("Txt_Later [Text] \"            收藏\"", run.Output.Trim());
+        Assert.EndsWith("Txt_Later [Text] \"            取消收藏\"", run.Output.Trim());
         Assert.Contains("no such bookmark", server.Requests.Last(r => r.Attribute == "json_bookmark").Reply);
+        Assert.Contains("V102", server.BookmarkedAssets(UserOf(server)));
+    }
+
+    [Fact]
+    public void BookmarkRequestWithoutATypeIsSent()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        DataMgr.userInfo ??= new UserInfo();
+        (ClientCommond.IP, ClientCommond.Port) = ("127.0.0.1", server.HttpPort);
+        ClientCommond.Isbookmark("V101");
+        PlayerRun.Until(() => { UnityEngine.EngineLoop.Frame(0.02f); return server.Requests.Any(r => r.Attribute == "json_bookmark"); }, 10);
+        Assert.False(server.Requests.Single(r => r.Attribute == "json_bookmark").Query.ContainsKey("type"));
+    }
+
+    [Fact]
+    public void TagListLoadedAgainHoldsEachImageOnce()
+    {
+        var proxy = new AuthologyProxy();
+        var list = LitJson.JsonMapper.ToObject("[{\"assetId\":\"I1\",\"poId\":\"PO\",\"titleBrief\":\"i\",\"summaryShort\":\"i\",\"isVr\":\"6\",\"packageType\":\"1\",\"posterUrl\":\"i.png;i_full.png\"}]");
+        proxy.AddOrUpdateDatas("tag", list);
+        proxy.AddOrUpdateDatas("tag", list);
+        Assert.Equal(new[] { "I1" }, proxy.imageKey);
     }
 
     [Fact]

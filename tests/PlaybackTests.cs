@@ -148,6 +148,14 @@ wait 4", server);
     }
 
     [Fact]
+    public void RecommendReplyFillsTheListOfItsNode()
+    {
+        ClientInvoked.Received(ClientInvoked.RequestID.GetRecommend, "",
+            "{\"DataArea\":{\"ListOfSearchMovie\":[{\"assetId\":\"R1\",\"poId\":\"PO\",\"titleBrief\":\"r\",\"isVr\":\"1\",\"packageType\":\"1\"}]}}", "9902");
+        Assert.Equal(new[] { "R1" }, DataMgr.GetProxy("9902").keys);
+    }
+
+    [Fact]
     public void PhoneNumberRule()
     {
         Assert.True(CommonFunc.UserTelNumeIsLegal("17612345678"));

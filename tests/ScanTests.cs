@@ -83,6 +83,12 @@ public class ScanTests
         control.VideoClose();
         PlayerRun.Until(() => server.UdpCommands.Count(c => c == "Close") == 2, 10);
         Assert.Equal(new[] { "Connect", "Start_PO401_F401", "Close" }, server.UdpCommands.Skip(4));
+
+        // Quitting closes the socket at once, though the box sends nothing more.
+        client.gameObject.SetActive(true);
+        client.Init();
+        client.CloseThread();
+        Assert.False(client.isClientActive);
         UnityEngine.Object.Destroy(control.gameObject);
     }
 }

@@ -19,6 +19,9 @@ public class StartupTests
         foreach (var a in new[] { "json_get_asg_info", "json_get_logon_time", "json_user_logon", "json_get_tree", "json_getassociated",
                      "json_get_channel", "json_week_play_top", "json_myplay", "json_mybookmark" })
             Assert.Contains(a, asked);
+        // The root's tree and associated items carry show as its own parameter.
+        foreach (var a in new[] { "json_get_tree", "json_getassociated" })
+            Assert.Contains(server.Requests, r => r.Attribute == a && r.Query.GetValueOrDefault("show") == "0");
     }
 
     [Fact]
@@ -60,6 +63,15 @@ wait 2", server);
         JsonData withMessage = ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"200\",\"message\":\"m\"}}");
         Assert.True(withMessage.Keys.Contains("DataArea"));
         Assert.Null(ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"403\",\"message\":\"m\"}}"));
+    }
+
+    [Fact]
+    public void RefusedTreeAndPhoneLoginRepliesAreDropped()
+    {
+        const string refused = "{\"DataArea\":{\"responseCode\":\"403\",\"message\":\"m\"}}";
+        ClientInvoked.Received(ClientInvoked.RequestID.GetTree, "", refused, 9901, null);
+        ClientInvoked.Received(ClientInvoked.RequestID.PhoneNumberLogin, "", refused);
+        Assert.Empty(DataMgr.GetProxy("9901").keys);
     }
 }
 

@@ -127,8 +127,7 @@ public partial class Server
 
     static string Short(string s) => s.Length > 40 ? s[..40] + "…" : s;
 
-    /// <summary>Splits a query on '&' and the first '='; keeps the first value of a repeated key
-    /// (ClientCommond.GetTree/GetAssociated append `show` as a second node_id).</summary>
+    /// <summary>Splits a query on '&' and the first '='; keeps the first value of a repeated key.</summary>
     public static Dictionary<string, string> ParseQuery(string query)
     {
         var d = new Dictionary<string, string>();
