@@ -29,13 +29,13 @@ public class CanvasTweenAlpha : MonoBehaviour
         }
         customShaders = transform.GetComponentsInChildren<CustomShader>(true);
         this.action = action;
-        // Reversing mid-fade starts from the current alpha and sets elapsed to during minus
-        // elapsed, e.g. 0.1 s into a fade-in becomes 0.2 s into the fade-out, so the turn takes
-        // the time already spent.
+        // Reversing mid-fade runs the full 1 to 0 fade with elapsed set to during minus elapsed,
+        // e.g. 0.1 s into a fade-in becomes 0.2 s into the fade-out, so it goes on from the
+        // current alpha and the turn takes the time already spent.
         if (currentTime != -1)
         {
             currentTime = during - currentTime;
-            from = canvasGroup.alpha;
+            from = 1;
             to = 0;
         }
         else
@@ -57,7 +57,7 @@ public class CanvasTweenAlpha : MonoBehaviour
         if (currentTime != -1)
         {
             currentTime = during - currentTime;
-            from = canvasGroup.alpha;
+            from = 0;
             to = 1;
         }
         else

@@ -10,13 +10,13 @@ public class CircleAnimation : MonoBehaviour
         {
             during = 1;
         }
-        // Degrees to turn per frame, not per second, so the spin speed depends on frame rate; a
-        // during of 0 is treated as 1.
+        // Degrees to turn per second, one full turn every during seconds; a during of 0 is
+        // treated as 1.
         speed = 360 / during;
     }
 
     void Update()
     {
-        transform.localEulerAngles += new Vector3(0, 0, -speed);
+        transform.localEulerAngles += new Vector3(0, 0, -speed * Time.deltaTime);
     }
 }

@@ -37,8 +37,8 @@ public class EulerLock : MonoBehaviour
 
         Vector3 newEuler = new Vector3(y1 + dif1, y2 + dif2, y3 + dif3);
 
-        // Parent and child positions carry these two parts, and together they add back to v.
-        transform.parent.localPosition = newEuler;
-        transform.localPosition = v - newEuler;
+        // Parent and child rotations carry these two parts, and together they add back to v.
+        transform.parent.localEulerAngles = newEuler;
+        transform.localEulerAngles = v - newEuler;
     }
 }

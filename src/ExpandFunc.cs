@@ -30,11 +30,11 @@ public static class ExpandFunc {
     }
 
     /// <summary>
-    /// Strings shorter than Lenth come back unchanged; a string of exactly Lenth characters still
-    /// takes the cut branch, so with addPoint it gains "..." with nothing removed.
+    /// Strings no longer than Lenth come back unchanged; only a longer string is cut, and with
+    /// addPoint gains "...".
     /// </summary>
     public static string GetLimitCountString(this string orginal, int Lenth, bool addPoint = false) {
-        if (orginal.Length < Lenth) {
+        if (orginal.Length <= Lenth) {
             return orginal;
         } else {
             if (addPoint) {

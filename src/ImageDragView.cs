@@ -35,7 +35,7 @@ public class ImageDragView : MonoBehaviour
     /// <summary>
     /// 鼠标上一次位置
     /// </summary>
-    private static Vector2? lastPostition;
+    private Vector2? lastPostition;
     private bool canDrag;
     /// <summary>
     /// 旋转的物体
@@ -47,7 +47,7 @@ public class ImageDragView : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        transform.localEulerAngles = Vector3.zero;
+        rotateObj.localEulerAngles = Vector3.zero;
     }
 
     void Update()

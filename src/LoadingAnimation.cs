@@ -29,10 +29,10 @@ public class LoadingAnimation : MonoBehaviour
             return;
         }
         currentTime += Time.deltaTime;
-        // Time loops over a fixed one second, so during sets speed but not the loop length.
-        if (currentTime > 1)
+        // Time loops over during, one pass across the mask.
+        if (currentTime > during)
         {
-            currentTime %= 1;
+            currentTime %= during;
         }
         transform.localPosition = new Vector3(startX + currentTime * speed, 0, 0);
     }

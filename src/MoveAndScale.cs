@@ -115,11 +115,13 @@ public class MoveAndScale : MonoBehaviour
     {
         float tempStep = step;
         int targetIndex = 0;
-        // Keeps the last child within one step of the center line; 0 if none is.
+        // Keeps the child nearest the center line within one step; 0 if none is.
         for (int i = 0; i < child.Count; i++)
         {
-            if (Mathf.Abs(child[i].transform.localPosition.x + grid.transform.localPosition.x + x) < tempStep)
+            float dis = Mathf.Abs(child[i].transform.localPosition.x + grid.transform.localPosition.x + x);
+            if (dis < tempStep)
             {
+                tempStep = dis;
                 targetIndex = i;
             }
         }

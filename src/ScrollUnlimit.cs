@@ -127,7 +127,7 @@ public class ScrollUnlimit : MonoBehaviour
     public void Tween(int startIdx, int endIdx)
     {
         // Reassigns MoveEnd so each forced step re-runs Tween from the new page until delta
-        // reaches zero and the chain stops.
+        // reaches zero or a step is blocked, and the chain stops.
         MoveEnd = () =>
         {
             delta = 0;
@@ -179,7 +179,7 @@ public class ScrollUnlimit : MonoBehaviour
                 UpdateNext(forword > 0);
             }
 
-            if (mustMove)
+            if (mustMove && canTween)
             {
                 MoveEnd?.Invoke();
             }

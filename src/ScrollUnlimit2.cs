@@ -58,6 +58,8 @@ public class ScrollUnlimit2 : MonoBehaviour
         if (Mathf.Abs(delta) > 1f)
         {
             forword = (int)(delta / Mathf.Abs(delta));
+            // The flick is used once, so a later tap without a drag does not page again.
+            delta = 0;
             offsetCount += forword;
             bool canTween = true;
             // Cancels the step if the content trails the new target by more than a full page.

@@ -80,7 +80,6 @@ public class TweenPosition : MonoBehaviour
     public void OnEnter()
     {
         enter = true;
-        start = transform.localPosition;
         // The rest and pushed positions are recorded only while at rest, so a re-enter mid-move
         // keeps the same endpoints.
         if (time == -2)
@@ -89,6 +88,7 @@ public class TweenPosition : MonoBehaviour
             transform.InverseTransformPoint(Vector3.zero);
             destination = orignal + Vector3.back * moveDis;
         }
+        start = orignal;
         end = destination;
         // Starts the clock partway through, in proportion to the distance already covered, so
         // speed stays the same; moveDis 0 divides by zero.
@@ -102,7 +102,7 @@ public class TweenPosition : MonoBehaviour
             return;
         }
         enter = false;
-        start = transform.localPosition;
+        start = destination;
         end = orignal;
         // Same proportional start for the return, measured from the pushed position.
         time = Vector3.Distance(transform.localPosition, destination) / Vector3.Distance(orignal, destination) * during;

@@ -137,9 +137,9 @@ public class ZScrollView : MonoBehaviour
         if (moveDirction == MoveDirction.Vertical)
         {
             // Springs back 30 percent of the gap per frame and snaps within 1 unit.
-            var temp1 = Mathf.Lerp(temp.y, trueMax, 0.3f);
-            if (Mathf.Abs(temp1 - trueMax) < 1)
-                temp1 = trueMax;
+            var temp1 = Mathf.Lerp(temp.y, trueMin, 0.3f);
+            if (Mathf.Abs(temp1 - trueMin) < 1)
+                temp1 = trueMin;
             grid.transform.localPosition = new Vector3(temp.x, temp1, temp.z);
         }
         else
@@ -158,9 +158,9 @@ public class ZScrollView : MonoBehaviour
         if (moveDirction == MoveDirction.Vertical)
         {
             // Springs back 30 percent of the gap per frame and snaps within 1 unit.
-            var temp1 = Mathf.Lerp(temp.y, trueMin, 0.3f);
-            if (Mathf.Abs(temp1 - trueMin) < 1)
-                temp1 = trueMin;
+            var temp1 = Mathf.Lerp(temp.y, trueMax, 0.3f);
+            if (Mathf.Abs(temp1 - trueMax) < 1)
+                temp1 = trueMax;
             grid.transform.localPosition = new Vector3(temp.x, temp1, temp.z);
         }
         else

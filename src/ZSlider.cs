@@ -56,10 +56,12 @@ public class ZSlider : MonoBehaviour
         if (fill == null)
             return;
         fill.fillAmount = value;
-        // The handle is positioned by anchors, so value 0.3 puts both anchors at x = 0.3 of the
-        // parent width, whatever the direction field says.
-        handle.anchorMin = new Vector2(value, 0);
-        handle.anchorMax = new Vector2(value, 1);
+        // The handle is positioned by anchors along the direction's axis, so value 0.3 puts both
+        // anchors at 0.3 of the parent from the direction's start (x = 0.7 for RightToLeft).
+        float pos = direction == Slider.Direction.RightToLeft || direction == Slider.Direction.TopToBottom ? 1 - value : value;
+        bool horizontal = direction == Slider.Direction.LeftToRight || direction == Slider.Direction.RightToLeft;
+        handle.anchorMin = horizontal ? new Vector2(pos, 0) : new Vector2(0, pos);
+        handle.anchorMax = horizontal ? new Vector2(pos, 1) : new Vector2(1, pos);
     }
 
     /// <summary>
@@ -71,8 +73,10 @@ public class ZSlider : MonoBehaviour
         if (fill == null)
             return;
         fill.fillAmount = value;
-        handle.anchorMin = new Vector2(value, 0);
-        handle.anchorMax = new Vector2(value, 1);
+        float pos = direction == Slider.Direction.RightToLeft || direction == Slider.Direction.TopToBottom ? 1 - value : value;
+        bool horizontal = direction == Slider.Direction.LeftToRight || direction == Slider.Direction.RightToLeft;
+        handle.anchorMin = horizontal ? new Vector2(pos, 0) : new Vector2(0, pos);
+        handle.anchorMax = horizontal ? new Vector2(pos, 1) : new Vector2(1, pos);
     }
 
     /// <summary>
@@ -108,8 +112,10 @@ public class ZSlider : MonoBehaviour
 
         // Fill and handle are excluded from raycasts so clicks and drags land on the listener rect
         // that GetValue measures against.
-        fill.GetComponent<Graphic>().raycastTarget = false;
-        handle.GetComponent<Graphic>().raycastTarget = false;
+        if (fill != null)
+            fill.GetComponent<Graphic>().raycastTarget = false;
+        if (handle != null)
+            handle.GetComponent<Graphic>().raycastTarget = false;
         if (listener!=null)
         {
             listenerRect = listener.GetComponent<RectTransform>();

@@ -68,6 +68,13 @@ public class ZToggle : MonoBehaviour
         }
     }
 
+    //销毁时移出分组，分组中不留已销毁的toggle
+    void OnDestroy()
+    {
+        if (group != 0)
+            toggleGroup[group].Remove(this);
+    }
+
     void Start()
     {
         //查找前景组件

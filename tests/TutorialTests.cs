@@ -60,6 +60,9 @@ show TeachPayFrame/toggles0
 drag TeachPayFrame/scroll/listeners0 -600 0
 wait 0.5
 show TeachPayFrame/toggles1
+click TeachPayFrame/scroll/listeners1
+wait 0.5
+show TeachPayFrame/toggles1
 drag TeachPayFrame/scroll/listeners1 -600 0
 wait 0.5
 show TeachPayFrame/toggles2
@@ -70,8 +73,8 @@ click TeachPayFrame/btnClose
 wait 0.5
 show TeachPayFrame", server);
         Assert.Contains("btnTeach [Text, UIEventListener] \"开通教程\"", run.Output);
-        // The dot of the page shown is the one whose foreground is visible.
-        Assert.Contains("toggles0 [ZToggle]\n  fg [Image]\ntoggles1 [ZToggle]\n  fg [Image]\ntoggles2 [ZToggle]\n  fg [Image]\ntoggles1 [ZToggle]\n  fg [Image]\n", run.Output);
+        // The dot of the page shown is the one whose foreground is visible; a tap after a drag pages nothing.
+        Assert.Contains("toggles0 [ZToggle]\n  fg [Image]\ntoggles1 [ZToggle]\n  fg [Image]\ntoggles1 [ZToggle]\n  fg [Image]\ntoggles2 [ZToggle]\n  fg [Image]\ntoggles1 [ZToggle]\n  fg [Image]\n", run.Output);
         Assert.Contains("no such object: TeachPayFrame", run.Output);
     }
 
