@@ -103,7 +103,7 @@ public class CommonFunc
             return count.ToString();
         else
         {
-            return string.Format("{0}.{1}K", count / 1000, (count / 100).ToString()[1]);
+            return string.Format("{0}.{1}K", count / 1000, count / 100 % 10);
         }
     }
 

@@ -252,7 +252,7 @@ public class DevideScreenPlayer : MonoBehaviour
                 // These are the small background previews. The full-size texture is loaded from
                 // VRBG_b under the same name, offset by currentBgIdx - 1, because index 0 means no
                 // background image.
-                ins.textures = Resources.LoadAll<Texture>("VRBG_s\\");
+                ins.textures = Resources.LoadAll<Texture>("VRBG_s/");
                 // Only the download matching currentFullImageUrl is applied, so an older request
                 // that finishes late cannot replace a newer image. Playback, for example the
                 // background music, starts only once the image is ready.
@@ -442,7 +442,7 @@ public class DevideScreenPlayer : MonoBehaviour
         // entry in textures.
         if (currentBgIdx > 0)
         {
-            fullImage = Resources.Load<Texture>("VRBG_b\\" + textures[currentBgIdx - 1].name);
+            fullImage = Resources.Load<Texture>("VRBG_b/" + textures[currentBgIdx - 1].name);
         }
         player.m_StereoPacking = StereoPacking.None;
         if (!string.IsNullOrEmpty(url))
@@ -596,7 +596,7 @@ public class DevideScreenPlayer : MonoBehaviour
         SetFullImageUrl();
         if (currentBgIdx > 0)
         {
-            fullImage = Resources.Load<Texture>("VRBG_b\\" + textures[currentBgIdx - 1].name);
+            fullImage = Resources.Load<Texture>("VRBG_b/" + textures[currentBgIdx - 1].name);
         }
 
         player.m_StereoPacking = StereoPacking.None;
@@ -1010,7 +1010,7 @@ public class DevideScreenPlayer : MonoBehaviour
             Ins.lrplane.transform.localPosition = new Vector3(40, 8.3f, 0.6f);
             ins.both.SetActive(true);
 
-            BMeshRender.sharedMaterial.mainTexture = Resources.Load<Texture>("VRBG_b\\" + textures[currentBgIdx].name);
+            BMeshRender.sharedMaterial.mainTexture = Resources.Load<Texture>("VRBG_b/" + textures[currentBgIdx].name);
         }
     }
 

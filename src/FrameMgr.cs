@@ -109,7 +109,7 @@ public class FrameMgr: MonoBehaviour
     }
 
     /// <summary>
-    /// Pops and hides the current frame, then re-shows the one beneath it with no data.
+    /// Pops and hides the current frame, then re-shows the one beneath it, if any, with no data.
     /// </summary>
     public static void DeactiveFrame()
     {
@@ -129,7 +129,7 @@ public class FrameMgr: MonoBehaviour
         }
 
         frame = GetCurrentFrame();
-        frame.Active();
+        frame?.Active();
     }
 
     /// <summary>

@@ -329,11 +329,11 @@ public class HomeFrame : BaseFrame
                 return;
             }
 
-            // Scroll height is 890 per row and excludes the five carousel items; an empty list
-            // gets the default height.
+            // Scroll height is 890 per row and excludes the five carousel items; a list too short
+            // for rows gets the default height.
             scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
                            -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - 5) * 890);
-            if (DataMgr.GetDatas(_key).Count == 0)
+            if (DataMgr.GetDatas(_key).Count < mainViewCount)
             {
                 scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
                                -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1184, 570, 2789);

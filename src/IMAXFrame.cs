@@ -455,10 +455,10 @@ public class IMAXFrame : BaseFrame
 
     void SetbtnView(int last,int current)
     {
-        btns[current].transform.GetComponent<Text>().color = new Color(0,131.0f/255,239.0f/255,1);
-        btnsImage[current].SetActive(true);
         btns[last].transform.GetComponent<Text>().color = new Color(0,0,0,1);
         btnsImage[last].SetActive(false);
+        btns[current].transform.GetComponent<Text>().color = new Color(0,131.0f/255,239.0f/255,1);
+        btnsImage[current].SetActive(true);
     }
 
     void Update()

@@ -274,7 +274,7 @@ public class ImageFullScreen : MonoBehaviour
         // handler; it is called from Initialized.
         CacheImage.DownLoaded += new Action<string>(delegate (string url) {
             // While the sphere has no texture, the current scene's image is used if cached;
-            // otherwise a download is requested for the parent item's full image, not the child's.
+            // otherwise a download is requested for it.
             if (spheres.render[selfIdx].sharedMaterial.mainTexture == null)
             {
                 if (currentData == null)
@@ -294,7 +294,7 @@ public class ImageFullScreen : MonoBehaviour
                 }
                 else
                 {
-                    CacheImage.AddDownLoad(new string[1] { currentData.GetFullImage() });
+                    CacheImage.AddDownLoad(new string[1] { currentData.GetChild(curTmpIdx).GetFullImage() });
                 }
             }
 
@@ -520,7 +520,7 @@ public class ImageFullScreen : MonoBehaviour
         }
         else
         {
-            LoadImageByIdx(0);
+            LoadImageByIdx(CurrentIdx);
         }
 
         if (closeVideo)

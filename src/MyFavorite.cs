@@ -48,11 +48,12 @@ public class MyFavorite : BaseFrame
                 togClick = -1;
                 return;
             }
-            // Blocks item listeners from writing back to select-all while every item is set.
+            // Blocks item listeners from writing back to select-all while every item is set. Rows
+            // hidden by a shorter list are unchecked, so only shown bookmarks are chosen.
             togClick = 0;
             favorites.ForEach((go) =>
             {
-                go.Edit_Delete.isOn = isOn;
+                go.Edit_Delete.isOn = isOn && go.gameObject.activeSelf;
             });
             togClick = -1;
             btn_Remove.interactable = isOn;
@@ -151,7 +152,7 @@ public class MyFavorite : BaseFrame
                             togClick = 1;
                             tog_AllChose.isOn = false;
                         }
-                        else if (favorites.Count == chosenNum) {
+                        else if (favorites.FindAll((mf) => mf.gameObject.activeSelf).Count == chosenNum) {
                             togClick = 1;
                             tog_AllChose.isOn = true;
                         }

@@ -213,8 +213,8 @@ public class Searchs : BaseFrame
             BaseData _data;
             var key = DataMgr.GetProxy("SearchList").keys[i];
             var nodes = DataMgr.GetDatas("SearchList");
-            // Keys that have no data entry are skipped, but the index still advances, so that slot
-            // is left empty.
+            // Keys that have no data entry are skipped; i still counts keys, so a shown item keeps
+            // its key's place as its play index while the items themselves stay packed.
             if (nodes.ContainsKey(key))
             {
                 _data = nodes[key];
@@ -224,11 +224,11 @@ public class Searchs : BaseFrame
                     var _go = GameObject.Instantiate(UI_Root.Ins.videoObj, searchZScroll.transform);
                     searchResultsTmp.Add(_go.GetComponent<BasePlayTmp>());
 
-                    searchResultsTmp[i].btn_Play.GetComponent<ZDragItem>().scroll = searchZScroll;
+                    searchResultsTmp[searchResultsTmp.Count - 1].btn_Play.GetComponent<ZDragItem>().scroll = searchZScroll;
                 }
 
-                searchResultsTmp[i].gameObject.SetActive(true);
-                searchResultsTmp[i].SetData(_data, i, (int onPlayClick) =>
+                searchResultsTmp[searchResultsTmp.Count - 1].gameObject.SetActive(true);
+                searchResultsTmp[searchResultsTmp.Count - 1].SetData(_data, i, (int onPlayClick) =>
                 {
                     // Records which list and position is playing, so the player can work out
                     // neighbouring items from "SearchList".

@@ -54,19 +54,19 @@ public class Subject : BaseFrame
                 _data = nodes[key];
 
                 // The pool only grows. Items beyond the current count stay hidden and are reused
-                // next time.
-                if (i >= GoPool.Count)
+                // next time. Items are taken by len, the shown count, so a skipped key leaves no gap.
+                if (len >= GoPool.Count)
                 {
                     var _go = GameObject.Instantiate(UI_Root.Ins.videoObj, zScroll.transform, false);
                     SubVideosTmp.Add(_go.GetComponent<BasePlayTmp>());
 
-                    SubVideosTmp[i].btn_Play.GetComponent<ZDragItem>().scroll = zScroll;
+                    SubVideosTmp[len].btn_Play.GetComponent<ZDragItem>().scroll = zScroll;
                     GoPool.Add(_go);
                 }
 
-                GoPool[i].SetActive(true);
+                GoPool[len].SetActive(true);
 
-                SubVideosTmp[i].SetData(_data, i, (int onPlayClick) =>
+                SubVideosTmp[len].SetData(_data, i, (int onPlayClick) =>
                 {
                     DataMgr.CurrentPlayNodeIdx = currentSub;
                     DataMgr.CurrentPlayIdx = onPlayClick;

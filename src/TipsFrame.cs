@@ -46,6 +46,7 @@ public class TipsFrame : BaseFrame
     public Text text;
     public RectTransform textRect;
     public RectTransform bgRect;
+    Parameter flowTimer = new Parameter(false);
 
     /// <summary>
     /// 方框提示
@@ -151,13 +152,16 @@ public class TipsFrame : BaseFrame
             textCol = Color.black;
         }
         text.color = textCol.Value;
-        // A time of 0 or less keeps the notice up until CloseFlowTips hides it.
+        // A time of 0 or less keeps the notice up until CloseFlowTips hides it. A new notice
+        // cancels the timer of the one it replaces.
+        flowTimer.value = false;
+        flowTimer = new Parameter(true);
         if (time > 0f)
         {
             AppConst.Delay(delegate
             {
                 flowTips.SetActive(false);
-            }, time);
+            }, time, flowTimer);
         }
     }
 

@@ -305,9 +305,11 @@ public class VRMgr : Listener
         if (currentView != CurrentView.PlayView)
         {
             // The pointer parts are switched back on only if the idle timer hid them, so outside
-            // playback they stay visible without being set every frame.
+            // playback they stay visible without being set every frame; the timer starts again.
             if (viewHandle == false)
             {
+                viewHandle = true;
+                handleStopTime = 0f;
                 CameraController.Ins.HandleNode.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                 CameraController.Ins.HandleNode.transform.GetChild(1).gameObject.SetActive(true);
             }

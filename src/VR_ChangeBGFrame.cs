@@ -60,7 +60,7 @@ public class VR_ChangeBGFrame : BaseFrame
                     DevideScreenPlayer.Ins.SetFullImageUrl();
                     // Texture indices follow the models, so subtract the model count.
                     int idx = i - modelName.Count;
-                    DevideScreenPlayer.Ins.fullImage = Resources.Load<Texture>("VRBG_b\\" + DevideScreenPlayer.Ins.textures[idx].name);
+                    DevideScreenPlayer.Ins.fullImage = Resources.Load<Texture>("VRBG_b/" + DevideScreenPlayer.Ins.textures[idx].name);
                     VR_MaskFrame.Ins.ViewMaskOut();
                 }
             });

@@ -307,8 +307,8 @@ public class VR_DetailFrame : BaseFrame
                     DevideScreenPlayer.Ins.SetFullImage(url, () =>
                     {
                         // Images narrower than 3000 px are dropped from the background rather than
-                        // stretched over the sphere.
-                        if (DevideScreenPlayer.Ins.fullImage.width < 3000)
+                        // stretched over the sphere; with no image the background stays empty.
+                        if (DevideScreenPlayer.Ins.fullImage != null && DevideScreenPlayer.Ins.fullImage.width < 3000)
                         {
                             DevideScreenPlayer.Ins.fullImage = null;
                         }

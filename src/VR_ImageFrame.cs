@@ -378,11 +378,14 @@ public class VR_ImageFrame : BaseFrame
 
     void LoadImgae(string _imageUrl, int idx)
     {
-        // Shows a placeholder texture until the poster arrives. The loader callback writes to slot
-        // idx even if the page has changed since the request.
+        // Shows a placeholder texture until the poster arrives. A poster that arrives after the
+        // page has changed is dropped, so it does not cover the new page's slot.
         objs[idx].bg.material.mainTexture = VRMgr.Ins.GetBG();
+        int page = currentPage;
         LoadImage.Ins.ImageLoad(_imageUrl, (tex) =>
         {
+            if (page != currentPage)
+                return;
             objs[idx].bg.gameObject.SetActive(false);
             objs[idx].bg.material.mainTexture = tex;
             objs[idx].bg.gameObject.SetActive(true);

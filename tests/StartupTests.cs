@@ -61,6 +61,23 @@ wait 2", server);
         Assert.True(withMessage.Keys.Contains("DataArea"));
         Assert.Null(ClientInvoked.GetError("{\"DataArea\":{\"responseCode\":\"403\",\"message\":\"m\"}}"));
     }
+
+    [Fact]
+    public void PlayCountAboveTenThousandShowsTheHundredsDigit()
+    {
+        Assert.Equal("12.3K", CommonFunc.GetPlayCount(12345));
+    }
+
+    [Fact]
+    public void ClosingTheOnlyOpenFrameLeavesNoneOpen()
+    {
+        FrameMgr.OpenFrame.Clear();
+        var frame = new UnityEngine.GameObject("OnlyFrame").AddComponent<BaseFrame>();
+        FrameMgr.OpenFrame.Add(frame);
+        FrameMgr.DeactiveFrame();
+        Assert.Empty(FrameMgr.OpenFrame);
+        Assert.False(frame.gameObject.activeSelf);
+    }
 }
 
 /// <summary>Stops the server stand-in at the end of a test.</summary>
