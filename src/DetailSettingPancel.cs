@@ -101,13 +101,13 @@ public class DetailSettingPancel : MonoBehaviour
 
     /// <summary>
     /// Reacts only to a toggle turning on. If that toggle is already the current one, nothing
-    /// happens.
+    /// happens. Only the shown toggles are read: a hidden one may still be on from a longer list.
     /// </summary>
     private void onToggleChange(bool isTure)
     {
         if (!isTure)
             return;
-        for (int i = 0; i < quaSelectTogs.Count; i++)
+        for (int i = 0; i < DataMgr.playInfo.supportRates.Count; i++)
         {
             if (quaSelectTogs[i].isOn)
             {

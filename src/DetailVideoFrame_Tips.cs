@@ -227,8 +227,9 @@ public class DetailVideoFrame_Tips : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs a single pass: waits 0.1 s, counts one attempt, and changes the text only if the ping
-    /// already finished; nTime resets after more than 20 calls.
+    /// Each pass waits 0.1 s and counts one attempt. A finished ping shows the player error; an
+    /// unfinished one starts another pass while the player error is still shown. After more than
+    /// 20 attempts nTime resets and the network error is shown.
     /// </summary>
     System.Collections.IEnumerator Ping()
     {
@@ -239,6 +240,8 @@ public class DetailVideoFrame_Tips : MonoBehaviour
         {
             nTime = 0;
             connect = false;
+            desc.text = "网络连接异常,请联系客服";
+            ping.DestroyPing();
             yield break;
         }
 
@@ -248,8 +251,14 @@ public class DetailVideoFrame_Tips : MonoBehaviour
         {
             yield return ping.time;
             connect = true;
+            nTime = 0;
 
             desc.text = "播放器开小差...";
         }
+        else if (CurrentTipsType == TipsType.AvproError)
+        {
+            StartCoroutine(Ping());
+        }
+        ping.DestroyPing();
     }
 }

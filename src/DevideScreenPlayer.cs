@@ -185,15 +185,16 @@ public class DevideScreenPlayer : MonoBehaviour
                                 {
                                     BaseProxy bs = DataMgr.GetProxy(DataMgr.CurrentPlayNodeIdx);
                                     // Images are skipped while auto-advancing. The loop starts
-                                    // after the new CurrentPlayIdx and activates the detail frame
-                                    // for every later non-image item it finds, not only the first
-                                    // one.
+                                    // after the new CurrentPlayIdx and plays the first later
+                                    // non-image item it finds, with the index moved to it.
                                     for (int i = DataMgr.CurrentPlayIdx+1; i < bs.keys.Count; i++)
                                     {
                                         nextdata = bs.vidoDatas[bs.keys[i]];
                                         if (nextdata.GetVideoType() != VideoType.ASSET_TYPE_VR_IMAGE)
                                         {
+                                            DataMgr.CurrentPlayIdx = i;
                                             FrameMgr.GetFrame("DetailVideoFrame").Active(nextdata);
+                                            break;
                                         }
 
                                     }
@@ -329,11 +330,13 @@ public class DevideScreenPlayer : MonoBehaviour
 
     public void Play(string _url=null)
     {
-        replayTime = -1;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Ins.gameObject.SetActive(true);
+        // A new url drops a pending resume time; the debounced call from Update, with no url,
+        // keeps the one PlayToTime stored.
         if (_url!=null)
         {
+            replayTime = -1;
             url = _url;
         }
         // Play is debounced: a call within 0.3 s of the last one only stores the url and returns,
@@ -485,17 +488,20 @@ public class DevideScreenPlayer : MonoBehaviour
     {
         if (CurrentVideoType == VideoType.ASSET_TYPE_NORMAL_VIDEO_LEFT_RIGHT_3D)
         {
+            // Off Android the V axis stays flipped (scale -1, offset 1), as PlayLeftRightVideo3D
+            // set it.
+            bool android = Application.platform == RuntimePlatform.Android;
             if (to2D)
             {
                 //缩放到原来的50%，偏移到右眼一半的位置
-                RPlaneMeshRender.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0.5f, 0));
-                RPlaneMeshRender.sharedMaterial.SetTextureScale("_MainTex", new Vector2(0.5f, 1));
+                RPlaneMeshRender.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0.5f, android ? 0 : 1));
+                RPlaneMeshRender.sharedMaterial.SetTextureScale("_MainTex", new Vector2(0.5f, android ? 1 : -1));
             }
             else
             {
                 //缩放到原来的50%,不便宜
-                RPlaneMeshRender.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0, 0));
-                RPlaneMeshRender.sharedMaterial.SetTextureScale("_MainTex", new Vector2(0.5f, 1));
+                RPlaneMeshRender.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0, android ? 0 : 1));
+                RPlaneMeshRender.sharedMaterial.SetTextureScale("_MainTex", new Vector2(0.5f, android ? 1 : -1));
             }
         }
         else if (CurrentVideoType == VideoType.ASSET_TYPE_VR_VIDEO_UP_DOWN_3D)
@@ -741,7 +747,10 @@ public class DevideScreenPlayer : MonoBehaviour
         RSphereApplyToMesh.Player = null;
         CurrentSphere = both;
         player.m_StereoPacking = StereoPacking.None;
-        player.OpenVideoFromFile(fileLocation, url, true);
+        if (!string.IsNullOrEmpty(url))
+        {
+            player.OpenVideoFromFile(fileLocation, url, true);
+        }
 
         rightPlayerModel.gameObject.SetActive(this.CurrentVideoType == VideoType.ASSET_TYPE_CUBE_LEFT_RIGHT_3D);
         // Left/right 3D cubes put the left model on layer 15 beside the right model. Other cube

@@ -465,6 +465,8 @@ public class PlayerList : BaseFrame {
             tempAngle += angle;
         }
         if (!startBtnIndex.Contains(btnTexts.Count)) startBtnIndex.Add(btnTexts.Count);
+        // Fewer tabs may give fewer pages; the page shown stays within them.
+        btnFlags = Mathf.Min(btnFlags, startBtnIndex.Count - 2);
         SetBtnViews(btnTexts);
     }
 
@@ -510,8 +512,8 @@ public class PlayerList : BaseFrame {
 
     private void SetBtnActions(int i) {
         // The same index ranges as SetFlagsView: tab 0 asks for the root node, node tabs ask for
-        // their tree, and the extra tab shows the local "NormalVideo" list. The results arrive
-        // through VideoDataUpdate.
+        // their tree, and the extra tab shows the local "NormalVideo" list at once. The trees
+        // arrive through VideoDataUpdate.
         btns[i].onClick = delegate (PointerEventData eventData) {
             btns[currentFlags].transform.GetChild(0).gameObject.SetActive(false);
             btns[i].transform.GetChild(0).gameObject.SetActive(true);
@@ -531,6 +533,7 @@ public class PlayerList : BaseFrame {
             }
             else {
                 currentNode = "NormalVideo";
+                ListView();
             }
         };
 
@@ -685,6 +688,11 @@ public class PlayerList : BaseFrame {
     /// </summary>
     private void ImageLoadTex(string url, RawImage image, int idx = -1) {
         LoadImage.Ins.ImageLoad(url, (tex) => {
+            // A poster that arrives after its slot (idx's place on the page) was given another
+            // item, by a page or tab change, is dropped.
+            int shown = currentPages * raws * cols + idx % (raws * cols);
+            BaseProxy proxy = DataMgr.GetProxy(currentNode);
+            if (shown >= proxy.keys.Count || proxy.vidoDatas[proxy.keys[shown]].GetPoster() != url) return;
             // The image is turned off while its texture is changed and then turned back on. The
             // loading child is hidden once the texture has arrived.
             image.gameObject.SetActive(false);

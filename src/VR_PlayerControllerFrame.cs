@@ -672,11 +672,10 @@ public class VR_PlayerControllerFrame : BaseFrame {
         brightFg.anchorMax = new Vector2(percent, 0.5f);
 
         // Converts device volume to a 0..10 step: with MaxVolumn 15 and current 9, 9/15*10 = 6, so
-        // slots 0..6 light up. Slots are lit up to and including volumnI, so volume 0 still lights
-        // slot 0.
+        // slots 0..5 light up, as slot i stands for (i+1)/10. Volume 0 lights no slot.
         int volumnI = Mathf.RoundToInt(((float) current / (float) MaxVolumn) * 10f);
         for (int i = 0; i < volumn.Length; i++) {
-            if (i > volumnI) {
+            if (i >= volumnI) {
                 volumnPic[i].color = new Color(1, 1, 1, 0.8f);
             }
             else {

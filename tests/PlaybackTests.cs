@@ -148,6 +148,35 @@ wait 4", server);
     }
 
     [Fact]
+    public void QualityPickAfterAShorterRateListAsksForThePickedRate()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        (ClientCommond.IP, ClientCommond.Port, DataMgr.userInfo) = ("127.0.0.1", server.HttpPort, new UserInfo());
+        new GlobalDef().Init();
+        var pancel = new GameObject("detailSettingPancel").AddComponent<DetailSettingPancel>();
+        pancel.btnQuality = new GameObject("btnQuality").AddComponent<UnityEngine.UI.Button>();
+        new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(pancel.btnQuality.transform);
+        for (int i = 0; i < 3; i++)
+        {
+            pancel.quaSelectTogs.Add(new GameObject("quaSelectTogs" + i).AddComponent<UnityEngine.UI.Toggle>());
+            new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(pancel.quaSelectTogs[i].transform);
+        }
+        void Offer(string current, params string[] rates)
+        {
+            DataMgr.playInfo = new PlayInfo { supportRates = rates.ToList(), data = new BaseData() };
+            DataMgr.playInfo.currentRate = current;
+            pancel.OnQualityPancelEnable = true;
+        }
+        Offer("SD", "FHD", "HD", "SD"); // the third rate was picked for one video
+        Offer("HD", "HD", "SD");        // the next offers two: the third toggle is hidden
+        pancel.quaSelectTogs[0].isOn = false; // the user picks the second, which the group turns the first off for
+        pancel.quaSelectTogs[1].isOn = true;
+        Assert.Equal("1440P", pancel.btnQuality.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        PlayerRun.Until(() => { EngineLoop.Frame(0.02f); return server.Requests.Any(r => r.Attribute == "json_play"); }, 30);
+        Assert.Equal("SD", server.Requests.Single(r => r.Attribute == "json_play").Query["format"]);
+    }
+
+    [Fact]
     public void PhoneNumberRule()
     {
         Assert.True(CommonFunc.UserTelNumeIsLegal("17612345678"));

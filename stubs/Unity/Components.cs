@@ -339,5 +339,6 @@ namespace UnityEngine
         public Ping(string address) { }
         public bool isDone => true;
         public int time => -1;
+        public void DestroyPing() { }
     }
 }
