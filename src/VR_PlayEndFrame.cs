@@ -119,7 +119,8 @@ public class VR_PlayEndFrame : BaseFrame
 		BaseStart();
 		DevideScreenPlayer.Ins.player.Events.AddListener(delegate(MediaPlayer player, MediaPlayerEvent.EventType eventType, ErrorCode errorCode)
 		{
-			if (eventType == MediaPlayerEvent.EventType.FinishedPlaying)
+			// Only in VR: after leaving it the flat player's own handler plays the next video.
+			if (eventType == MediaPlayerEvent.EventType.FinishedPlaying && AppConst.uIMode == AppConst.UIMode.VRUI)
 			{
 				// next stays 1 unless the current video is the last in the list, so playback
 				// advances automatically when the video finishes.

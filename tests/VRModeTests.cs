@@ -98,6 +98,15 @@ public class VRModeTests
     }
 
     [Fact]
+    public void AfterLeavingVRAFlatVideosEndingPlaysOnlyTheNext()
+    {
+        using var _ = new Stopper(PlayerRun.StartServer(), out var server);
+        PlayerRun.Run(Enter + Away + "key Escape\nwait 2\nclick scrollViewNodes0/prefab/btnTex[2]\nwait 3\n" +
+            "drag DetailVideoFrame/zSlider/listener 300 0\nwait 4", server);
+        Assert.Equal(new[] { "F40201:HD", "F40202:HD" }, Plays(server));   // 小城故事 第1集, then 第2集 alone
+    }
+
+    [Fact]
     public void ArcPlacesSlotsSymmetricallyFacingTheCentre()
     {
         float a = SetUIDircition.GetAngle(1000, 330);
