@@ -53,15 +53,7 @@ public class ZSlider : MonoBehaviour
     /// </summary>
     private void SetSlider()
     {
-        if (fill == null)
-            return;
-        fill.fillAmount = value;
-        // The handle is positioned by anchors along the direction's axis, so value 0.3 puts both
-        // anchors at 0.3 of the parent from the direction's start (x = 0.7 for RightToLeft).
-        float pos = direction == Slider.Direction.RightToLeft || direction == Slider.Direction.TopToBottom ? 1 - value : value;
-        bool horizontal = direction == Slider.Direction.LeftToRight || direction == Slider.Direction.RightToLeft;
-        handle.anchorMin = horizontal ? new Vector2(pos, 0) : new Vector2(0, pos);
-        handle.anchorMax = horizontal ? new Vector2(pos, 1) : new Vector2(1, pos);
+        SetSlider(value);
     }
 
     /// <summary>
@@ -73,6 +65,8 @@ public class ZSlider : MonoBehaviour
         if (fill == null)
             return;
         fill.fillAmount = value;
+        // The handle is positioned by anchors along the direction's axis, so value 0.3 puts both
+        // anchors at 0.3 of the parent from the direction's start (x = 0.7 for RightToLeft).
         float pos = direction == Slider.Direction.RightToLeft || direction == Slider.Direction.TopToBottom ? 1 - value : value;
         bool horizontal = direction == Slider.Direction.LeftToRight || direction == Slider.Direction.RightToLeft;
         handle.anchorMin = horizontal ? new Vector2(pos, 0) : new Vector2(0, pos);
