@@ -3,7 +3,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the cinema tab (3D/VR catalogue, live channels) and the panorama viewer.</summary>
+/// <summary>The cinema tab (3D/VR catalogue, live channels) and the panorama viewer.</summary>
 public class CinemaPanoramaTests
 {
     static IEnumerable<string> Asked(AsgServer.Server server, string attribute, string key) =>

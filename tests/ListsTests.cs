@@ -1,7 +1,7 @@
 using System.Net.Http;
 using Xunit;
 
-/// <summary>Issue 6: favourites, watch history, search and discover, run as a user runs them.</summary>
+/// <summary>Favourites, watch history, search and discover, run as a user runs them.</summary>
 public class ListsTests
 {
     /// <summary>Binds the set-top box STB20190001 through the scan screen (favourites and history need it).</summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: video detail and playback, quality, trial, reports, bookmark, problem report form.</summary>
+/// <summary>Video detail and playback, quality, trial, reports, bookmark, problem report form.</summary>
 public class PlaybackTests
 {
     // Binds the set-top box from the title bar's scan screen, then opens the third home item (小城故事 第1集).
