@@ -39,8 +39,7 @@ public class ZSlider : MonoBehaviour
 
     public void SetValue(float value)
     {
-        float _value = Mathf.Clamp01(value);
-        this.value = _value;
+        this.value = Mathf.Clamp01(value);
         SetSlider();
     }
 
@@ -122,8 +121,7 @@ public class ZSlider : MonoBehaviour
             // click or drag end.
             listener.onDrag = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
             {
-                var value = GetValue(Input.mousePosition);
-                SetSlider(value);
+                SetSlider(GetValue(Input.mousePosition));
             });
 
             listener.onDragEnd = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
