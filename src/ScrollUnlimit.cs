@@ -260,7 +260,6 @@ public class ScrollUnlimit : MonoBehaviour
     {
         if (listeners.Length == 0)
             return;
-        int viewDataIdx = (int)Mathf.Repeat(-offsetCount, DataCount);
         // Only when the count reaches DataCount times the object count does it recenter to zero
         // with the three objects at 0, +dis and -dis.
         if (Mathf.Abs(offsetCount) == DataCount * listeners.Length)

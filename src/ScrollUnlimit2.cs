@@ -99,8 +99,7 @@ public class ScrollUnlimit2 : MonoBehaviour
             if (limitMove)
             {
                 // With limitMove, the drag position is hard-clamped to min..max with no overshoot.
-                float curOder = Mathf.Clamp(offset.transform.localPosition.x+delta, min, max);
-                offset.transform.localPosition = new Vector3(curOder, 0);
+                offset.transform.localPosition = new Vector3(Mathf.Clamp(offset.transform.localPosition.x+delta, min, max), 0);
             }
             else
             {
