@@ -34,7 +34,6 @@ public class LogoTween : MonoBehaviour
             // Subtracting instead of zeroing keeps the overshoot, so the cycle does not drift.
             current -= during;
         }
-        float value = current / during;
-        image.fillAmount = value;
+        image.fillAmount = current / during;
     }
 }
