@@ -172,8 +172,7 @@ namespace UnityEngine
             string file = FileFor(path);
             if (file != null)
             {
-                var o = Asset(file, typeof(T));
-                return o as T;
+                return Asset(file, typeof(T)) as T;
             }
             if (typeof(T) == typeof(GameObject) || typeof(T) == typeof(Object))
                 return Realizer.Prefab(path.Replace('\\', '/')) as T;

@@ -48,7 +48,7 @@ namespace UnityEngine
         {
             if (original is Component c)
             {
-                GameObject go = Realizer.Clone(c.gameObject, parent, worldPositionStays, out var map);
+                Realizer.Clone(c.gameObject, parent, worldPositionStays, out var map);
                 return (T)map[c];
             }
             if (original is GameObject g)
@@ -61,8 +61,7 @@ namespace UnityEngine
         /// <summary>Assets (materials, textures) are copied field by field.</summary>
         internal virtual Object CloneAsset()
         {
-            var copy = (Object)MemberwiseClone();
-            return copy;
+            return (Object)MemberwiseClone();
         }
     }
 

@@ -211,8 +211,7 @@ namespace UnityEngine
             var pairs = new List<(Component, Component)>();
             GameObject root = Copy(original, map, pairs);
             root.name = original.name + "(Clone)";
-            var m = map;
-            foreach (var (from, to) in pairs) CopyFields(from, to, m);
+            foreach (var (from, to) in pairs) CopyFields(from, to, map);
             if (parent != null) root.transform.SetParent(parent, worldPositionStays);
             foreach (var (_, to) in pairs)
                 if (to is MonoBehaviour mb) EngineLoop.Adopt(mb);
