@@ -58,8 +58,7 @@ public class AppConst : Listener
 
         // Converts the horizontal fov into one for a 1125 by 2436 aspect. Example: fov 90 gives
         // tan 45° = 1, atan(1125/2436) ≈ 24.8°, doubled ≈ 49.6°.
-        float d = Mathf.Atan(1125.0f * Mathf.Tan(fov * Mathf.PI / 2 / 180) / 2436) * 2 * 180 / Mathf.PI;
-        return d;
+        return Mathf.Atan(1125.0f * Mathf.Tan(fov * Mathf.PI / 2 / 180) / 2436) * 2 * 180 / Mathf.PI;
     }
     /// <summary>
     /// 用于记录当前网络状况

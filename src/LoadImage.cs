@@ -166,8 +166,7 @@ public class LoadImage : MonoBehaviour
                 // Evicts in insertion order; the oldest url is removed once 100 are held.
                 if (urls.Count >= max)
                 {
-                    string lastUrl = urls[0];
-                    allTex.Remove(lastUrl);
+                    allTex.Remove(urls[0]);
                     urls.RemoveAt(0);
                 }
 
@@ -210,8 +209,7 @@ public class LoadImage : MonoBehaviour
             {
                 Texture tex = DownloadHandlerTexture.GetContent(uwr);
                 // The sprite spans the whole texture with its pivot at the center.
-                Sprite spr = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                image.sprite = spr;
+                image.sprite = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
         }
     }
@@ -227,8 +225,7 @@ public class LoadImage : MonoBehaviour
             }
             else
             {
-                Texture tex = DownloadHandlerTexture.GetContent(uwr);
-                image.texture = tex;
+                image.texture = DownloadHandlerTexture.GetContent(uwr);
             }
         }
     }

@@ -130,9 +130,8 @@ public class UdpClient : MonoBehaviour
         Debug.LogError(UDPClientIP + "****" + port);
         ipEnd = new IPEndPoint(IPAddress.Parse(UDPClientIP), port); //服务端端口
         socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-        IPEndPoint received = new IPEndPoint(IPAddress.Any, 0);
         // A placeholder sender. ReceiveFrom overwrites it with the sender of each packet.
-        serverEnd = (EndPoint)(received);//因为只关注传输，所以udp可以不用bind绑定
+        serverEnd = new IPEndPoint(IPAddress.Any, 0);//因为只关注传输，所以udp可以不用bind绑定
         isStartHeart = true;
         // timerRate is set back to its start value 5, so the first heartbeat of each session is
         // sent at once. That first SendTo also binds the socket to a local port, which ReceiveFrom
