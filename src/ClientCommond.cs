@@ -219,12 +219,12 @@ public class ClientCommond : MonoBehaviour
         if (po_id != null) url += "&po_id=" + po_id;
         if (type != null) url += "&type=" + type;
         url += "&user_code=" + DataMgr.userInfo.UserCode;
-        bool judge = true;
+        bool cancel = true;
         if (type == "add")
         {
-            judge = false;
+            cancel = false;
         }
-        Ins.Commder(url, ClientInvoked.RequestID.Isbookmark, asset_id, judge);
+        Ins.Commder(url, ClientInvoked.RequestID.Isbookmark, asset_id, cancel);
     }
 
     public static void Getmyplay(int? current_page = null, int? page_size = null, string user_code = null, string service_code = null)

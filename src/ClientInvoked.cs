@@ -385,13 +385,13 @@ public class ClientInvoked
 		string subid = (string)data[0];
 		string url = (string)data[1];
 
-		JsonData tips = JsonMapper.ToObject(json).GetValue("DataArea");
+		JsonData dataArea = JsonMapper.ToObject(json).GetValue("DataArea");
 
 		UnityEngine.Debug.LogError(json);
 
-		if (tips.GetValue("supportRates") != null)
+		if (dataArea.GetValue("supportRates") != null)
 		{
-			DataMgr.playInfo =new PlayInfo(tips.GetValue("supportRates"), tips.GetValue("moiveRates"));
+			DataMgr.playInfo =new PlayInfo(dataArea.GetValue("supportRates"), dataArea.GetValue("moiveRates"));
 
 			// The first supported rate is always the one requested. For example, supportRates
 			// ["HD","SD"] requests url + "&format=HD".
@@ -461,10 +461,10 @@ public class ClientInvoked
 		// stored.
 		string SN = PlayerPrefs.GetString("SNCocde")??"";
 
-		string log = string.Format("{0}json_user_logon&apk_version={1}&device_id=DeviceId_{2}&device_type={3}&mac={4}&password={5}&serial_num={6}&user_name={7}",
+		string loginUrl = string.Format("{0}json_user_logon&apk_version={1}&device_id=DeviceId_{2}&device_type={3}&mac={4}&password={5}&serial_num={6}&user_name={7}",
 				ClientCommond.Host, LoginData.GetPackageName() + "|" + LoginData.GetVersion(), mac, LoginData.GetDeviceType(), mac, LoginData.GetPassword(DataMgr.loginInfo.loginTime), SN, mac);
 
-		ClientCommond.Login(log);
+		ClientCommond.Login(loginUrl);
 	}
 
     public static void SendPhoneNumber(string json)
@@ -494,10 +494,10 @@ public class ClientInvoked
 		DataMgr.loginInfo.phoneNumber = result.GetValue("phoneNumber").ToString();
 		DataMgr.userInfo.UserCode= result.GetValue("userCode").ToString();
 
-		string log = string.Format("{0}json_user_logon&apk_version={1}&device_id=DeviceId_{2}&device_type={3}&mac={4}&password={5}&serial_num=15000709110000000067&user_name={6}",
+		string loginUrl = string.Format("{0}json_user_logon&apk_version={1}&device_id=DeviceId_{2}&device_type={3}&mac={4}&password={5}&serial_num=15000709110000000067&user_name={6}",
 				ClientCommond.Host, LoginData.GetPackageName() + "|" + LoginData.GetVersion(), mac, LoginData.GetDeviceType(), mac, LoginData.GetPassword(DataMgr.loginInfo.loginTime), DataMgr.userInfo.UserCode);
 
-		ClientCommond.Login(log);
+		ClientCommond.Login(loginUrl);
 	}
 
 	public static void OTTCombine(string json)
@@ -524,13 +524,13 @@ public class ClientInvoked
 		{
 			DataMgr.loginInfo.loginStatus = LoginInfo.LoginStatus.NetWorkLoginIn;
 
-			JsonData arry = data.GetValue("UserInfo");
+			JsonData userInfoJson = data.GetValue("UserInfo");
 
-			DataMgr.userInfo.UserCode = arry.GetValue("userCode").ToString();
+			DataMgr.userInfo.UserCode = userInfoJson.GetValue("userCode").ToString();
 			// A missing snCode is stored as "", so the SnCode checks and the PlayerPrefs write
 			// never see null.
-			DataMgr.userInfo.SnCode = (arry.GetValue("snCode")??(JsonData)"").ToString();
-			DataMgr.userInfo.UserName = arry.GetValue("userName").ToString();
+			DataMgr.userInfo.SnCode = (userInfoJson.GetValue("snCode")??(JsonData)"").ToString();
+			DataMgr.userInfo.UserName = userInfoJson.GetValue("userName").ToString();
 
 			// The key spelling "SNCocde" must match the read in GetLoignTime and the delete in
 			// CancelBindNoLimit.
@@ -609,10 +609,10 @@ public class ClientInvoked
 				ClientCommond.NMSPort = info[1];
 			}
 
-			JsonData NULL_Port = data.GetValue("watchRecordAdd");
-			if (NULL_Port != null)
+			JsonData watchRecordAdd = data.GetValue("watchRecordAdd");
+			if (watchRecordAdd != null)
 			{
-				string[] info = NULL_Port.ToString().Split(':');
+				string[] info = watchRecordAdd.ToString().Split(':');
 				ClientCommond.NNGINXIP = info[0];
 				ClientCommond.NNGINXPort = info[1];
 			}
