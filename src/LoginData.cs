@@ -27,10 +27,10 @@ public class LoginData : MonoBehaviour {
             return "00:00:5e:00:53:01";
         }
 
-        foreach (var id in NetworkInterface.GetAllNetworkInterfaces()) {
+        foreach (var netInterface in NetworkInterface.GetAllNetworkInterfaces()) {
             // The wlan0 lookup only runs on Android.
-            if (Application.platform == RuntimePlatform.Android && id.Name.CompareTo("wlan0") == 0) {
-                return GetStringFormat( id.GetPhysicalAddress().ToString());
+            if (Application.platform == RuntimePlatform.Android && netInterface.Name.CompareTo("wlan0") == 0) {
+                return GetStringFormat( netInterface.GetPhysicalAddress().ToString());
             }
         }
         // Falls back to Unity's device identifier when no hardware address is found.

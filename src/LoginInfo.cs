@@ -72,10 +72,10 @@ public class LoginInfo
 
             // Set only when a matching city gives a different address, so the inner break also
             // ends the outer loop on the next pass.
-            bool res = false;
+            bool found = false;
             for (int i = 0; i < cityInfo.Count; i++)
             {
-                if (res)
+                if (found)
                     break;
                 JsonData obj = cityInfo.GetValue(i);
                 string prov = obj.GetValue("province_name").ToString();
@@ -99,15 +99,15 @@ public class LoginInfo
                         }
                         ClientCommond.IP = asgs[0];
                         ClientCommond.Port = int.Parse(asgs[1]);
-                        res = true;
+                        found = true;
                         break;
                     }
                 }
             }
 
-            // Reached with res false both when no city code matched and when the list is empty, so
+            // Reached with found false both when no city code matched and when the list is empty, so
             // both count as out of service.
-            if (res)
+            if (found)
             {
                 DataMgr.loginInfo.loginStatus=LoginStatus.NetWorkInService;
                 ClientCommond.GetAsgInfo();
