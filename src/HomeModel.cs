@@ -52,10 +52,10 @@ public class HomeModel : MonoBehaviour
         HomeModelTmp[] models = home.transform.GetComponentsInChildren<HomeModelTmp>();
         // The room model is placed directly under home at the origin, not at a HomeModelTmp
         // marker.
-        GameObject floor = GameObject.Instantiate(modelRes[Model.room], home.transform);
-        floor.transform.localPosition = Vector3.zero;
-        floor.transform.localScale = modelScale[Model.room];
-        floor.transform.localEulerAngles = Vector3.zero;
+        GameObject room = GameObject.Instantiate(modelRes[Model.room], home.transform);
+        room.transform.localPosition = Vector3.zero;
+        room.transform.localScale = modelScale[Model.room];
+        room.transform.localEulerAngles = Vector3.zero;
         // Each marker child gets its model instantiated under it, so position and rotation come
         // from the marker.
         for (int i = 0;i<models.Length; i++)
@@ -73,15 +73,15 @@ public class HomeModel : MonoBehaviour
         /// 而视频层的相机在模拟器模式下总是显示
         /// 临时的屏蔽方式是更换层数
         /// </summary>
-        MeshRenderer[] screens = home.transform.GetComponentsInChildren<MeshRenderer>();
+        MeshRenderer[] renderers = home.transform.GetComponentsInChildren<MeshRenderer>();
         // Every renderer except the two play screens is moved to layer 17, keeping scene models
         // off layer 20, which is used for video.
-        foreach (var tmpModel in screens)
+        foreach (var meshRenderer in renderers)
         {
-            if (!tmpModel.gameObject.Equals(PlayScreenLeft.gameObject) 
-                && !tmpModel.gameObject.Equals(PlayScreenRight.gameObject))
+            if (!meshRenderer.gameObject.Equals(PlayScreenLeft.gameObject) 
+                && !meshRenderer.gameObject.Equals(PlayScreenRight.gameObject))
             {
-                tmpModel.gameObject.layer = 17;
+                meshRenderer.gameObject.layer = 17;
             }
         }
         return home;

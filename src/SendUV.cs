@@ -33,8 +33,8 @@ public class SendUV : MonoBehaviour
                 return;
             // The ray starts 1000 units ahead of the camera and points back at it. Raycast reports
             // the hit nearest to that start point.
-            Vector3 direction = Camera.main.transform.TransformPoint(Vector3.forward * 1000);
-            Ray ray = new Ray(direction, (Camera.main.transform.position - direction));
+            Vector3 origin = Camera.main.transform.TransformPoint(Vector3.forward * 1000);
+            Ray ray = new Ray(origin, (Camera.main.transform.position - origin));
             //默认渲染物体有MeshCollider，如果没有需要添加
             if (DevideScreenPlayer.Ins.CurrentSphere.GetComponent<MeshCollider>() == null)
             {
@@ -95,14 +95,14 @@ public class SendUV : MonoBehaviour
 
 
     /// <summary>
-    /// Returns seconds by default, or milliseconds when bflag is false. Counted from the Unix epoch
+    /// Returns seconds by default, or milliseconds when inSeconds is false. Counted from the Unix epoch
     /// in UTC and rounded to the nearest whole number.
     /// </summary>
-    public static long GetTimeStamp(bool bflag = true)
+    public static long GetTimeStamp(bool inSeconds = true)
     {
         TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
         long ret;
-        if (bflag)
+        if (inSeconds)
             ret = Convert.ToInt64(ts.TotalSeconds);
         else
             ret = Convert.ToInt64(ts.TotalMilliseconds);
