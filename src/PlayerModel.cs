@@ -443,14 +443,14 @@ public class PlayerModel : MonoBehaviour
         // The caps take the strip u 0.8 to 1: the top cap uses v 0.5 to 1 and the bottom cap uses
         // v 0 to 0.5.
         verticesUV[(n + 1) * 2] = new Vector2(1, 1f - pad);
-        verticesUV[(n + 1) * 2 + 1] = new Vector2(0.8f, 1f - pad);
-        verticesUV[(n + 1) * 2 + 2] = new Vector2(0.8f, 1f);
+        verticesUV[(n + 1) * 2 + 1] = new Vector2(hRatio, 1f - pad);
+        verticesUV[(n + 1) * 2 + 2] = new Vector2(hRatio, 1f);
         verticesUV[(n + 1) * 2 + 3] = new Vector2(1, 1f);
 
         verticesUV[(n + 1) * 2 + 4] = new Vector2(1, 1f - pad);
         verticesUV[(n + 1) * 2 + 5] = new Vector2(1, 0f);
-        verticesUV[(n + 1) * 2 + 6] = new Vector2(0.8f, 0f);
-        verticesUV[(n + 1) * 2 + 7] = new Vector2(0.8f, 1f - pad);
+        verticesUV[(n + 1) * 2 + 6] = new Vector2(hRatio, 0f);
+        verticesUV[(n + 1) * 2 + 7] = new Vector2(hRatio, 1f - pad);
         
         return verticesUV;
     }
