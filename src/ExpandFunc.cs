@@ -50,7 +50,7 @@ public static class ExpandFunc {
         // Glyphs must be in the font texture before GetCharacterInfo can report their advance.
         font.RequestCharactersInTexture(orginal, text.fontSize);
         int width = 0;
-        int firstTest = 0;
+        int keepCount = 0;
         CharacterInfo character;
         for (int i = 0; i < orginal.Length; i++) {
             // The check runs before adding the next glyph, so the kept text can run one glyph past
@@ -58,14 +58,14 @@ public static class ExpandFunc {
             if (width > Lenth) {
                 break;
             }
-            firstTest++;
+            keepCount++;
 
             font.GetCharacterInfo(orginal[i], out character, text.fontSize);
             width += character.advance;
         }
 
-        string str = orginal.Substring(0, firstTest);
-        if (addPoint && firstTest != orginal.Length) {
+        string str = orginal.Substring(0, keepCount);
+        if (addPoint && keepCount != orginal.Length) {
             str += "...";
         }
         text.text = str;
@@ -75,7 +75,7 @@ public static class ExpandFunc {
         Font font = text.font;
         font.RequestCharactersInTexture(orginal, text.fontSize);
         int width = 0;
-        int firstTest = 0;
+        int keepCount = 0;
         RectTransform rt = text.GetComponent<RectTransform>();
         // Budget is (width minus one font size) times lines, e.g. width 300, size 20, 2 lines
         // gives 560 pixels.
@@ -85,14 +85,14 @@ public static class ExpandFunc {
             if (width > Lenth) {
                 break;
             }
-            firstTest++;
+            keepCount++;
 
             font.GetCharacterInfo(orginal[i], out character, text.fontSize);
             width += character.advance;
         }
 
-        string str = orginal.Substring(0, firstTest);
-        if (addPoint && firstTest != orginal.Length) {
+        string str = orginal.Substring(0, keepCount);
+        if (addPoint && keepCount != orginal.Length) {
             str += "...";
         }
         text.text = str;

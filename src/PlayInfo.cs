@@ -67,20 +67,20 @@ public class PlayInfo
     /// Builds only the rate lists; both arrays must be non-null, and totalInfo stays false until
     /// AddInfo runs.
     /// </summary>
-    public PlayInfo(JsonData jd1,JsonData jd2)
+    public PlayInfo(JsonData supportRatesJson,JsonData moiveRatesJson)
     {
         totalInfo = false;
         supportRates = new List<string>();
 
-        for (int i = 0; i < jd1.Count; i++)
+        for (int i = 0; i < supportRatesJson.Count; i++)
         {
-            supportRates.Add(jd1.GetValue(i).ToString());
+            supportRates.Add(supportRatesJson.GetValue(i).ToString());
         }
         moiveRates = new List<string>();
 
-        for (int i = 0; i < jd2.Count; i++)
+        for (int i = 0; i < moiveRatesJson.Count; i++)
         {
-            moiveRates.Add(jd2.GetValue(i).ToString());
+            moiveRates.Add(moiveRatesJson.GetValue(i).ToString());
         }
         if(supportRates.Count!=0)
         Debug.LogError(supportRates[0]);
