@@ -10,13 +10,13 @@ public class SetUIDircition
     }
 
     /// <summary>
-    /// Rotates original by angle; note the local named sin holds the cosine and cos holds the sine.
+    /// Rotates original by angle.
     /// </summary>
     public static Vector2 GetPosition(Vector2 original, float angle)
     {
-        float sin = Mathf.Cos(angle);
-        float cos = Mathf.Sin(angle);
-        return new Vector2(original.x * sin + cos * original.y, original.y * sin - original.x * cos);
+        float cos = Mathf.Cos(angle);
+        float sin = Mathf.Sin(angle);
+        return new Vector2(original.x * cos + sin * original.y, original.y * cos - original.x * sin);
     }
 
     /// <summary>
