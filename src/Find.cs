@@ -243,9 +243,9 @@ public class Find: BaseFrame
                 WeeksClicksTmp[i].gameObject.SetActive(true);
 
                 WeeksClicksTmp[i].SetData(data,  i,
-                    (onPlayClick) => {
+                    (playIdx) => {
                         DataMgr.CurrentPlayNodeIdx = "WeekRank";
-                        DataMgr.CurrentPlayIdx = onPlayClick;
+                        DataMgr.CurrentPlayIdx = playIdx;
 
                         if (data.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                         {
@@ -334,9 +334,9 @@ public class Find: BaseFrame
                 CollectsTmp[i].gameObject.SetActive(true);
 
                 CollectsTmp[i].SetData(datas,  i,
-                    (onPlayClick) => {
+                    (playIdx) => {
                         DataMgr.CurrentPlayNodeIdx = "LoveRank";
-                        DataMgr.CurrentPlayIdx = onPlayClick;
+                        DataMgr.CurrentPlayIdx = playIdx;
 
                         if (datas.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                         {

@@ -196,10 +196,10 @@ public class LabelsFrame : BaseFrame
             }
 
             labelsTmpList[i].gameObject.SetActive(true);
-            labelsTmpList[i].SetData(currentData, i, (onPlayClick) =>
+            labelsTmpList[i].SetData(currentData, i, (playIdx) =>
             {
                 DataMgr.CurrentPlayNodeIdx = currentId;
-                DataMgr.CurrentPlayIdx = onPlayClick;
+                DataMgr.CurrentPlayIdx = playIdx;
                 FrameMgr.ActiveFrame("DetailVideoFrame", true, currentData, 0, true);
             }, null, BasePlayTmp.OpenType.Common);
         }

@@ -228,12 +228,12 @@ public class Searchs : BaseFrame
                 }
 
                 searchResultsTmp[searchResultsTmp.Count - 1].gameObject.SetActive(true);
-                searchResultsTmp[searchResultsTmp.Count - 1].SetData(_data, i, (int onPlayClick) =>
+                searchResultsTmp[searchResultsTmp.Count - 1].SetData(_data, i, (int playIdx) =>
                 {
                     // Records which list and position is playing, so the player can work out
                     // neighbouring items from "SearchList".
                     DataMgr.CurrentPlayNodeIdx = "SearchList";
-                    DataMgr.CurrentPlayIdx = onPlayClick;
+                    DataMgr.CurrentPlayIdx = playIdx;
                     if (_data.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                     {
                         var _image = (ImageData)_data;

@@ -66,10 +66,10 @@ public class Subject : BaseFrame
 
                 GoPool[len].SetActive(true);
 
-                SubVideosTmp[len].SetData(_data, i, (int onPlayClick) =>
+                SubVideosTmp[len].SetData(_data, i, (int playIdx) =>
                 {
                     DataMgr.CurrentPlayNodeIdx = currentSub;
-                    DataMgr.CurrentPlayIdx = onPlayClick;
+                    DataMgr.CurrentPlayIdx = playIdx;
 
                     if (_data.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                     {
