@@ -143,10 +143,10 @@ public class ChangeAsgFrame : BaseFrame
     {
         events[i].onClick = delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
-            string[] input = ips[i].Split(':');
-            if (input.Length == 0) return;
-            ClientCommond.IP = input[1];
-            ClientCommond.Port = int.Parse(input[2]);
+            string[] parts = ips[i].Split(':');
+            if (parts.Length == 0) return;
+            ClientCommond.IP = parts[1];
+            ClientCommond.Port = int.Parse(parts[2]);
             (FrameMgr.GetFrame(FrameMgr.HomeFrame) as HomeFrame).ResetUI();
             ClientCommond.GetAsgInfo();
             FrameMgr.DeactiveFrame();

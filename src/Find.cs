@@ -225,11 +225,11 @@ public class Find: BaseFrame
 
         for (int i = 0; i < count; i++)
         {
-            var keys = DataMgr.GetProxy("WeekRank").keys[i];
+            var key = DataMgr.GetProxy("WeekRank").keys[i];
 
             // Entries whose key is missing from the data are skipped, leaving their pooled item
             // hidden.
-            if (DataMgr.GetDatas("WeekRank").ContainsKey(keys))
+            if (DataMgr.GetDatas("WeekRank").ContainsKey(key))
             {
                 var data = DataMgr.GetDatas("WeekRank", i);
 
@@ -316,12 +316,12 @@ public class Find: BaseFrame
 
         for (int i = 0; i < count; i++)
         {
-            var keys = DataMgr.GetProxy("LoveRank").keys[i];
+            var key = DataMgr.GetProxy("LoveRank").keys[i];
             var data = DataMgr.GetDatas("LoveRank");
 
-            if(data.ContainsKey(keys))
+            if(data.ContainsKey(key))
             {
-                var datas = data[keys];
+                var datas = data[key];
 
                 if (i >= CollectsTmp.Count)
                 {

@@ -616,14 +616,14 @@ public class HomeFrame : BaseFrame
             }
             string _key = DataMgr.GetProxy(key).keys[_index];
             BaseData data = DataMgr.GetDatas(key)[_key];
-            string _Key = data.GetAssetId();
+            string assetId = data.GetAssetId();
             // A bookmarked title passes its bookmark id so the menu offers removal; otherwise it
             // passes 0 with the add flag.
-            if (((BookMarkProxy) DataMgr.GetProxy("BookMark")).keys.Contains(_Key))
+            if (((BookMarkProxy) DataMgr.GetProxy("BookMark")).keys.Contains(assetId))
             {
-                BaseData _CollectData = DataMgr.GetDatas("BookMark")[_Key];
+                BaseData _CollectData = DataMgr.GetDatas("BookMark")[assetId];
      
-                int _ID = ClientCommond.GetMyBookMarkID(_Key, _CollectData.Data);
+                int _ID = ClientCommond.GetMyBookMarkID(assetId, _CollectData.Data);
                 UI_Root.Ins.MoreBtnsActive(true,data, HomeFram[idx][i].Dot.transform.position,false,_ID);
             }
             else

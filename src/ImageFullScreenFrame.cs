@@ -290,19 +290,19 @@ public class ImageFullScreenFrame : BaseFrame
 		// Offset into the current page, e.g. y 2500 with height 1920 gives 580; the grid then
 		// snaps either up to the next page boundary or back to the previous one.
 		float diff = Mathf.Repeat (fullGrid.localPosition.y, AdjustScreen.CurrentHeight);
-        float targetY = 0;
+        float snapOffset = 0;
         // A final frame delta over 5 is treated as a flick in its direction; otherwise the nearer
         // boundary by half a page wins.
         if (Mathf.Abs(delta.y)>5) {
-            if (delta.y > 0) { targetY = AdjustScreen.CurrentHeight - diff; }
-            else { targetY = -diff; }
+            if (delta.y > 0) { snapOffset = AdjustScreen.CurrentHeight - diff; }
+            else { snapOffset = -diff; }
         }
         else if(diff>AdjustScreen.CurrentHeight*1f/2)
-            targetY = AdjustScreen.CurrentHeight - diff;
+            snapOffset = AdjustScreen.CurrentHeight - diff;
 		else
-			targetY = -diff;
+			snapOffset = -diff;
 		
-		TargetY = fullGrid.localPosition.y + targetY;
+		TargetY = fullGrid.localPosition.y + snapOffset;
 		lastCount = moveCount;
 		// Pages moved from the start; a change of one swaps the ring forward or back, so a snap is
 		// assumed to cross at most one page.
