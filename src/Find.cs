@@ -462,11 +462,11 @@ public class Find: BaseFrame
         LabelsClick.onClick.AddListener(() => { OnRankClick(2); });
     }
 
-    void OnRankClick(int a)
+    void OnRankClick(int listIdx)
     {
         // Clicks on the current tab are ignored, as are all clicks while offline or while a list
         // is loading.
-        if(a == CurListIdx)
+        if(listIdx == CurListIdx)
         {
             return;
         }
@@ -483,15 +483,15 @@ public class Find: BaseFrame
         }
 
         RankSelects[CurListIdx].SetActive(false);
-        RankSelects[a].SetActive(true);
+        RankSelects[listIdx].SetActive(true);
 
         RankPanels[CurListIdx].SetActive(false);
 
-        RankPanels[a].SetActive(true);
+        RankPanels[listIdx].SetActive(true);
 
-        CurListIdx = a;
+        CurListIdx = listIdx;
 
-        switch(a)
+        switch(listIdx)
         {
             case 0:
                 CurrentZScroll = WeekZScroll;

@@ -355,9 +355,9 @@ public class HomeFrame : BaseFrame
         else
         {
             _key = HeadTitleInfo.nodes[dataIdx - 1];
-            var num = DataMgr.GetDatas(_key).Count;
+            var itemCount = DataMgr.GetDatas(_key).Count;
             scroll[objIdx].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                                -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, num * 890);
+                                -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, itemCount * 890);
             if (DataMgr.GetDatas(_key).Count == 0)
             {
                 scroll[objIdx].height = 2789;

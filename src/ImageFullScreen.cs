@@ -190,8 +190,8 @@ public class ImageFullScreen : MonoBehaviour
                 isAdd = false == ((BookMarkProxy)DataMgr.GetProxy("BookMark")).keys.Contains(currentData.GetAssetId());
                 if (!isAdd)
                 {
-                    BaseData fil = DataMgr.GetDatas("BookMark")[currentData.GetAssetId()];
-                    bookMarkId = ClientCommond.GetMyBookMarkID(currentData.GetAssetId(), fil.Data);
+                    BaseData bookMark = DataMgr.GetDatas("BookMark")[currentData.GetAssetId()];
+                    bookMarkId = ClientCommond.GetMyBookMarkID(currentData.GetAssetId(), bookMark.Data);
                     detailSettingPancel.btnFavorite.GetComponentInChildren<Text>().text = "取消收藏";
                 }
                 else

@@ -93,9 +93,9 @@ public class MyFavorite : BaseFrame
         {
             // Bookmark and movie info share the asset id key, so the same key indexes both tables;
             // until the movie info has arrived the row shows the bookmark and MovieInfoUpdate redraws.
-            string realidx = DataMgr.GetProxy("BookMark").keys[i];//获取"{"BookMark":"assetId"}"的key
-            BaseData bk = DataMgr.GetDatas("BookMark")[realidx];
-            BaseData _data = MovieInfoProxy.OnlyGetInfo(realidx) ?? bk;
+            string assetId = DataMgr.GetProxy("BookMark").keys[i];//获取"{"BookMark":"assetId"}"的key
+            BaseData bk = DataMgr.GetDatas("BookMark")[assetId];
+            BaseData _data = MovieInfoProxy.OnlyGetInfo(assetId) ?? bk;
             // New rows are created only when the pool is smaller than the list; favorites and
             // GoPool stay index-aligned.
             if (i >= GoPool.Count)

@@ -90,16 +90,16 @@ public class VideoListFrame : BaseFrame
 
             su.UpdateNext += (b) =>
             {
-                // flag is the slot entering view: one past the offset in the swipe direction.
-                int flag = -su.offsetCount - (b?1:-1);
+                // enteringSlot: the slot entering view, one past the offset in the swipe direction.
+                int enteringSlot = -su.offsetCount - (b?1:-1);
                 // Mathf.Repeat already returns a value in range, so the negative checks below
                 // never fire.
-                int m_preDataIdx = (int)Mathf.Repeat(flag, 3);
+                int m_preDataIdx = (int)Mathf.Repeat(enteringSlot, 3);
                 if (m_preDataIdx<0)
                 {
                     m_preDataIdx += 3;
                 }
-                int m_nextDataIdx = (int)Mathf.Repeat(flag, 5);
+                int m_nextDataIdx = (int)Mathf.Repeat(enteringSlot, 5);
                 if (m_nextDataIdx < 0)
                 {
                     m_nextDataIdx += 5;
