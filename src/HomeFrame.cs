@@ -433,10 +433,8 @@ public class HomeFrame : BaseFrame
     void SetMainViewImage()
     {
         //set主视频图片
-        var leftRepeat = Mathf.Repeat(currentObjIdx + 3 - 1, 3);
-        int left = (int) leftRepeat;
-        var rightRepeat = Mathf.Repeat(currentObjIdx + 1, 3);
-        int right = (int) rightRepeat;
+        int left = (int) Mathf.Repeat(currentObjIdx + 3 - 1, 3);
+        int right = (int) Mathf.Repeat(currentObjIdx + 1, 3);
 
         images[currentObjIdx].transform.parent.localPosition = Vector3.zero;
         images[left].transform.parent.localPosition = new Vector3(-dis, 0, 0);
@@ -450,10 +448,8 @@ public class HomeFrame : BaseFrame
     //set导航图片
     void SetNodePosition()
     {
-        var leftRepeat = Mathf.Repeat(CurrentScrollObjIdx + 3 - 1, 3);//共有三个当前显示物体
-        int left = (int) leftRepeat;
-        var rightRepeat = Mathf.Repeat(CurrentScrollObjIdx + 1, 3);
-        int right = (int) rightRepeat;
+        int left = (int) Mathf.Repeat(CurrentScrollObjIdx + 3 - 1, 3);//共有三个当前显示物体
+        int right = (int) Mathf.Repeat(CurrentScrollObjIdx + 1, 3);
 
         scrollViewNodes[CurrentScrollObjIdx ].transform.localPosition = Vector3.zero;
         scrollViewNodes[left].transform.localPosition = new Vector3(-dis, 0, 0);
