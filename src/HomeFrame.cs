@@ -332,7 +332,7 @@ public class HomeFrame : BaseFrame
             // Scroll height is 890 per row and excludes the five carousel items; a list too short
             // for rows gets the default height.
             scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                           -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - 5) * 890);
+                           -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - mainViewCount) * 890);
             if (DataMgr.GetDatas(_key).Count < mainViewCount)
             {
                 scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,

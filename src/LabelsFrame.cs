@@ -209,6 +209,6 @@ public class LabelsFrame : BaseFrame
         int height = part1Y + part3Y + (fullImageCount == 0 ? 0 : part2Y);
         // The length is 300 per video plus the fixed bands. 4 videos with images give
         // 1200+160+188+720 = 2268; without images, 1548.
-        zScrollBig.Init(0, -topHeight, 0, -20, 300 * count + height);
+        zScrollBig.Init(0, -topHeight, 0, -20, recommondStep * count + height);
     }
 }
