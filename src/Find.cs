@@ -51,7 +51,7 @@ public class Find: BaseFrame
     {
         // Height left for the rank list after the top and bottom bars, a fixed 180, and both
         // header parts (585 + 180).
-        rankAreaHeight = AdjustScreen.CurrentHeight - (AdjustScreen.BottomHeight + AdjustScreen.TopHeight + 180 + part1Y + part2Y);
+        rankAreaHeight = AdjustScreen.CurrentHeight - (AdjustScreen.BottomHeight + AdjustScreen.TopHeight + AdjustScreen.BottomButtonHieght + part1Y + part2Y);
 
         // Scroll extent of a rank list includes the upper section, so the lists can push the
         // header up by part1Y.

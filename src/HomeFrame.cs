@@ -88,9 +88,9 @@ public class HomeFrame : BaseFrame
         dataOfObj.Add(2, mainViewCount - 1);
         scroll[1].grid.transform.localPosition = new Vector3(1125, scroll[1].grid.transform.localPosition.y, 0);
         scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                       -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1184, 570, 2789);
+                       -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1184, 570, 2789);
         scroll[1].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                       -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, 2789);
+                       -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 670, 570, 2789);
 
         su.enabled = false;
         BaseStart();
@@ -332,11 +332,11 @@ public class HomeFrame : BaseFrame
             // Scroll height is 890 per row and excludes the five carousel items; a list too short
             // for rows gets the default height.
             scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                           -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - mainViewCount) * 890);
+                           -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - mainViewCount) * 890);
             if (DataMgr.GetDatas(_key).Count < mainViewCount)
             {
                 scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                               -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1184, 570, 2789);
+                               -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1184, 570, 2789);
             }
             if (DataMgr.GetProxy(_key).keys.Count > 4)
             {
@@ -357,7 +357,7 @@ public class HomeFrame : BaseFrame
             _key = HeadTitleInfo.nodes[dataIdx - 1];
             var itemCount = DataMgr.GetDatas(_key).Count;
             scroll[objIdx].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                                -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, itemCount * 890);
+                                -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 670, 570, itemCount * 890);
             if (DataMgr.GetDatas(_key).Count == 0)
             {
                 scroll[objIdx].height = 2789;

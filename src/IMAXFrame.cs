@@ -377,7 +377,7 @@ public class IMAXFrame : BaseFrame
         var key = V3DTreeProxy.nodes[dataIdx];
         var len = DataMgr.GetDatas(key).Keys.Count;
         // Items sit two per row at 420 each, so 5 items give ceil(2.5) = 3 rows, 1260 high.
-        zscrollViews[objIdx].Init(0, -1 * (AdjustScreen.CurrentHeight - 180 - AdjustScreen.BottomHeight - AdjustScreen.TopHeight - 300), 0, -20, Mathf.CeilToInt(DataMgr.GetDatas(key).Count*1.0f/2)*420);
+        zscrollViews[objIdx].Init(0, -1 * (AdjustScreen.CurrentHeight - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight - AdjustScreen.TopHeight - 300), 0, -20, Mathf.CeilToInt(DataMgr.GetDatas(key).Count*1.0f/2)*420);
         for (int i = 0; i < len; i++)
         {
             var k = DataMgr.GetProxy(key).keys[i];

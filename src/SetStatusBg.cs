@@ -5,6 +5,6 @@ public class SetStatusBg : MonoBehaviour {
 	private void Start () 
 	{
         // Width is fixed at 1125; height follows AdjustScreen.TopHeight.
-        transform.GetComponent<RectTransform>().sizeDelta = new Vector2(1125, AdjustScreen.TopHeight);
+        transform.GetComponent<RectTransform>().sizeDelta = new Vector2(AdjustScreen.BaseWidth, AdjustScreen.TopHeight);
 	}
 }
