@@ -554,9 +554,9 @@ public class HomeFrame : BaseFrame
         }
         else if (notificationName == "JumpFlag")
         {
-            int flagIndex = (int) data[0];
-            int flagobjIdx = (int) data[1];
-            bigSU.Tween(flagIndex,flagobjIdx);
+            int lastFlag = (int) data[0];
+            int newFlag = (int) data[1];
+            bigSU.Tween(lastFlag,newFlag);
         }
         else if (notificationName == "EnterVR")
         {
