@@ -51,7 +51,7 @@ public class Find: BaseFrame
     {
         // Height left for the rank list after the top and bottom bars, a fixed 180, and both
         // header parts (585 + 180).
-        rankAreaHeight = AdjustScreen.CurrentHeight - (AdjustScreen.BottomHeight + AdjustScreen.TopHeight + 180 + part1Y + part2Y);
+        rankAreaHeight = AdjustScreen.CurrentHeight - (AdjustScreen.BottomHeight + AdjustScreen.TopHeight + AdjustScreen.BottomButtonHieght + part1Y + part2Y);
 
         // Scroll extent of a rank list includes the upper section, so the lists can push the
         // header up by part1Y.
@@ -225,11 +225,11 @@ public class Find: BaseFrame
 
         for (int i = 0; i < count; i++)
         {
-            var keys = DataMgr.GetProxy("WeekRank").keys[i];
+            var key = DataMgr.GetProxy("WeekRank").keys[i];
 
             // Entries whose key is missing from the data are skipped, leaving their pooled item
             // hidden.
-            if (DataMgr.GetDatas("WeekRank").ContainsKey(keys))
+            if (DataMgr.GetDatas("WeekRank").ContainsKey(key))
             {
                 var data = DataMgr.GetDatas("WeekRank", i);
 
@@ -243,9 +243,9 @@ public class Find: BaseFrame
                 WeeksClicksTmp[i].gameObject.SetActive(true);
 
                 WeeksClicksTmp[i].SetData(data,  i,
-                    (onPlayClick) => {
+                    (playIdx) => {
                         DataMgr.CurrentPlayNodeIdx = "WeekRank";
-                        DataMgr.CurrentPlayIdx = onPlayClick;
+                        DataMgr.CurrentPlayIdx = playIdx;
 
                         if (data.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                         {
@@ -316,12 +316,12 @@ public class Find: BaseFrame
 
         for (int i = 0; i < count; i++)
         {
-            var keys = DataMgr.GetProxy("LoveRank").keys[i];
+            var key = DataMgr.GetProxy("LoveRank").keys[i];
             var data = DataMgr.GetDatas("LoveRank");
 
-            if(data.ContainsKey(keys))
+            if(data.ContainsKey(key))
             {
-                var datas = data[keys];
+                var datas = data[key];
 
                 if (i >= CollectsTmp.Count)
                 {
@@ -334,9 +334,9 @@ public class Find: BaseFrame
                 CollectsTmp[i].gameObject.SetActive(true);
 
                 CollectsTmp[i].SetData(datas,  i,
-                    (onPlayClick) => {
+                    (playIdx) => {
                         DataMgr.CurrentPlayNodeIdx = "LoveRank";
-                        DataMgr.CurrentPlayIdx = onPlayClick;
+                        DataMgr.CurrentPlayIdx = playIdx;
 
                         if (datas.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                         {
@@ -462,11 +462,11 @@ public class Find: BaseFrame
         LabelsClick.onClick.AddListener(() => { OnRankClick(2); });
     }
 
-    void OnRankClick(int a)
+    void OnRankClick(int listIdx)
     {
         // Clicks on the current tab are ignored, as are all clicks while offline or while a list
         // is loading.
-        if(a == CurListIdx)
+        if(listIdx == CurListIdx)
         {
             return;
         }
@@ -483,15 +483,15 @@ public class Find: BaseFrame
         }
 
         RankSelects[CurListIdx].SetActive(false);
-        RankSelects[a].SetActive(true);
+        RankSelects[listIdx].SetActive(true);
 
         RankPanels[CurListIdx].SetActive(false);
 
-        RankPanels[a].SetActive(true);
+        RankPanels[listIdx].SetActive(true);
 
-        CurListIdx = a;
+        CurListIdx = listIdx;
 
-        switch(a)
+        switch(listIdx)
         {
             case 0:
                 CurrentZScroll = WeekZScroll;

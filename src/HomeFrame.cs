@@ -88,9 +88,9 @@ public class HomeFrame : BaseFrame
         dataOfObj.Add(2, mainViewCount - 1);
         scroll[1].grid.transform.localPosition = new Vector3(1125, scroll[1].grid.transform.localPosition.y, 0);
         scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                       -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1184, 570, 2789);
+                       -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1184, 570, 2789);
         scroll[1].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                       -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, 2789);
+                       -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 670, 570, 2789);
 
         su.enabled = false;
         BaseStart();
@@ -332,11 +332,11 @@ public class HomeFrame : BaseFrame
             // Scroll height is 890 per row and excludes the five carousel items; a list too short
             // for rows gets the default height.
             scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                           -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - 5) * 890);
+                           -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1180, 570, (DataMgr.GetDatas(_key).Count - mainViewCount) * 890);
             if (DataMgr.GetDatas(_key).Count < mainViewCount)
             {
                 scroll[0].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                               -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 1184, 570, 2789);
+                               -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 1184, 570, 2789);
             }
             if (DataMgr.GetProxy(_key).keys.Count > 4)
             {
@@ -355,9 +355,9 @@ public class HomeFrame : BaseFrame
         else
         {
             _key = HeadTitleInfo.nodes[dataIdx - 1];
-            var num = DataMgr.GetDatas(_key).Count;
+            var itemCount = DataMgr.GetDatas(_key).Count;
             scroll[objIdx].Init(AdjustScreen.CurrentHeight / 2 - AdjustScreen.TopHeight,
-                                -1 * (AdjustScreen.CurrentHeight / 2 - 180 - AdjustScreen.BottomHeight), 670, 570, num * 890);
+                                -1 * (AdjustScreen.CurrentHeight / 2 - AdjustScreen.BottomButtonHieght - AdjustScreen.BottomHeight), 670, 570, itemCount * 890);
             if (DataMgr.GetDatas(_key).Count == 0)
             {
                 scroll[objIdx].height = 2789;
@@ -433,10 +433,8 @@ public class HomeFrame : BaseFrame
     void SetMainViewImage()
     {
         //set主视频图片
-        var leftRepeat = Mathf.Repeat(currentObjIdx + 3 - 1, 3);
-        int left = (int) leftRepeat;
-        var rightRepeat = Mathf.Repeat(currentObjIdx + 1, 3);
-        int right = (int) rightRepeat;
+        int left = (int) Mathf.Repeat(currentObjIdx + 3 - 1, 3);
+        int right = (int) Mathf.Repeat(currentObjIdx + 1, 3);
 
         images[currentObjIdx].transform.parent.localPosition = Vector3.zero;
         images[left].transform.parent.localPosition = new Vector3(-dis, 0, 0);
@@ -450,10 +448,8 @@ public class HomeFrame : BaseFrame
     //set导航图片
     void SetNodePosition()
     {
-        var leftRepeat = Mathf.Repeat(CurrentScrollObjIdx + 3 - 1, 3);//共有三个当前显示物体
-        int left = (int) leftRepeat;
-        var rightRepeat = Mathf.Repeat(CurrentScrollObjIdx + 1, 3);
-        int right = (int) rightRepeat;
+        int left = (int) Mathf.Repeat(CurrentScrollObjIdx + 3 - 1, 3);//共有三个当前显示物体
+        int right = (int) Mathf.Repeat(CurrentScrollObjIdx + 1, 3);
 
         scrollViewNodes[CurrentScrollObjIdx ].transform.localPosition = Vector3.zero;
         scrollViewNodes[left].transform.localPosition = new Vector3(-dis, 0, 0);
@@ -558,9 +554,9 @@ public class HomeFrame : BaseFrame
         }
         else if (notificationName == "JumpFlag")
         {
-            int flagIndex = (int) data[0];
-            int flagobjIdx = (int) data[1];
-            bigSU.Tween(flagIndex,flagobjIdx);
+            int lastFlag = (int) data[0];
+            int newFlag = (int) data[1];
+            bigSU.Tween(lastFlag,newFlag);
         }
         else if (notificationName == "EnterVR")
         {
@@ -616,14 +612,14 @@ public class HomeFrame : BaseFrame
             }
             string _key = DataMgr.GetProxy(key).keys[_index];
             BaseData data = DataMgr.GetDatas(key)[_key];
-            string _Key = data.GetAssetId();
+            string assetId = data.GetAssetId();
             // A bookmarked title passes its bookmark id so the menu offers removal; otherwise it
             // passes 0 with the add flag.
-            if (((BookMarkProxy) DataMgr.GetProxy("BookMark")).keys.Contains(_Key))
+            if (((BookMarkProxy) DataMgr.GetProxy("BookMark")).keys.Contains(assetId))
             {
-                BaseData _CollectData = DataMgr.GetDatas("BookMark")[_Key];
+                BaseData _CollectData = DataMgr.GetDatas("BookMark")[assetId];
      
-                int _ID = ClientCommond.GetMyBookMarkID(_Key, _CollectData.Data);
+                int _ID = ClientCommond.GetMyBookMarkID(assetId, _CollectData.Data);
                 UI_Root.Ins.MoreBtnsActive(true,data, HomeFram[idx][i].Dot.transform.position,false,_ID);
             }
             else

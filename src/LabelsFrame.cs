@@ -196,10 +196,10 @@ public class LabelsFrame : BaseFrame
             }
 
             labelsTmpList[i].gameObject.SetActive(true);
-            labelsTmpList[i].SetData(currentData, i, (onPlayClick) =>
+            labelsTmpList[i].SetData(currentData, i, (playIdx) =>
             {
                 DataMgr.CurrentPlayNodeIdx = currentId;
-                DataMgr.CurrentPlayIdx = onPlayClick;
+                DataMgr.CurrentPlayIdx = playIdx;
                 FrameMgr.ActiveFrame("DetailVideoFrame", true, currentData, 0, true);
             }, null, BasePlayTmp.OpenType.Common);
         }
@@ -209,6 +209,6 @@ public class LabelsFrame : BaseFrame
         int height = part1Y + part3Y + (fullImageCount == 0 ? 0 : part2Y);
         // The length is 300 per video plus the fixed bands. 4 videos with images give
         // 1200+160+188+720 = 2268; without images, 1548.
-        zScrollBig.Init(0, -topHeight, 0, -20, 300 * count + height);
+        zScrollBig.Init(0, -topHeight, 0, -20, recommondStep * count + height);
     }
 }
