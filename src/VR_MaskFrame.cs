@@ -76,8 +76,8 @@ public class VR_MaskFrame : BaseFrame
 			time += Time.deltaTime;
 			// Alpha ramps linearly over 0.5 s; fading in at time 0.25 gives alpha 0.5, fading out
 			// gives 0.5 as well.
-			float num = (fadeIn ? (time / 0.5f) : (1f - time / 0.5f));
-			if (time > 0.5f)
+			float alpha = (fadeIn ? (time / during) : (1f - time / during));
+			if (time > during)
 			{
 				if (!fadeIn)
 				{
@@ -86,7 +86,7 @@ public class VR_MaskFrame : BaseFrame
 				time = -1f;
 				// Only the final frame can overshoot 0.5 s, so only that alpha needs clamping to
 				// 0..1.
-				num = Mathf.Clamp01(num);
+				alpha = Mathf.Clamp01(alpha);
 				// time is reset before End runs, so the callback may start another fade; if it
 				// calls ViewMaskOut, loadingView is cleared and the indicator below stays hidden.
 				End?.Invoke();
@@ -95,7 +95,7 @@ public class VR_MaskFrame : BaseFrame
 					Loading.SetActive(value: true);
 				}
 			}
-			g_fadeMask.color = new Color(0f, 0f, 0f, num);
+			g_fadeMask.color = new Color(0f, 0f, 0f, alpha);
 		}
 	}
 
