@@ -47,13 +47,13 @@ public class VR_PlayEndFrame : BaseFrame
 			VRMgr.currentView = VRMgr.CurrentView.PlayView;
 			// next is the offset from current; the left card always shows the following video.
 			next = 1;
-			VR_MaskFrame iNS = VR_MaskFrame.Ins;
-			iNS.ViewMaskIn(delegate
+			VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
+			maskFrame.ViewMaskIn(delegate
 			{
 				Close();
 				DataMgr.CurrentPlayIdx = current + next;
 				DataMgr.Play();
-				iNS.ViewMaskOut();
+				maskFrame.ViewMaskOut();
 			});
 		};
 		center.btn.GetComponent<UIEventListener>().onClick = delegate
@@ -64,13 +64,13 @@ public class VR_PlayEndFrame : BaseFrame
 			// At index Count-2 only one video is left and the center card shows it, so the step is
 			// 1; otherwise center shows the second one ahead.
 			next = ((DataMgr.CurrentPlayIdx == proxy.keys.Count - 2) ? 1 : 2);
-			VR_MaskFrame iNS = VR_MaskFrame.Ins;
-			iNS.ViewMaskIn(delegate
+			VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
+			maskFrame.ViewMaskIn(delegate
 			{
 				Close();
 				DataMgr.CurrentPlayIdx = current + next;
 				DataMgr.Play();
-				iNS.ViewMaskOut();
+				maskFrame.ViewMaskOut();
 			});
 		};
 		right.btn.GetComponent<UIEventListener>().onClick = delegate
@@ -78,13 +78,13 @@ public class VR_PlayEndFrame : BaseFrame
 			VRMgr.ListenButtonClick = false;
 			VRMgr.currentView = VRMgr.CurrentView.PlayView;
 			next = 3;
-			VR_MaskFrame iNS = VR_MaskFrame.Ins;
-			iNS.ViewMaskIn(delegate
+			VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
+			maskFrame.ViewMaskIn(delegate
 			{
 				Close();
 				DataMgr.CurrentPlayIdx = current + next;
 				DataMgr.Play();
-				iNS.ViewMaskOut();
+				maskFrame.ViewMaskOut();
 			});
 		};
 		btnClose.onClick = delegate
@@ -127,13 +127,13 @@ public class VR_PlayEndFrame : BaseFrame
 				if (next != 0)
 				{
 					VRMgr.currentView = VRMgr.CurrentView.PlayView;
-					VR_MaskFrame iNS = VR_MaskFrame.Ins;
-					iNS.ViewMaskIn(delegate
+					VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
+					maskFrame.ViewMaskIn(delegate
 					{
 						Close();
 						DataMgr.CurrentPlayIdx = current + next;
 						DataMgr.Play();
-						iNS.ViewMaskOut();
+						maskFrame.ViewMaskOut();
 					});
 				}
 				else
@@ -141,9 +141,9 @@ public class VR_PlayEndFrame : BaseFrame
 					// With nothing left to play, return to the detail view with the full image
 					// background instead.
 					VRMgr.currentView = VRMgr.CurrentView.DetailView;
-					VR_MaskFrame iNS = VR_MaskFrame.Ins;
+					VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
 					Texture texture = Resources.Load<Texture>("10105347219");
-					iNS.ViewMaskIn(delegate
+					maskFrame.ViewMaskIn(delegate
 					{
 						DevideScreenPlayer.Ins.Close();
 						Close();
@@ -153,22 +153,22 @@ public class VR_PlayEndFrame : BaseFrame
 						DevideScreenPlayer.Ins.PlayFullImageAsBg();
 						DevideScreenPlayer.Ins.SetFullImageUrl();
 						DevideScreenPlayer.Ins.fullImage = texture;
-						iNS.ViewMaskOut();
+						maskFrame.ViewMaskOut();
 					});
 				}
 			}
 		});
-		float num = 0.5f;
-		float f = 340f;
+		float smallOffset = 0.5f;
+		float cardStep = 340f;
 		// Horizontal distance from the origin to the frame, offset 0.5 on z and divided by the
 		// frame's scale, is the radius the side cards are placed on.
-		float y = Vector2.Distance(new Vector2(base.transform.localPosition.x, base.transform.localPosition.z - num), Vector2.zero) / base.transform.localScale.z;
-		float angle = SetUIDircition.GetAngle(y, f);
-		PosAndRot position = SetUIDircition.GetPosition(y, angle);
+		float distance = Vector2.Distance(new Vector2(base.transform.localPosition.x, base.transform.localPosition.z - smallOffset), Vector2.zero) / base.transform.localScale.z;
+		float angle = SetUIDircition.GetAngle(distance, cardStep);
+		PosAndRot position = SetUIDircition.GetPosition(distance, angle);
 		right.transform.localPosition = position.Position;
 		right.transform.localEulerAngles = position.EulerAngle;
 		// Left card mirrors the right one with the negated angle.
-		position = SetUIDircition.GetPosition(y, 0f - angle);
+		position = SetUIDircition.GetPosition(distance, 0f - angle);
 		left.transform.localPosition = position.Position;
 		left.transform.localEulerAngles = position.EulerAngle;
 	}
