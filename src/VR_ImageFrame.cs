@@ -69,34 +69,34 @@ public class VR_ImageFrame : BaseFrame
             RefreshUI();
         });
 
-        btnLast.onEnter = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnLast.onEnter = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             imageLast.transform.GetChild(0).GetComponent<Image>().sprite = spr_enter;
         });
 
 
-        btnLast.onExit = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnLast.onExit = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             imageLast.transform.GetChild(0).GetComponent<Image>().sprite = spr_exit;
         });
 
-        btnLast.onDown = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnLast.onDown = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             CameraController.ClickAudio();
         });
 
-        btnNext.onEnter = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnNext.onEnter = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             imageNext.transform.GetChild(0).GetComponent<Image>().sprite = spr_enter;
         });
 
 
-        btnNext.onExit = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnNext.onExit = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             imageNext.transform.GetChild(0).GetComponent<Image>().sprite = spr_exit;
         });
 
-        btnNext.onDown = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        btnNext.onDown = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             CameraController.ClickAudio();
         });
@@ -140,23 +140,24 @@ public class VR_ImageFrame : BaseFrame
     {
         if(notificationName == "TouchMove")
         {
-            int arg0 = (int)data[0];
-            int arg1 = (int)data[1];
+            int direction = (int)data[0];
+            int moveDirection = (int)data[1];
             
 
             // Swipes only act while a panorama gallery is both the current data and the type
-            // playing. When arg0 is 0, arg1 of 1 means forward; any other value means back.
-            if (arg0 == 0 && DevideScreenPlayer.Ins.IsPlay &&
+            // playing. When direction is 0, moveDirection of 1 means forward; any other value
+            // means back.
+            if (direction == 0 && DevideScreenPlayer.Ins.IsPlay &&
                 DevideScreenPlayer.Ins.CurrentVideoType == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE &&
                 DataMgr.GetDatas().GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
             {
                 if (VRMgr.currentView == VRMgr.CurrentView.PlayView)
                 {
-                    ChangeImage(arg1 == 1);
+                    ChangeImage(moveDirection == 1);
                 }
                 else if (VRMgr.currentView == VRMgr.CurrentView.ImageView)
                 {
-                    if(arg1 == 1)
+                    if(moveDirection == 1)
                     {
                         if (currentPage == totalPages - 1)
                         {
@@ -261,7 +262,7 @@ public class VR_ImageFrame : BaseFrame
             // slot it was first placed in.
             if (i >= objs.Count)
             {
-                GameObject obj = GameObject.Instantiate(imageTmpObj, grid.transform) as GameObject;
+                GameObject obj = GameObject.Instantiate(imageTmpObj, grid.transform);
                 obj.transform.localScale = Vector3.one;
                 // Slot i goes to column i % 3 and row i / 3. The rows sit at +190, 0 and -190 from
                 // top to bottom.
@@ -278,13 +279,13 @@ public class VR_ImageFrame : BaseFrame
                 pre.bg.material = m;
             }
             int idx = currentPage * (cols * rows) + i;
-            BaseData data1 = currentdata.GetChild(idx);
-            string _imageUrl = data1.GetPoster();
+            BaseData scene = currentdata.GetChild(idx);
+            string _imageUrl = scene.GetPoster();
             if (_imageUrl != null && !string.IsNullOrEmpty(_imageUrl))
             {
                 LoadImgae(_imageUrl, i);
             }
-            objs[i].videoName.text = data1.GetName();
+            objs[i].videoName.text = scene.GetName();
             objs[i].videoName.transform.parent.GetComponent<TextTween>().ReSize();
             SetEvent(i);
             objs[i].gameObject.SetActive(true);
@@ -299,12 +300,12 @@ public class VR_ImageFrame : BaseFrame
     void SetEvent(int i)
     {
 
-        objs[i].btn.onDown = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        objs[i].btn.onDown = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             CameraController.ClickAudio();
         });
 
-        objs[i].btn.onEnter = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        objs[i].btn.onEnter = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             // The hovered item is moved to the last sibling so it draws above its neighbours.
             objs[i].transform.SetSiblingIndex(grid.transform.childCount - 1);
@@ -316,7 +317,7 @@ public class VR_ImageFrame : BaseFrame
         });
 
 
-        objs[i].btn.onExit = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        objs[i].btn.onExit = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             objs[i].tweenAlpha.from = 1f;
             objs[i].tweenAlpha.to = 0f;
@@ -325,7 +326,7 @@ public class VR_ImageFrame : BaseFrame
             objs[i].bg.transform.GetChild(1).gameObject.SetActive(false);
         });
 
-        objs[i].btn.onClick = (UIEventListener.VoidDelegate)(delegate (UnityEngine.EventSystems.PointerEventData eventData)
+        objs[i].btn.onClick = (delegate (UnityEngine.EventSystems.PointerEventData eventData)
         {
             VR_MaskFrame maskFrame = VR_MaskFrame.Ins;
             maskFrame.ViewMaskIn(() =>
