@@ -890,10 +890,10 @@ public class DevideScreenPlayer : MonoBehaviour
         if (player.Control.CanPlay())
         {
             float currentTime = Ins.player.Control.GetCurrentTimeMs();
-            float time = Ins.player.Info.GetDurationMs();
+            float duration = Ins.player.Info.GetDurationMs();
             // remainingTime is in seconds, for example a 90000 ms clip at 30000 ms gives 60. It is
             // -1 when the media cannot play.
-            remainingTime = (time - currentTime) / 1000f;
+            remainingTime = (duration - currentTime) / 1000f;
 
         }
         else

@@ -154,8 +154,8 @@ public class VR_ChangeBGFrame : BaseFrame
         for (int i = 0; i < DevideScreenPlayer.Ins.textures.Length; i++)
         {
             // Lays thumbnails side by side, each centred by half its scaled width.
-            float current = totalDis + x * objs[i].transform.localScale.x / 2 + dis;
-            objs[i].transform.localPosition = new Vector3(current, 0, 0);
+            float posX = totalDis + x * objs[i].transform.localScale.x / 2 + dis;
+            objs[i].transform.localPosition = new Vector3(posX, 0, 0);
             totalDis += dis + x * objs[i].transform.localScale.x;
         }
 
