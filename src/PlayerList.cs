@@ -420,24 +420,24 @@ public class PlayerList : BaseFrame {
         btnTexts = new List<Text>();
         // Tab order: index 0 is the InsertName tab, then one tab per HeadTitleInfo node, then
         // AddCount extra tabs from AddName. The click handler relies on the same ranges.
-        for (int i = 0; i < HeadTitleInfo.nodes.Count + 1 + AddCount; i++) {
+        for (int i = 0; i < HeadTitleInfo.nodes.Count + InsertCount + AddCount; i++) {
             if (btns.Count <= i) {
                 GameObject go = Instantiate(btnPrefab, btnPrefab.transform.parent);
                 btns.Add(go.GetComponent<UIEventListener>());
             }
             // Integer division happens before the multiply. With 3 nodes and AddCount 0, (3) / 2 *
             // 240 = 240, so p = i*240 - 240. SetBtnViews later overwrites these positions.
-            float p = i * btnStep - (HeadTitleInfo.nodes.Count - 1 + 1 + AddCount) / 2 * btnStep;
+            float p = i * btnStep - (HeadTitleInfo.nodes.Count - 1 + InsertCount + AddCount) / 2 * btnStep;
             btns[i].transform.localPosition = new Vector3(p, 0, 0);
             Text text = btns[i].GetComponentInChildren<Text>(true);
-            if (i < 1) {
+            if (i < InsertCount) {
                 text.text = InsertName[i]; //插入
             }
-            else if (i < HeadTitleInfo.nodes.Count + 1) {
-                text.text = HeadTitleInfo.headTitleInfo[HeadTitleInfo.nodes[i - 1]].name; //OTT、超清电影等
+            else if (i < HeadTitleInfo.nodes.Count + InsertCount) {
+                text.text = HeadTitleInfo.headTitleInfo[HeadTitleInfo.nodes[i - InsertCount]].name; //OTT、超清电影等
             }
             else {
-                text.text = AddName[i - 1 - HeadTitleInfo.nodes.Count];
+                text.text = AddName[i - InsertCount - HeadTitleInfo.nodes.Count];
             }
             btnTexts.Add(text);
             btns[i].transform.GetChild(0).gameObject.SetActive(i == currentFlags);
@@ -520,14 +520,14 @@ public class PlayerList : BaseFrame {
             btns[i].transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
             currentFlags = i;
             currentPages = 0;
-            if (i < 1) {
+            if (i < InsertCount) {
                 currentNode = DataMgr.loginInfo.MovieRootId;
                 int rootId = int.Parse(DataMgr.loginInfo.MovieRootId);
                 ClientCommond.GetAssociated(rootId, 1, null, 1, null, 0, "OTT");
                 ClientCommond.SetWatchRecordExt("-1", "推荐");
             }
-            else if (i < HeadTitleInfo.nodes.Count + 1) {
-                currentNode = HeadTitleInfo.nodes[i - 1];
+            else if (i < HeadTitleInfo.nodes.Count + InsertCount) {
+                currentNode = HeadTitleInfo.nodes[i - InsertCount];
                 ClientCommond.GetTree(int.Parse(currentNode), null, null, 1, null, 0, "OTT");
                 ClientCommond.SetWatchRecordExt(currentNode, HeadTitleInfo.headTitleInfo[currentNode].name);
             }
@@ -726,15 +726,15 @@ public class PlayerList : BaseFrame {
         ipTexts[i].GetComponent<UIEventListener>().onClick = delegate (PointerEventData eventData) {
             // Each entry has the form label:host:port, so splitting on ':' puts the host at index
             // 1 and the port at index 2. A port that is not a number throws in int.Parse.
-            string[] array = ips[i].Split(':');
-            ClientCommond.IP = array[1];
-            ClientCommond.Port = int.Parse(array[2]);
+            string[] fields = ips[i].Split(':');
+            ClientCommond.IP = fields[1];
+            ClientCommond.Port = int.Parse(fields[2]);
             // Cached data from the old server is cleared before info is requested from the new
             // one.
             DataMgr.Clear();
             ClientCommond.GetAsgInfo();
             // Stores the chosen host and port in PlayerPrefs so the choice is kept.
-            PlayerPrefs.SetString("IpAndPort", array[1] + ":" + array[2]);
+            PlayerPrefs.SetString("IpAndPort", fields[1] + ":" + fields[2]);
             changeIp.SetActive(false);
         };
     }
