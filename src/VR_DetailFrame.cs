@@ -276,10 +276,10 @@ public class VR_DetailFrame : BaseFrame
             tweenTime += Time.deltaTime;
             // Normalised progress from 0 to 1. It is clamped on the last frame so the item lands
             // exactly on the target pose.
-            float i = tweenTime / 0.3f;
-            if (i > 1f)
+            float progress = tweenTime / 0.3f;
+            if (progress > 1f)
             {
-                i = 1f;
+                progress = 1f;
                 // Reset first so the completion branch runs once per tween.
                 tweenTime = -1f;
 
@@ -332,7 +332,7 @@ public class VR_DetailFrame : BaseFrame
                 }, false, false);
             }
 
-            Vector3 pos = fromPos + i * (image.transform.localPosition - fromPos);
+            Vector3 pos = fromPos + progress * (image.transform.localPosition - fromPos);
             otherFrameObj.transform.localPosition = pos;
 
             // Wraps the angle into [-180, 180] so the turn back to 0 takes the short way: 350
@@ -342,11 +342,11 @@ public class VR_DetailFrame : BaseFrame
                 euler -= 360;
             else if (euler < -180)
                 euler += 360;
-            euler += i * (0 - euler);
+            euler += progress * (0 - euler);
             otherFrameObj.transform.localEulerAngles = new Vector3(0, euler, 0);
 
 
-            Vector2 size = fromSize + i * (targetSize - fromSize);
+            Vector2 size = fromSize + progress * (targetSize - fromSize);
             fromRectTransfrom.sizeDelta = size;
         }
     }
