@@ -142,8 +142,7 @@ public class CameraController : BaseFrame
         testObj.transform.localEulerAngles = Vector3.zero;
         testObj.transform.localPosition = new Vector3(0, 0, 4.5f);
         testObj.transform.parent = parent;
-        var forward = new Vector3(0, testObj.transform.localEulerAngles.y, 0);
-        return forward;
+        return new Vector3(0, testObj.transform.localEulerAngles.y, 0);
     }
     public void ResetCameraRotation()
     {
