@@ -50,7 +50,7 @@ public class BasePlayTmp : MonoBehaviour
     /// Wires the play click to idx; the More menu is only for Common items and is hidden for other
     /// types.
     /// </summary>
-    public void SetData(BaseData data, int idx, Action<int> onPlayClick, Action<int> _Idx=null, OpenType type = OpenType.Common)
+    public void SetData(BaseData data, int idx, Action<int> onPlayClick, Action<int> onSet=null, OpenType type = OpenType.Common)
     {
         this.SetData(data, type);
 
@@ -69,8 +69,8 @@ public class BasePlayTmp : MonoBehaviour
                 // otherwise the menu offers to add it.
                 if (((BookMarkProxy)DataMgr.GetProxy("BookMark")).keys.Contains(s))
                 {
-                    var PetBookMarkID = DataMgr.GetDatas("BookMark")[s];
-                    VideoId = ClientCommond.GetMyBookMarkID(s, PetBookMarkID.Data);
+                    var bookMark = DataMgr.GetDatas("BookMark")[s];
+                    VideoId = ClientCommond.GetMyBookMarkID(s, bookMark.Data);
                     UI_Root.Ins.MoreBtnsActive(true, data, this.btn_More.transform.position, false, VideoId);
                 }
                 else
@@ -84,7 +84,7 @@ public class BasePlayTmp : MonoBehaviour
             this.btn_More.gameObject.SetActive(false);
         }
 
-        _Idx?.Invoke(idx);
+        onSet?.Invoke(idx);
     }
 
     string poUrl = "";
