@@ -202,9 +202,9 @@ public class DetailVideoFrame_more: MonoBehaviour
                 }
             }
             // The callback captures this iteration's value, so each row opens its own item.
-            recommonds[i].SetData(value, skipCount, onPlayClick =>
+            recommonds[i].SetData(value, skipCount, playIdx =>
             {
-                DataMgr.CurrentPlayIdx = onPlayClick;
+                DataMgr.CurrentPlayIdx = playIdx;
                 if (value.GetVideoType() == DevideScreenPlayer.VideoType.ASSET_TYPE_VR_IMAGE)
                 {
                     var imageData = new ImageData(value.NodeId, value.Data);
