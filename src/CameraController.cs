@@ -140,7 +140,7 @@ public class CameraController : BaseFrame
 
         testObj.transform.parent = Camera.main.transform;
         testObj.transform.localEulerAngles = Vector3.zero;
-        testObj.transform.localPosition = new Vector3(0, 0, 4.5f);
+        testObj.transform.localPosition = new Vector3(0, 0, VRMgr.Distance);
         testObj.transform.parent = parent;
         return new Vector3(0, testObj.transform.localEulerAngles.y, 0);
     }

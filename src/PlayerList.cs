@@ -30,7 +30,7 @@ public class PlayerList : BaseFrame {
                 var go = GameObject.Instantiate(Resources.Load<GameObject>("PlayerListCanvas"), VRMgr.Ins.transform);
                 ins = go.GetComponent<PlayerList>();
                 ins.transform.localScale = Vector3.one * 0.004f;
-                ins.transform.localPosition = new Vector3(0f, 0f, 4.5f);
+                ins.transform.localPosition = new Vector3(0f, 0f, VRMgr.Distance);
             }
             return ins;
         }
@@ -108,7 +108,7 @@ public class PlayerList : BaseFrame {
 
     private void Start() {
         btnFlags = 0;
-        var rate = Mathf.Tan(Camera.main.fieldOfView / 2 * Mathf.PI / 180) * 4.5f / transform.localScale.z;
+        var rate = Mathf.Tan(Camera.main.fieldOfView / 2 * Mathf.PI / 180) * VRMgr.Distance / transform.localScale.z;
 
         btnLast.onClick = delegate (PointerEventData eventData) {
             if (currentPages == 0) return;
@@ -204,7 +204,7 @@ public class PlayerList : BaseFrame {
         VRMgr.currentView = VRMgr.CurrentView.HomeView;
         if (!revertGameObject) RevertGameObject();
         transform.localScale = Vector3.one * 0.004f;
-        transform.localPosition = new Vector3(0f, 0f, 4.5f);
+        transform.localPosition = new Vector3(0f, 0f, VRMgr.Distance);
         // tweenTime == -1 means no return tween is running. Only then is the default background
         // set here; otherwise Update sets it when the tween ends.
         if (tweenTime == -1f) {

@@ -123,7 +123,7 @@ public class VR_DetailFrame : BaseFrame
         }
 
         transform.localScale = Vector3.one * 0.004f;
-        transform.localPosition = new Vector3(0, 0, 4.5f);
+        transform.localPosition = new Vector3(0, 0, VRMgr.Distance);
         SetUI();
         if (VRMgr.CurrentEnterMode != VRMgr.EnterMode.SinglePlayImage)
         {

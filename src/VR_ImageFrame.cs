@@ -114,7 +114,7 @@ public class VR_ImageFrame : BaseFrame
     {
         base.Loaded();
         transform.localScale = Vector3.one * 0.004f;
-        transform.localPosition = new Vector3(0, 0, 4.5f);
+        transform.localPosition = new Vector3(0, 0, VRMgr.Distance);
         transform.parent.localEulerAngles = CameraController.Ins.ResetRotation();
         VRMgr.currentView = VRMgr.CurrentView.ImageView;
         // Dims everything behind the grid to 40% black while this frame is open.

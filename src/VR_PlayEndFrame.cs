@@ -178,7 +178,7 @@ public class VR_PlayEndFrame : BaseFrame
 		base.Loaded();
 		// Scale 0.004 turns UI pixels into world units; the frame sits 4.5 units ahead.
 		base.transform.localScale = Vector3.one * 0.004f;
-		base.transform.localPosition = new Vector3(0f, 0f, 4.5f);
+		base.transform.localPosition = new Vector3(0f, 0f, VRMgr.Distance);
 		// Child 0 holds the visible content; it stays hidden until the countdown starts.
 		base.transform.GetChild(0).gameObject.SetActive(value: false);
 	}

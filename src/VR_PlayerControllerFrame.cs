@@ -499,7 +499,7 @@ public class VR_PlayerControllerFrame : BaseFrame {
         }
 
         transform.localScale = Vector3.one * 0.004f;
-        transform.localPosition = new Vector3(0, 0, 4.5f);
+        transform.localPosition = new Vector3(0, 0, VRMgr.Distance);
 
         SetUI();
 

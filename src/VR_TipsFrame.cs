@@ -139,7 +139,7 @@ public class VR_TipsFrame : BaseFrame
         // The canvas is in world space 4.5 units ahead. At 0.004 scale, a 1000-pixel-wide canvas
         // spans 4 units.
         transform.localScale = Vector3.one * 0.004f;
-        transform.localPosition = new Vector3(0, 0, 4.5f);
+        transform.localPosition = new Vector3(0, 0, VRMgr.Distance);
     }
 
     public override string[] Listeners()
