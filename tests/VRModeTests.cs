@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>VR mode (issues 8, 18): the head pose is `look YAW PITCH`; the gaze dwells one second to click.</summary>
+/// <summary>VR mode: the head pose is `look YAW PITCH`; the gaze dwells one second to click.</summary>
 public class VRModeTests
 {
     // Gaze angles (canvases 4.5 ahead, scale 0.004): the wall's tab VR视频, page buttons and posters (300 below the tabs);
