@@ -34,7 +34,6 @@ public class UdpClient : MonoBehaviour
 
     string recvStr;         //接收的字符串
     byte[] recvData; //接收的数据，必须为字节
-    byte[] sendData;
     int recvLen;            //接收的数据长度
     Thread connectThread;   //连接线程
     public bool isClientActive = false;      //客户端是否开启
@@ -42,7 +41,6 @@ public class UdpClient : MonoBehaviour
     private float timerRate = 5f;
     private byte[] heartSendData = new byte[1024];
     private bool isStartHeart = false;
-    private float deadTime = -5f;
 
     private bool isFirst;
 
@@ -121,7 +119,6 @@ public class UdpClient : MonoBehaviour
             }
         }
     }
-    bool close;
     /// <summary>
     /// 连接
     /// </summary>
@@ -140,9 +137,6 @@ public class UdpClient : MonoBehaviour
         HeartSend();
 
 
-        close = false;
-        deadTime = -5f;
-
         //发送接收的子线程
         connectThread = new Thread(new ThreadStart(SocketReceive));
         connectThread.Start();
@@ -155,8 +149,7 @@ public class UdpClient : MonoBehaviour
     public void SocketSend(string sendStr)
     {
         // A local buffer, as the receive thread sends too.
-        byte[] sendData = new byte[1500];
-        sendData = System.Text.Encoding.UTF8.GetBytes(sendStr);
+        byte[] sendData = System.Text.Encoding.UTF8.GetBytes(sendStr);
         socket.SendTo(sendData, sendData.Length, SocketFlags.None, ipEnd);
     }
 
@@ -187,17 +180,6 @@ public class UdpClient : MonoBehaviour
         // ends the wait, and clearing isClientActive ends the loop.
         while (isClientActive)
         {
-            if (close)
-            {
-                // After CloseThread (which closes the socket itself) this counts loop passes.
-                // deadTime goes from -5 to 1 on the sixth pass, and then the socket is closed.
-                deadTime++;
-                if (deadTime > 0)
-                {
-                    SocketQuit();
-                }
-            }
-
             //接受从服务端发来的消息
             recvData = new byte[20000];
             try
@@ -265,11 +247,9 @@ public class UdpClient : MonoBehaviour
 
     public void CloseThread()
     {
-        // The socket is closed here as well, which ends the receive thread's wait even if the box
+        // The socket is closed here, which ends the receive thread's wait even if the box
         // sends nothing more.
         SocketSend("Close");
-        close = true;
-        deadTime = -5f;
         SocketQuit();
     }
 }
